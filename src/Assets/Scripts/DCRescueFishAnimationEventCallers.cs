@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DCRescueFishAnimationEventCallers : MonoBehaviour
+{
+	[SerializeField] public DCLanternFishResueUI rescueUI;
+
+	public void FreedomAnimationEnd()
+	{
+		rescueUI.ExecuteFreedomEndAction();
+	}
+}

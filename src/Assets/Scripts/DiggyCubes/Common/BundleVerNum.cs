@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public static class BundleVerNum
+{
+	private static string versionNum = "2.07.05";
+
+	public static string GetVer()
+	{
+		return versionNum;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PPLSDKBundleData 
+{
+	public static string CoreVersion = "1.03.00";
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class ShopScreenEggHatchingUI : DCUIComponent
+{
+	#pragma warning disable 0649 //Inspector-assigned variables
+	[SerializeField]
+	private TweenCreatorBundle tweenBundle;
+	#pragma warning restore 0649
+
+	protected override void Awake()
+	{
+		base.Awake();
+	}
+
+	void OnDestroy()
+	{
+		tweenBundle.StopAllSequences();
+		tweenBundle = null;
+	}
+
+	public override void Show()
+	{
+		base.Show();
+		tweenBundle.GetSequence("SHOW").BeginSequence();
+	}
+	
+	// Called by button in inspector
+	public void OnEggClick()
+	{
+		tweenBundle.GetSequence("HIDE").BeginSequence(() =>
+		{
+			DCUIManager.Instance.Show("ShopScreenNewEgg");
+			Hide();
+		});
+	}
+
+	public void PrepareForHatchingGachapon(string gachaponId)
+	{
+	}
+}

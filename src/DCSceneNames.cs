@@ -1,0 +1,4 @@
+public class DCSceneNames
+{
+	public const string Bubblepedia = "Bubblepedia";
+}

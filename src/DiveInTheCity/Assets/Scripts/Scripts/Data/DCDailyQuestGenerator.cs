@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DCDailyQuestGenerator {
+	public DCDailyQuestGenerator() {
+	}
+
+	public DCQuestData GiveMeADailyQuest() {
+		return null;
+	}
+}

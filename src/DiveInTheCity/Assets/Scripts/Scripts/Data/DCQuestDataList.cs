@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+
+public class DCQuestDataList: List<DCQuestData> {
+	public DCQuestDataList() {
+
+	}
+}
