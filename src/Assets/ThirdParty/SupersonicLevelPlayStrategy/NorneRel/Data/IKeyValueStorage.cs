@@ -1,0 +1,6 @@
+namespace NorneRel.Data
+{
+    public interface IKeyValueStorage
+    {
+    }
+}

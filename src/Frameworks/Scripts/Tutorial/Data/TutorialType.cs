@@ -1,0 +1,5 @@
+public enum TutorialType {
+	LEVEL,
+	MAP,
+	EVENT
+}

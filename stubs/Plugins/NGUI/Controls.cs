@@ -1,0 +1,50 @@
+// Stand-in for the NGUI plug-in: UIButton, UIPopupList and UIGrid as plain components holding their state.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIButton : MonoBehaviour
+{
+	protected bool isHovered;
+	protected bool isPressed;
+
+	protected virtual void OnHover(bool isOver) { isHovered = isOver; }
+	protected virtual void OnPress(bool isPressed) { this.isPressed = isPressed; }
+	protected virtual void OnDragOut() { isHovered = false; }
+	protected virtual void OnDragOver() { isHovered = true; }
+}
+
+public class UIPopupList : MonoBehaviour
+{
+	public List<string> items = new List<string>();
+
+	public string value { get; set; }
+}
+
+public class UIGrid : MonoBehaviour
+{
+	public enum Arrangement { Horizontal, Vertical }
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public int maxPerLine = 0;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	public bool hideInactive = true;
+
+	// Lays the children out from the grid's origin: left to right and downwards (or downwards, then right), maxPerLine to a line.
+	public void Reposition()
+	{
+		int index = 0;
+		for (int i = 0; i < transform.childCount; ++i)
+		{
+			Transform child = transform.GetChild(i);
+			if (hideInactive && !child.gameObject.activeSelf) continue;
+			int along = maxPerLine > 0 ? index % maxPerLine : index;
+			int across = maxPerLine > 0 ? index / maxPerLine : 0;
+			float z = child.localPosition.z;
+			child.localPosition = arrangement == Arrangement.Horizontal
+				? new Vector3(cellWidth * along, -cellHeight * across, z)
+				: new Vector3(cellWidth * across, -cellHeight * along, z);
+			++index;
+		}
+	}
+}

@@ -1,0 +1,311 @@
+// Stand-in for the Unity engine's Animator, Animation, AudioSource and ParticleSystem: state only, timed by the frame loop.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+
+	public class AnimationClip : Object
+	{
+		[SerializeField] float m_Length = 1;
+		public WrapMode wrapMode;
+		public float frameRate = 60;
+		public bool legacy = true;
+		public AnimationClip() { name = ""; }
+		public float length { get { return m_Length; } set { m_Length = value; } }
+	}
+
+	public struct AnimatorStateInfo
+	{
+		internal string name;
+		public int fullPathHash { get; internal set; }
+		public int shortNameHash { get; internal set; }
+		public int nameHash { get { return fullPathHash; } }
+		public float normalizedTime { get; internal set; }
+		public float length { get; internal set; }
+		public float speed { get; internal set; }
+		public bool loop { get { return false; } }
+		public bool IsName(string n) { return n == name || n == "Base Layer." + name; }
+	}
+
+	// No animator controller asset: each state lasts stateLength seconds (normalizedTime goes from 0 up past 1), and
+	// a trigger enters the state that `transitions` names for it ("Trigger>State"), or else a state of its own name.
+	public class Animator : Behaviour
+	{
+		static readonly Dictionary<int, string> names = new Dictionary<int, string>();
+		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
+		readonly HashSet<int> triggers = new HashSet<int>();
+		string state;
+		float enteredAt;
+		public string defaultState = "Idle";
+		public float stateLength = 1;
+		public List<string> transitions = new List<string>();
+		public float speed = 1;
+		public bool logWarnings = true;
+		public bool applyRootMotion;
+
+		// A stable hash (FNV-1a); Unity's own numbers differ, but only equality matters to callers.
+		public static int StringToHash(string name)
+		{
+			uint h = 2166136261;
+			foreach (char c in name ?? "") h = (h ^ c) * 16777619;
+			lock (names) names[(int)h] = name;
+			return (int)h;
+		}
+
+		static string NameOf(int hash) { string n; lock (names) return names.TryGetValue(hash, out n) ? n : hash.ToString(); }
+
+		public string currentStateName { get { return state ?? defaultState; } }
+
+		void Enter(string stateName)
+		{
+			state = stateName.StartsWith("Base Layer.") ? stateName.Substring(11) : stateName;
+			enteredAt = Time.time;
+		}
+
+		public void Play(string stateName) { Play(stateName, -1, 0); }
+		public void Play(string stateName, int layer) { Play(stateName, layer, 0); }
+		public void Play(string stateName, int layer, float normalizedTime)
+		{
+			Enter(stateName);
+			enteredAt -= normalizedTime * stateLength / Math.Max(speed, 1e-4f);
+		}
+		public void Play(int stateNameHash) { Play(NameOf(stateNameHash)); }
+		public void Play(int stateNameHash, int layer) { Play(NameOf(stateNameHash)); }
+		public void CrossFade(string stateName, float transitionDuration) { Enter(stateName); }
+		public void CrossFade(string stateName, float transitionDuration, int layer) { Enter(stateName); }
+		public void CrossFade(int stateNameHash, float transitionDuration) { Enter(NameOf(stateNameHash)); }
+
+		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+		public void SetTrigger(int id)
+		{
+			string trigger = NameOf(id);
+			string rule = transitions.FirstOrDefault(t => t.Split('>')[0].Trim() == trigger);
+			if (rule != null && rule.Contains(">")) Enter(rule.Split('>')[1].Trim());
+			else if (rule == null) Enter(trigger);
+			triggers.Add(id);
+		}
+		public void ResetTrigger(string name) { triggers.Remove(StringToHash(name)); }
+		public void ResetTrigger(int id) { triggers.Remove(id); }
+
+		T Get<T>(int id) { object v; return parameters.TryGetValue(id, out v) ? (T)v : default(T); }
+		public void SetBool(string name, bool value) { parameters[StringToHash(name)] = value; }
+		public void SetBool(int id, bool value) { parameters[id] = value; }
+		public bool GetBool(string name) { return Get<bool>(StringToHash(name)) || triggers.Contains(StringToHash(name)); }
+		public bool GetBool(int id) { return Get<bool>(id) || triggers.Contains(id); }
+		public void SetInteger(string name, int value) { parameters[StringToHash(name)] = value; }
+		public void SetInteger(int id, int value) { parameters[id] = value; }
+		public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
+		public int GetInteger(int id) { return Get<int>(id); }
+		public void SetFloat(string name, float value) { parameters[StringToHash(name)] = value; }
+		public void SetFloat(int id, float value) { parameters[id] = value; }
+		public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
+		public float GetFloat(int id) { return Get<float>(id); }
+
+		public bool IsInTransition(int layerIndex) { return false; }
+		public void Rebind() { state = null; enteredAt = Time.time; triggers.Clear(); }
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			string s = currentStateName;
+			return new AnimatorStateInfo
+			{
+				name = s,
+				fullPathHash = StringToHash("Base Layer." + s),
+				shortNameHash = StringToHash(s),
+				length = stateLength,
+				speed = speed,
+				normalizedTime = stateLength <= 0 ? 1 : (Time.time - enteredAt) * speed / stateLength
+			};
+		}
+	}
+
+	public sealed class AnimationState
+	{
+		internal float startTime;
+		internal WrapMode ownerWrapMode;
+		public string name { get; internal set; }
+		public AnimationClip clip { get; internal set; }
+		public bool enabled;
+		public float speed = 1;
+		public float weight;
+		public WrapMode wrapMode;
+		public float length { get { return clip == null ? 0 : clip.length; } }
+
+		public float time
+		{
+			get { return enabled ? (Time.time - startTime) * speed : 0; }
+			set { startTime = Time.time - value / (speed == 0 ? 1 : speed); }
+		}
+
+		public float normalizedTime { get { return length > 0 ? time / length : 1; } set { time = value * length; } }
+
+		WrapMode Mode { get { return wrapMode != WrapMode.Default ? wrapMode : clip != null && clip.wrapMode != WrapMode.Default ? clip.wrapMode : ownerWrapMode; } }
+		internal bool Playing { get { return enabled && (Mode == WrapMode.Loop || Mode == WrapMode.PingPong || Mode == WrapMode.ClampForever || time < length); } }
+	}
+
+	// Legacy animation: playing a named clip reports it as playing for its length (forever when it loops).
+	public class Animation : Behaviour, IEnumerable
+	{
+		[SerializeField] AnimationClip m_Animation;
+		[SerializeField] List<AnimationClip> m_Animations = new List<AnimationClip>();
+		[SerializeField] List<string> m_Names = new List<string>();
+		readonly List<AnimationState> states = new List<AnimationState>();
+		public bool playAutomatically = true;
+		public WrapMode wrapMode;
+
+		public AnimationClip clip { get { return m_Animation; } set { m_Animation = value; } }
+
+		// The states, built from the serialized clips (so that copies made by Instantiate have them too).
+		List<AnimationState> States
+		{
+			get
+			{
+				if (m_Animation != null && !m_Animations.Contains(m_Animation)) Append(m_Animation, m_Animation.name);
+				for (int i = states.Count; i < m_Animations.Count; i++)
+				{
+					string n = i < m_Names.Count && !string.IsNullOrEmpty(m_Names[i]) ? m_Names[i] : m_Animations[i] == null ? "" : m_Animations[i].name;
+					states.Add(new AnimationState { name = n, clip = m_Animations[i] });
+				}
+				foreach (AnimationState s in states) s.ownerWrapMode = wrapMode;
+				return states;
+			}
+		}
+
+		void Append(AnimationClip clip, string clipName)
+		{
+			while (m_Names.Count < m_Animations.Count) m_Names.Add("");
+			m_Animations.Add(clip);
+			m_Names.Add(clipName);
+		}
+
+		public AnimationState this[string name] { get { return States.FirstOrDefault(s => s.name == name); } }
+		public IEnumerator GetEnumerator() { return States.ToList().GetEnumerator(); }
+		public int GetClipCount() { return States.Count; }
+		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s == null ? null : s.clip; }
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			if (clip == null) return;
+			RemoveClip(newName);
+			Append(clip, newName);
+		}
+
+		public void RemoveClip(string clipName)
+		{
+			int i = States.FindIndex(s => s.name == clipName);
+			if (i < 0) return;
+			states.RemoveAt(i);
+			m_Animations.RemoveAt(i);
+			if (i < m_Names.Count) m_Names.RemoveAt(i);
+		}
+
+		public bool isPlaying { get { return States.Any(s => s.Playing); } }
+		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.Playing; }
+
+		public bool Play() { return m_Animation != null && Play(States.First(s => s.clip == m_Animation).name); }
+		public bool Play(PlayMode mode) { return Play(); }
+		public bool Play(string animation, PlayMode mode) { return Play(animation); }
+		public bool Play(string animation)
+		{
+			AnimationState state = this[animation];
+			if (state == null) return false;
+			foreach (AnimationState s in states) s.enabled = false;
+			state.enabled = true;
+			state.weight = 1;
+			state.startTime = Time.time;
+			return true;
+		}
+
+		public void CrossFade(string animation) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength) { Play(animation); }
+		public void Stop() { foreach (AnimationState s in States) s.enabled = false; }
+		public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.enabled = false; }
+		public void Rewind() { foreach (AnimationState s in States) s.time = 0; }
+		public void Sample() { }
+	}
+
+	public class AudioClip : Object
+	{
+		[SerializeField] float m_Length = 1;
+		public int frequency = 44100, channels = 2;
+		public AudioClip() { name = ""; }
+		public float length { get { return m_Length; } set { m_Length = value; } }
+		public int samples { get { return (int)(m_Length * frequency); } }
+	}
+
+	public static class AudioListener
+	{
+		public static float volume = 1;
+		public static bool pause;
+	}
+
+	// Plays nothing: a source is "playing" from Play until its clip's length has passed (or Stop), forever if it loops.
+	public class AudioSource : Behaviour
+	{
+		[SerializeField] AudioClip m_audioClip;
+		float startTime = -1, pausedAt = -1;
+		public float volume = 1, pitch = 1;
+		public bool loop, mute, playOnAwake = true, ignoreListenerVolume, ignoreListenerPause;
+		public int priority = 128;
+		public AudioClip lastPlayedOneShot;
+
+		public AudioClip clip { get { return m_audioClip; } set { m_audioClip = value; } }
+
+		public float time
+		{
+			get { return startTime < 0 ? 0 : (pausedAt >= 0 ? pausedAt : Time.time) - startTime; }
+			set { startTime = (pausedAt >= 0 ? pausedAt : Time.time) - value; }
+		}
+
+		public bool isPlaying
+		{
+			get { return startTime >= 0 && pausedAt < 0 && Time.time >= startTime && m_audioClip != null && (loop || time * Math.Abs(pitch) < m_audioClip.length); }
+		}
+
+		public void Play() { PlayDelayed(0); }
+		public void Play(ulong delay) { PlayDelayed(delay / 44100f); }
+		public void PlayDelayed(float delay) { startTime = Time.time + delay; pausedAt = -1; }
+		public void PlayOneShot(AudioClip clip) { lastPlayedOneShot = clip; }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { lastPlayedOneShot = clip; }
+		public void Stop() { startTime = pausedAt = -1; }
+		public void Pause() { if (isPlaying) pausedAt = Time.time; }
+		public void UnPause() { if (pausedAt >= 0) { startTime += Time.time - pausedAt; pausedAt = -1; } }
+	}
+
+	public enum ParticleSystemSimulationSpace { Local, World }
+
+	// Emits nothing: playing from Play until Stop, or until duration + startLifetime have passed when it does not loop.
+	public class ParticleSystem : Component
+	{
+		float startTime = -1;
+		public float duration = 5, startLifetime = 5, startSpeed = 5, startSize = 1, startDelay, playbackSpeed = 1;
+		public float emissionRate = 10;
+		public bool loop = true, playOnAwake = true, enableEmission = true;
+		public Color startColor = Color.white;
+		public ParticleSystemSimulationSpace simulationSpace;
+		public int particleCount { get; private set; }
+
+		public bool isPlaying { get { return startTime >= 0 && (loop || Time.time - startTime < duration + startLifetime); } }
+		public bool isStopped { get { return !isPlaying; } }
+
+		IEnumerable<ParticleSystem> Tree(bool withChildren)
+		{
+			return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+		}
+
+		public void Play() { Play(true); }
+		public void Play(bool withChildren) { foreach (ParticleSystem p in Tree(withChildren)) p.startTime = Time.time; }
+		public void Stop() { Stop(true); }
+		public void Stop(bool withChildren) { foreach (ParticleSystem p in Tree(withChildren)) p.startTime = -1; }
+		public void Pause() { }
+		public void Clear() { Clear(true); }
+		public void Clear(bool withChildren) { foreach (ParticleSystem p in Tree(withChildren)) p.particleCount = 0; }
+		public void Emit(int count) { particleCount += count; }
+		public void Simulate(float t) { }
+	}
+}

@@ -1,0 +1,288 @@
+// Stand-in for the Unity engine's application services: Application, PlayerPrefs (in a file), Resources, Screen, SystemInfo, Security, Social.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.Json;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
+		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+	}
+
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+	public static class Application
+	{
+		static string projectRoot, tempPersistent;
+
+		// The folder holding DiggyCubes.sln, found by walking up from the program's folder (or the working folder).
+		internal static string ProjectRoot
+		{
+			get
+			{
+				if (projectRoot != null) return projectRoot;
+				foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+					for (DirectoryInfo d = new DirectoryInfo(start); d != null && projectRoot == null; d = d.Parent)
+						if (File.Exists(Path.Combine(d.FullName, "DiggyCubes.sln"))) projectRoot = d.FullName;
+				return projectRoot ?? (projectRoot = Directory.GetCurrentDirectory());
+			}
+		}
+
+		public static string dataPath { get { return Path.Combine(ProjectRoot, "src", "Assets"); } }
+
+		public static string streamingAssetsPath
+		{
+			get
+			{
+				string env = Environment.GetEnvironmentVariable("UNITY_STREAMING_ASSETS");
+				return string.IsNullOrEmpty(env) ? Path.Combine(dataPath, "StreamingAssets") : env;
+			}
+		}
+
+		// UNITY_PERSISTENT_DATA if set (read on each use), else a temporary folder made once per process.
+		public static string persistentDataPath
+		{
+			get
+			{
+				string path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA");
+				if (string.IsNullOrEmpty(path))
+				{
+					if (tempPersistent == null)
+						tempPersistent = Path.Combine(Path.GetTempPath(), "DiggyCubes-" + Environment.ProcessId + "-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+					path = tempPersistent;
+				}
+				Directory.CreateDirectory(path);
+				return path;
+			}
+		}
+
+		public static string temporaryCachePath { get { return persistentDataPath; } }
+		public static RuntimePlatform platform = RuntimePlatform.Android;
+		public static bool isEditor { get { return false; } }
+		public static bool isWebPlayer { get { return false; } }
+		public static bool isPlaying { get { return true; } }
+		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
+		public static string version = "1.0.0";
+		public static string unityVersion { get { return "4.6.9f1"; } }
+		public static int targetFrameRate = -1;
+		public static bool runInBackground;
+		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static event Action quitting;
+
+		public static bool HasProLicense() { return true; }
+		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+		public static void CancelQuit() { }
+
+		public static void Quit()
+		{
+			Debug.Log("Application.Quit");
+			if (quitting != null) quitting();
+		}
+	}
+
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, string> values = new Dictionary<string, string>();
+		static string loadedFrom;
+
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+
+		// Values are kept as "i:5", "f:1.5" or "s:text", so that a key holds one type as in Unity.
+		static Dictionary<string, string> Values
+		{
+			get
+			{
+				string path = FilePath;
+				if (path != loadedFrom)
+				{
+					loadedFrom = path;
+					values = File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)) : new Dictionary<string, string>();
+				}
+				return values;
+			}
+		}
+
+		static string Get(string key, char type)
+		{
+			string v;
+			return Values.TryGetValue(key, out v) && v.Length >= 2 && v[0] == type ? v.Substring(2) : null;
+		}
+
+		static void Set(string key, char type, string value)
+		{
+			Values[key] = type + ":" + value;
+			Save();
+		}
+
+		public static int GetInt(string key) { return GetInt(key, 0); }
+		public static int GetInt(string key, int defaultValue) { string v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v); }
+		public static float GetFloat(string key) { return GetFloat(key, 0); }
+		public static float GetFloat(string key, float defaultValue)
+		{
+			string v = Get(key, 'f');
+			return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
+		}
+		public static string GetString(string key) { return GetString(key, ""); }
+		public static string GetString(string key, string defaultValue) { return Get(key, 's') ?? defaultValue; }
+		public static void SetInt(string key, int value) { Set(key, 'i', value.ToString()); }
+		public static void SetFloat(string key, float value) { Set(key, 'f', value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
+		public static void SetString(string key, string value) { Set(key, 's', value ?? ""); }
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
+		public static void DeleteAll() { Values.Clear(); Save(); }
+		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
+	}
+
+	public class TextAsset : Object
+	{
+		byte[] data;
+		public TextAsset() : this("") { }
+		public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
+		internal TextAsset(string name, byte[] bytes) { this.name = name; data = bytes; }
+		public string text { get { return new StreamReader(new MemoryStream(data), true).ReadToEnd(); } }
+		public byte[] bytes { get { return data; } }
+		public override string ToString() { return text; }
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			ScriptableObject o = (ScriptableObject)Activator.CreateInstance(type, true);
+			o.name = "";
+			foreach (string message in new[] { "Awake", "OnEnable" })
+			{
+				MethodInfo m = EngineHost.FindMethod(type, message);
+				if (m != null && m.GetParameters().Length == 0) m.Invoke(o, null);
+			}
+			return o;
+		}
+	}
+
+	public class AsyncOperation : YieldInstruction, IDoneChecker
+	{
+		public bool isDone { get; internal set; }
+		public float progress { get { return isDone ? 1 : 0; } }
+		public bool allowSceneActivation = true;
+		public int priority;
+		internal override bool KeepWaiting() { return !isDone; }
+	}
+
+	public static class Resources
+	{
+		static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".xml", ".csv" };
+		static readonly Dictionary<string, TextAsset> loaded = new Dictionary<string, TextAsset>();
+
+		public static string resourcesPath { get { return Path.Combine(Application.dataPath, "Resources"); } }
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+		// Text assets are read from src/Assets/Resources/<path>.txt|.json|.bytes|.xml|.csv; other asset types: null.
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (path == null || !systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
+			TextAsset asset;
+			if (loaded.TryGetValue(path, out asset)) return asset;
+			foreach (string ext in textExtensions)
+			{
+				string file = Path.Combine(resourcesPath, path + ext);
+				if (!File.Exists(file)) continue;
+				asset = new TextAsset(Path.GetFileName(path), File.ReadAllBytes(file));
+				loaded[path] = asset;
+				return asset;
+			}
+			return null;
+		}
+
+		public static Object LoadAssetAtPath(string assetPath, Type type) { return null; }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
+		public static void UnloadAsset(Object assetToUnload) { }
+	}
+
+	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
+
+	public static class Screen
+	{
+		public static int width { get; private set; } = 1080;
+		public static int height { get; private set; } = 1920;
+		public static float dpi = 320;
+		public static bool fullScreen = true;
+		public static ScreenOrientation orientation = ScreenOrientation.Portrait;
+		public static int sleepTimeout;
+
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			Screen.width = width;
+			Screen.height = height;
+			fullScreen = fullscreen;
+		}
+	}
+
+	public static class SystemInfo
+	{
+		// Stable for a persistent data folder: kept in a file there.
+		public static string deviceUniqueIdentifier
+		{
+			get
+			{
+				string file = Path.Combine(Application.persistentDataPath, "DeviceUniqueIdentifier.txt");
+				if (!File.Exists(file)) File.WriteAllText(file, Guid.NewGuid().ToString("N"));
+				return File.ReadAllText(file).Trim();
+			}
+		}
+
+		public static string deviceModel { get { return "StandIn Device"; } }
+		public static string deviceName { get { return "StandIn"; } }
+		public static string operatingSystem { get { return "Android OS 9 / API-28 (stand-in)"; } }
+		public static int systemMemorySize { get { return 4096; } }
+	}
+
+	public static class Security
+	{
+		// No assembly verifies against the stand-in's keys.
+		public static Assembly LoadAndVerifyAssembly(byte[] assemblyData, string authorizationKey)
+		{
+			Debug.LogWarning("Security.LoadAndVerifyAssembly: not verified");
+			return null;
+		}
+	}
+
+	// The platform's social services: nobody is signed in, so every request answers false.
+	public static class Social
+	{
+		static readonly LocalUser user = new LocalUser();
+		public static ILocalUser localUser { get { return user; } }
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (callback != null) callback(false); }
+		public static void ReportScore(long score, string board, Action<bool> callback) { if (callback != null) callback(false); }
+		public static void ShowAchievementsUI() { }
+		public static void ShowLeaderboardUI() { }
+
+		class LocalUser : ILocalUser
+		{
+			public void Authenticate(Action<bool> callback) { if (callback != null) callback(false); }
+			public bool authenticated { get { return false; } }
+			public string userName { get { return ""; } }
+			public string id { get { return "0"; } }
+			public bool underage { get { return false; } }
+		}
+	}
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+	public interface ILocalUser
+	{
+		void Authenticate(Action<bool> callback);
+		bool authenticated { get; }
+		string userName { get; }
+		string id { get; }
+		bool underage { get; }
+	}
+}

@@ -1,0 +1,467 @@
+// Stand-in for the Unity engine's UI (UnityEngine.UI, .Events, .EventSystems, Canvas, GUIStyle): state only, nothing drawn.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+	public class Font : Object { }
+
+	public class Canvas : Behaviour
+	{
+		public RenderMode renderMode;
+		public Camera worldCamera;
+		public int sortingOrder;
+		public string sortingLayerName = "Default";
+		public bool overrideSorting, pixelPerfect;
+		public float planeDistance = 100, scaleFactor = 1, referencePixelsPerUnit = 100;
+		public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
+	}
+
+	public class CanvasGroup : Behaviour
+	{
+		public float alpha = 1;
+		public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+	}
+
+	public class GUIStyleState
+	{
+		public Color textColor = Color.black;
+		public Texture2D background;
+	}
+
+	public class GUIStyle
+	{
+		public TextAnchor alignment;
+		public int fontSize;
+		public FontStyle fontStyle;
+		public bool wordWrap, richText = true;
+		public Font font;
+		public GUIStyleState normal = new GUIStyleState();
+	}
+
+	public sealed class GUILayoutOption { }
+
+	// OnGUI is not called by the frame loop; these draw nothing.
+	public static class GUILayout
+	{
+		public static void Box(string text, params GUILayoutOption[] options) { }
+		public static void Label(string text, params GUILayoutOption[] options) { }
+		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+	}
+}
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+	// A call wired in a scene or prefab: a method of a target object, with an optional fixed argument.
+	[Serializable]
+	public class PersistentCall
+	{
+		public Object target;
+		public string methodName;
+		public object argument;
+	}
+
+	[Serializable]
+	public abstract class UnityEventBase
+	{
+		[SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+		readonly List<Delegate> listeners = new List<Delegate>();
+
+		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
+		public Object GetPersistentTarget(int index) { return m_PersistentCalls[index].target; }
+		public string GetPersistentMethodName(int index) { return m_PersistentCalls[index].methodName; }
+
+		// The stand-in's own way to wire a persistent call (Unity does it in its editor); the scene loader uses it.
+		public void AddPersistentListener(Object target, string methodName, object argument)
+		{
+			m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
+		}
+
+		public void AddPersistentListener(Object target, string methodName) { AddPersistentListener(target, methodName, null); }
+
+		protected void AddDelegate(Delegate d) { if (d != null) listeners.Add(d); }
+		protected void RemoveDelegate(Delegate d) { listeners.Remove(d); }
+		public void RemoveAllListeners() { listeners.Clear(); }
+
+		// Persistent calls first, then the listeners added at run time, as in Unity.
+		protected void InvokeAll(object[] args)
+		{
+			foreach (PersistentCall call in m_PersistentCalls.ToArray())
+				if (call.target != null && !string.IsNullOrEmpty(call.methodName)) CallPersistent(call, args);
+			foreach (Delegate d in listeners.ToArray())
+			{
+				try
+				{
+					d.DynamicInvoke(args);
+				}
+				catch (TargetInvocationException e)
+				{
+					Debug.LogException(e.InnerException);
+				}
+			}
+		}
+
+		static void CallPersistent(PersistentCall call, object[] args)
+		{
+			MethodInfo best = null;
+			object[] values = null;
+			for (Type t = call.target.GetType(); t != null && best == null; t = t.BaseType)
+				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (m.Name != call.methodName) continue;
+					ParameterInfo[] ps = m.GetParameters();
+					object[] v = null;
+					if (ps.Length == 0 && call.argument == null) v = new object[0];
+					else if (ps.Length == 1 && call.argument != null) v = Convert(call.argument, ps[0].ParameterType);
+					else if (ps.Length == args.Length && call.argument == null && ps.Select((p, i) => args[i] == null || p.ParameterType.IsInstanceOfType(args[i])).All(ok => ok)) v = args;
+					if (v == null || (best != null && ps.Length <= best.GetParameters().Length)) continue;
+					best = m;
+					values = v;
+				}
+			if (best == null)
+			{
+				Debug.LogError("UnityEvent: no method " + call.methodName + " on " + call.target);
+				return;
+			}
+			try
+			{
+				best.Invoke(call.target, values);
+			}
+			catch (TargetInvocationException e)
+			{
+				Debug.LogException(e.InnerException);
+			}
+		}
+
+		static object[] Convert(object value, Type type)
+		{
+			if (type.IsInstanceOfType(value)) return new[] { value };
+			try
+			{
+				return new[] { type.IsEnum ? Enum.Parse(type, value.ToString()) : System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture) };
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) { AddDelegate(call); }
+		public void RemoveListener(UnityAction call) { RemoveDelegate(call); }
+		public void Invoke() { InvokeAll(new object[0]); }
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
+		public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
+		public void Invoke(T0 arg0) { InvokeAll(new object[] { arg0 }); }
+	}
+
+	[Serializable]
+	public class UnityEvent<T0, T1> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1> call) { AddDelegate(call); }
+		public void RemoveListener(UnityAction<T0, T1> call) { RemoveDelegate(call); }
+		public void Invoke(T0 arg0, T1 arg1) { InvokeAll(new object[] { arg0, arg1 }); }
+	}
+}
+
+namespace UnityEngine.EventSystems
+{
+	public interface IEventSystemHandler { }
+	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+
+	public class UIBehaviour : MonoBehaviour
+	{
+		public virtual bool IsActive() { return isActiveAndEnabled; }
+	}
+
+	public class EventSystem : UIBehaviour
+	{
+		public static EventSystem current { get { return FindObjectOfType<EventSystem>(); } }
+	}
+
+	public abstract class AbstractEventData
+	{
+		public bool used { get; private set; }
+		public void Use() { used = true; }
+		public void Reset() { used = false; }
+	}
+
+	public class BaseEventData : AbstractEventData
+	{
+		public BaseEventData(EventSystem eventSystem) { }
+		public GameObject selectedObject;
+	}
+
+	public class PointerEventData : BaseEventData
+	{
+		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+		public InputButton button;
+		public Vector2 position, delta, pressPosition;
+		public int pointerId, clickCount = 1;
+		public float clickTime;
+		public bool eligibleForClick = true;
+		public GameObject pointerPress, pointerEnter;
+	}
+
+	// Sends an event to the handlers on one object, as Unity's input module does; the host presses buttons with it.
+	public static class ExecuteEvents
+	{
+		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+
+		public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, e) => h.OnPointerDown((PointerEventData)e);
+		public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, e) => h.OnPointerUp((PointerEventData)e);
+		public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, e) => h.OnPointerClick((PointerEventData)e);
+		public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, e) => h.OnPointerEnter((PointerEventData)e);
+		public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, e) => h.OnPointerExit((PointerEventData)e);
+		public static readonly EventFunction<ISubmitHandler> submitHandler = (h, e) => h.OnSubmit(e);
+
+		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+		{
+			if (target == null || !target.activeInHierarchy) return false;
+			T[] handlers = target.GetComponents<Component>().OfType<T>().Where(h => !(h is Behaviour) || ((Behaviour)(object)h).isActiveAndEnabled).ToArray();
+			foreach (T h in handlers) functor(h, eventData);
+			return handlers.Length > 0;
+		}
+
+		public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
+		{
+			for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
+				if (Execute(t.gameObject, eventData, callbackFunction)) return t.gameObject;
+			return null;
+		}
+	}
+}
+
+namespace UnityEngine.UI
+{
+	public class Graphic : UIBehaviour
+	{
+		[SerializeField] Color m_Color = Color.white;
+		[SerializeField] Material m_Material;
+		public bool raycastTarget = true;
+
+		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
+		public virtual Material material { get { return m_Material; } set { m_Material = value; } }
+		public RectTransform rectTransform { get { return transform as RectTransform; } }
+		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
+		public virtual Texture mainTexture { get { return null; } }
+
+		// No fading over time: the target colour or alpha is taken at once.
+		public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { color = useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, color.a); }
+		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { Color c = color; c.a = alpha; color = c; }
+		public virtual void SetAllDirty() { }
+		public virtual void SetNativeSize() { }
+	}
+
+	public class MaskableGraphic : Graphic
+	{
+		public bool maskable = true;
+	}
+
+	public class Text : MaskableGraphic
+	{
+		[SerializeField] string m_Text = "";
+		public Font font;
+		public int fontSize = 14;
+		public FontStyle fontStyle;
+		public TextAnchor alignment;
+		public bool supportRichText = true, resizeTextForBestFit;
+		public float lineSpacing = 1;
+
+		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
+		// Rough measures: half a font size per character, one font size per line.
+		public float preferredWidth { get { return m_Text.Split('\n').Max(l => l.Length) * fontSize * 0.5f; } }
+		public float preferredHeight { get { return m_Text.Split('\n').Length * fontSize * lineSpacing; } }
+	}
+
+	public class Image : MaskableGraphic
+	{
+		public enum Type { Simple, Sliced, Tiled, Filled }
+		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+		public enum OriginHorizontal { Left, Right }
+		public enum OriginVertical { Bottom, Top }
+		public enum Origin360 { Bottom, Right, Top, Left }
+
+		[SerializeField] Sprite m_Sprite;
+		[SerializeField] float m_FillAmount = 1;
+		Sprite overrideSprite_;
+		public Type type;
+		public FillMethod fillMethod = FillMethod.Radial360;
+		public bool fillClockwise = true, fillCenter = true, preserveAspect;
+		public int fillOrigin;
+
+		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+		public Sprite overrideSprite { get { return overrideSprite_ ?? m_Sprite; } set { overrideSprite_ = value; } }
+		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
+		public override Texture mainTexture { get { return overrideSprite == null ? null : overrideSprite.texture; } }
+
+		public override void SetNativeSize()
+		{
+			if (overrideSprite != null) rectTransform.sizeDelta = overrideSprite.rect.size;
+		}
+	}
+
+	public class RawImage : MaskableGraphic
+	{
+		[SerializeField] Texture m_Texture;
+		public Rect uvRect = new Rect(0, 0, 1, 1);
+		public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
+		public override Texture mainTexture { get { return m_Texture; } }
+
+		public override void SetNativeSize()
+		{
+			if (m_Texture != null) rectTransform.sizeDelta = new Vector2(m_Texture.width * uvRect.width, m_Texture.height * uvRect.height);
+		}
+	}
+
+	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+	{
+		[SerializeField] bool m_Interactable = true;
+		[SerializeField] Graphic m_TargetGraphic;
+
+		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+		public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
+		public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
+
+		// Interactable, and not shut off by a CanvasGroup above it.
+		public virtual bool IsInteractable()
+		{
+			if (!m_Interactable) return false;
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				CanvasGroup g = t.GetComponent<CanvasGroup>();
+				if (g != null && g.enabled && !g.interactable) return false;
+				if (g != null && g.enabled && g.ignoreParentGroups) break;
+			}
+			return true;
+		}
+
+		public virtual void OnPointerDown(PointerEventData eventData) { }
+		public virtual void OnPointerUp(PointerEventData eventData) { }
+		public virtual void OnPointerEnter(PointerEventData eventData) { }
+		public virtual void OnPointerExit(PointerEventData eventData) { }
+		public virtual void Select() { }
+	}
+
+	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	{
+		[Serializable] public class ButtonClickedEvent : UnityEvent { }
+
+		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+		void Press()
+		{
+			if (IsActive() && IsInteractable()) m_OnClick.Invoke();
+		}
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (eventData.button == PointerEventData.InputButton.Left) Press();
+		}
+
+		public virtual void OnSubmit(BaseEventData eventData) { Press(); }
+	}
+
+	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+	{
+		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
+
+		[SerializeField] bool m_IsOn;
+		[SerializeField] ToggleGroup m_Group;
+		public Graphic graphic;
+		public ToggleEvent onValueChanged = new ToggleEvent();
+
+		public ToggleGroup group
+		{
+			get { return m_Group; }
+			set
+			{
+				m_Group = value;
+				if (value != null && m_IsOn && IsActive()) value.NotifyToggleOn(this);
+			}
+		}
+
+		// Setting a new value tells the group (which turns the others off) and calls onValueChanged.
+		public bool isOn
+		{
+			get { return m_IsOn; }
+			set
+			{
+				if (m_IsOn == value) return;
+				if (!value && m_Group != null && !m_Group.allowSwitchOff && !m_Group.AnyOtherOn(this) && IsActive()) return;
+				m_IsOn = value;
+				if (value && m_Group != null) m_Group.NotifyToggleOn(this);
+				onValueChanged.Invoke(value);
+			}
+		}
+
+		void Press() { if (IsActive() && IsInteractable()) isOn = !isOn; }
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (eventData.button == PointerEventData.InputButton.Left) Press();
+		}
+
+		public virtual void OnSubmit(BaseEventData eventData) { Press(); }
+	}
+
+	public class ToggleGroup : UIBehaviour
+	{
+		public bool allowSwitchOff;
+
+		Toggle[] Members() { return FindObjectsOfType<Toggle>().Where(t => t.group == this).ToArray(); }
+		internal bool AnyOtherOn(Toggle toggle) { return Members().Any(t => t != toggle && t.isOn); }
+		public bool AnyTogglesOn() { return Members().Any(t => t.isOn); }
+		public IEnumerable<Toggle> ActiveToggles() { return Members().Where(t => t.isOn); }
+		public void SetAllTogglesOff() { bool old = allowSwitchOff; allowSwitchOff = true; foreach (Toggle t in Members()) t.isOn = false; allowSwitchOff = old; }
+		public void NotifyToggleOn(Toggle toggle) { foreach (Toggle t in Members()) if (t != toggle) t.isOn = false; }
+	}
+
+	public abstract class LayoutGroup : UIBehaviour
+	{
+		public TextAnchor childAlignment;
+	}
+
+	// Holds its settings; children are not laid out.
+	public class GridLayoutGroup : LayoutGroup
+	{
+		public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
+		public enum Axis { Horizontal, Vertical }
+		public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+
+		public Vector2 cellSize = new Vector2(100, 100);
+		public Vector2 spacing;
+		public Corner startCorner;
+		public Axis startAxis;
+		public Constraint constraint;
+		public int constraintCount = 2;
+	}
+}
