@@ -50,11 +50,24 @@ namespace UnityEngine
 			done = true;
 		}
 
+		// The hosts setting, like a hosts-file line: UNITY_WWW_HOSTS="https://name.example=http://127.0.0.1:8080;...".
+		static string Route(string url)
+		{
+			string hosts = Environment.GetEnvironmentVariable("UNITY_WWW_HOSTS") ?? "";
+			foreach (string entry in hosts.Split(';'))
+			{
+				int eq = entry.IndexOf('=');
+				if (eq > 0 && url.StartsWith(entry.Substring(0, eq), StringComparison.OrdinalIgnoreCase))
+					return entry.Substring(eq + 1) + url.Substring(eq);
+			}
+			return url;
+		}
+
 		async Task Send(byte[] postData, Dictionary<string, string> headers)
 		{
 			try
 			{
-				HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+				HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, Route(url));
 				if (postData != null)
 				{
 					request.Content = new ByteArrayContent(postData);

@@ -1,0 +1,1 @@
+public delegate void BackendCallback (BackendResult result);

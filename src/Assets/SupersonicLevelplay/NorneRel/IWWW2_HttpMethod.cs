@@ -1,0 +1,7 @@
+public enum IWWW2_HttpMethod {
+    AUTO,
+    GET,
+    POST,
+    PUT,
+    DELETE
+}
