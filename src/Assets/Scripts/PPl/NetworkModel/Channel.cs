@@ -1,0 +1,6 @@
+public enum Channel
+{
+	PPLSDKCallbacks,
+	GoldTransactionSyncWorker,
+	NotificationManager
+}

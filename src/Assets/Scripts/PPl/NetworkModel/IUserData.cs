@@ -1,0 +1,4 @@
+public interface IUserData
+{
+	void GenerateDefaultData();
+}
