@@ -18,42 +18,42 @@ public class DCActivityFeedHelper
     {
         get
         {
-            return CYROTO.HostName + "/open_graph/stories/bubblecubes/";
+            return PPLSDK.HostName + "/open_graph/stories/bubblecubes/";
         }
     }
 
     public void ShareHeart()
     {
-        if (!CYROTO.IsLoggedIn)
+        if (!PPLSDK.IsLoggedIn)
         {
             Debug.Log("DCActivityFeedHelper: You are not logged in!");
             return;
         }
 
-        string playerName = CYROTO.SocialName;
+        string playerName = PPLSDK.SocialName;
         string postKey = "bubblecubes:share";
 
         Dictionary<string, string> objectDict = new Dictionary<string, string>();
         objectDict.Add("heart", baseUrl + "share_a_heart?PlayerName=" + playerName);
 
-        CYROTO.SocialHelper.PostActivityFeed(postKey, objectDict);
+        PPLSDK.SocialHelper.PostActivityFeed(postKey, objectDict);
     }
 
     public void GachaObtained()
     {
-        if (!CYROTO.IsLoggedIn)
+        if (!PPLSDK.IsLoggedIn)
         {
             Debug.Log("DCActivityFeedHelper: You are not logged in!");
             return;
         }
 
-        string playerName = CYROTO.SocialName;
+        string playerName = PPLSDK.SocialName;
         string postKey = "bubblecubes:obtained";
 
         Dictionary<string, string> objectDict = new Dictionary<string, string>();
         objectDict.Add("new_pet", baseUrl + "obtain_new_pet?PlayerName=" + playerName);
 
-        CYROTO.SocialHelper.PostActivityFeed(postKey, objectDict);
+        PPLSDK.SocialHelper.PostActivityFeed(postKey, objectDict);
     }
 
     public void FeaturedGachaObtained()
@@ -63,41 +63,41 @@ public class DCActivityFeedHelper
 
     public void LevelCompleted(int levelNumber, int starsCount)
     {
-        if (!CYROTO.IsLoggedIn)
+        if (!PPLSDK.IsLoggedIn)
         {
             Debug.Log("DCActivityFeedHelper: You are not logged in!");
             return;
         }
 
-        string playerName = CYROTO.SocialName;
+        string playerName = PPLSDK.SocialName;
         string postKey = "bubblecubes:complete";
 
         Dictionary<string, string> objectDict = new Dictionary<string, string>();
         objectDict.Add("level", baseUrl + "level_complete?PlayerName=" + playerName + "&LevelNumber=" + levelNumber + "&StarNumbers=" + starsCount);
 
-        CYROTO.SocialHelper.PostActivityFeed(postKey, objectDict);
+        PPLSDK.SocialHelper.PostActivityFeed(postKey, objectDict);
     }
 
     public void GachaLevelUp()
     {
-        if (!CYROTO.IsLoggedIn)
+        if (!PPLSDK.IsLoggedIn)
         {
             Debug.Log("DCActivityFeedHelper: You are not logged in!");
             return;
         }
 
-        string playerName = CYROTO.SocialName;
+        string playerName = PPLSDK.SocialName;
         string postKey = "bubblecubes:upgrade";
 
         Dictionary<string, string> objectDict = new Dictionary<string, string>();
         objectDict.Add("pet", baseUrl + "level_up_gacha?PlayerName=" + playerName);
 
-        CYROTO.SocialHelper.PostActivityFeed(postKey, objectDict);
+        PPLSDK.SocialHelper.PostActivityFeed(postKey, objectDict);
     }
 
     public void GachaFirstTimeUse()
     {
-        if (!CYROTO.IsLoggedIn)
+        if (!PPLSDK.IsLoggedIn)
         {
             Debug.Log("DCActivityFeedHelper: You are not logged in!");
             return;
@@ -105,31 +105,31 @@ public class DCActivityFeedHelper
 
         if (PersistentStorage.SetStringIfNotExist("FEED_GachaFirstTimeUse", string.Empty))
         {
-            string playerName = CYROTO.SocialName;
+            string playerName = PPLSDK.SocialName;
             string postKey = "bubblecubes:worked_with";
 
             Dictionary<string, string> objectDict = new Dictionary<string, string>();
             objectDict.Add("new_pet", baseUrl + "use_gacha_for_the_1st_time?PlayerName=" + playerName);
 
-            CYROTO.SocialHelper.PostActivityFeed(postKey, objectDict);
+            PPLSDK.SocialHelper.PostActivityFeed(postKey, objectDict);
         }
     }
 
     public void UnlockWorld()
     {
-        if (!CYROTO.IsLoggedIn)
+        if (!PPLSDK.IsLoggedIn)
         {
             Debug.Log("DCActivityFeedHelper: You are not logged in!");
             return;
         }
 
-        string playerName = CYROTO.SocialName;
+        string playerName = PPLSDK.SocialName;
         string postKey = "bubblecubes:unlock";
 
         Dictionary<string, string> objectDict = new Dictionary<string, string>();
         objectDict.Add("new_world", baseUrl + "unlock_world?PlayerName=" + playerName);
 
-        CYROTO.SocialHelper.PostActivityFeed(postKey, objectDict);
+        PPLSDK.SocialHelper.PostActivityFeed(postKey, objectDict);
     }
 
     public void JoinParty()
@@ -144,13 +144,13 @@ public class DCActivityFeedHelper
 
     public void Surpass(FriendData friendData, int level)
     {
-        if (!CYROTO.IsLoggedIn)
+        if (!PPLSDK.IsLoggedIn)
         {
             Debug.Log("DCActivityFeedHelper: You are not logged in!");
             return;
         }
 
-        string playerName = CYROTO.SocialName;
+        string playerName = PPLSDK.SocialName;
         string friendName = friendData.Name;
         string levelNo = "" + level;
         string friendFbId = friendData.SocialId;
@@ -159,6 +159,6 @@ public class DCActivityFeedHelper
         Dictionary<string, string> objectDict = new Dictionary<string, string>();
         objectDict.Add("profile", baseUrl + "surpass_a_profile?playerName=" + playerName + "&friendName=" + friendName + "&levelNo=" + levelNo + "&friendFbId=" + friendFbId);
 
-        CYROTO.SocialHelper.PostActivityFeed(postKey, objectDict);
+        PPLSDK.SocialHelper.PostActivityFeed(postKey, objectDict);
     }
 }

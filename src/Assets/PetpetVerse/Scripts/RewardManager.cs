@@ -220,7 +220,7 @@ public class RewardManager
         createRewardTransaction(redeemedReward.RewardId, levelId, DateTime.Now);
 
         saveLocally();
-        CYROTO.GachaponManagerInstance.AddGachaponToLocalPlayerInventory(gachaponConfig.GachaponReward, 1, 5, "common");
+        PPLSDK.GachaponManagerInstance.AddGachaponToLocalPlayerInventory(gachaponConfig.GachaponReward, 1, 5, "common");
         SendPendingRewardTrasection();
 
         return gachaponConfig.GachaponReward;

@@ -148,7 +148,7 @@ namespace NorneRel {
                     if (isReloginNeeded(www))
                     {
                         Debug.LogError ("Token Error Code:" + www.XErrorCode + " Relogin");
-                        CYROTO.Relogin ();
+                        PPLSDK.Relogin ();
                     }
 
                     result.Success = false;

@@ -13,6 +13,14 @@ public static class BackendURL {
 
     public static string GameProgress { get { return CreateFullUrl ("api/users/{0}/progress"); } }
 
+    public static string UserData { get { return CreateFullUrl ("api/users/{0}/data"); } }
+
+    public static string FriendsProgress { get { return CreateFullUrl ("api/users/{0}/friends/progress"); } }
+
+    public static string Requests { get { return CreateFullUrl ("api/users/{0}/requests"); } }
+
+    public static string AcceptRequests { get { return CreateFullUrl ("api/users/{0}/requests/accept"); } }
+
     public static string AddDeviceToken { get { return CreateFullUrl ("api/users/{0}/devicetokens"); } }
 
     public static string GetUserItems { get { return CreateFullUrl ("api/useritems/{0}"); } }

@@ -3,7 +3,7 @@ using System;
 using BubbleGame;
 using System.Globalization;
 using System.Collections.Generic;
-using CYROTO;
+using static PPLSDK;
 using System.Linq;
 using NorneRel;
 using NorneRel.Data;
@@ -240,20 +240,20 @@ public class PlayerProfile
 	
 	public bool SpendGold(int goldToSpend)
 	{
-		bool canSpend = GoldStore.SpendGold(goldToSpend);
+		bool canSpend = PPLSDK.GoldStore.SpendGold(goldToSpend);
 		UIDataManager.Instance.ChangeValue("gold", GetGold().ToString());
 		return canSpend;
 	}
 	
 	public void DebugGiveGold(int goldToGive)
 	{
-		GoldStore.GiveGold(goldToGive);
+		PPLSDK.GoldStore.GiveGold(goldToGive);
 		UIDataManager.Instance.ChangeValue("gold", GetGold().ToString());
 	}
 	
 	public int GetGold()
 	{
-		return GoldStore.GetGoldLeft();
+		return PPLSDK.GoldStore.GetGoldLeft();
 	}
 	
 	public void DebugSetHearts(int newHearts)
@@ -435,7 +435,7 @@ public class PlayerProfile
 			int gateRequirement = LevelDataManager.GetChapterData(pGateId).NumberOfPassportRequired;
 			UserProgressHandler.GetInstance().Controller.SetLevelUnlocked(pGateId, true, true);
 			
-			List<GateProgressData> gateDatas = PlayerProgressStore.GetPlayerProgress().AllGateData;
+			List<GateProgressData> gateDatas = PPLSDK.PlayerProgressStore.GetPlayerProgress().AllGateData;
             for(int c = 0; c < gateDatas.Count; c++)
             {
                 if(pGateId == gateDatas[c].GateId)

@@ -44,7 +44,7 @@ public class FriendProgressController
     public void GenerateIdleFriendDict()
     {
 		// use 30 min for defined IdleFriend in debug mode, it's helpful to QA idle friend on iap_dev
-        double days = UnityEngine.Debug.isDebugBuild ? TimeSpan.FromMinutes(30).TotalDays : CYROTOConfig.inst.DaysFriendIdle;
+        double days = UnityEngine.Debug.isDebugBuild ? TimeSpan.FromMinutes(30).TotalDays : PPLSDKConfig.inst.DaysFriendIdle;
 
 		List<IdleFriend> socialIdWithLevelId = new List<IdleFriend>();
 		System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(friendProgressList, l=>l.FriendSocialIds.Length>0)).ForEach(m=>{

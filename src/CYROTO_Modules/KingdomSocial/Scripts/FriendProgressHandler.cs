@@ -35,35 +35,35 @@ public class FriendProgressHandler : MonoBehaviour
 
     public void Initialize()
     {
-        CYROTO.FriendStore.FriendLevelProgressChanged += friendProgressChangedCallback;
-        CYROTO.FriendStore.FriendLevelScoreChanged += friendScoreChangedCallback;
+        PPLSDK.FriendStore.FriendLevelProgressChanged += friendProgressChangedCallback;
+        PPLSDK.FriendStore.FriendLevelScoreChanged += friendScoreChangedCallback;
 
-        Controller = new FriendProgressController(CYROTO.FriendStore.GetFriendProgressList(), CYROTO.FriendStore.GetFriendScoreList());
+        Controller = new FriendProgressController(PPLSDK.FriendStore.GetFriendProgressList(), PPLSDK.FriendStore.GetFriendScoreList());
     }
 
     public void LevelUnlockCallback(int levelId)
     {
-        CYROTO.PlayerProgressStore.UnlockLevel(levelId);
+        PPLSDK.PlayerProgressStore.UnlockLevel(levelId);
     }
 
     public void SetScoreCallback(int levelId, int score)
     {
-        CYROTO.PlayerProgressStore.SetLevelScore(levelId, score);
+        PPLSDK.PlayerProgressStore.SetLevelScore(levelId, score);
     }
 
     private void friendProgressChangedCallback()
     {
-        Controller.SetFriendProgressList(CYROTO.FriendStore.GetFriendProgressList());
+        Controller.SetFriendProgressList(PPLSDK.FriendStore.GetFriendProgressList());
         Controller.GenerateIdleFriendDict();
     }
 
     private void friendScoreChangedCallback()
     {
-        Controller.SetFriendScoreList(CYROTO.FriendStore.GetFriendScoreList());
+        Controller.SetFriendScoreList(PPLSDK.FriendStore.GetFriendScoreList());
     }
 
     private void IncreasePlayCountCallback(int levelId)
     {
-        CYROTO.PlayerProgressStore.IncreasePlayCount(levelId);
+        PPLSDK.PlayerProgressStore.IncreasePlayCount(levelId);
     }
 }

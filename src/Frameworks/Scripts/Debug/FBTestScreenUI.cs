@@ -29,12 +29,12 @@ public class FBTestScreenUI : DCUIComponent {
 
 	public void OnLoginClick ()
 	{
-		if (CYROTO.IsLoggedIn) {
+		if (PPLSDK.IsLoggedIn) {
 			Log ("You are already logged in!");
 			return;
 		}
 
-		CYROTO.Login (success => {
+		PPLSDK.Login (success => {
 			if (success) {
 				Log ("FB Login Success!");
 				FriendProgressHandler.GetInstance().Initialize();
@@ -46,22 +46,22 @@ public class FBTestScreenUI : DCUIComponent {
 
 	public void OnLogoutClick ()
 	{
-		if (!CYROTO.IsLoggedIn) {
+		if (!PPLSDK.IsLoggedIn) {
 			Log ("You are already logged out!");
 			return;
 		}
 
-		CYROTO.Logout ();
+		PPLSDK.Logout ();
 	}
 
 	public void OnGetFriendsClick ()
 	{
-		if (!CYROTO.IsLoggedIn) {
+		if (!PPLSDK.IsLoggedIn) {
 			Log ("You are not logged in!");
 			return;
 		}
 
-		CYROTO.SocialHelper.GetFriends ((success, friendsList) => {
+		PPLSDK.SocialHelper.GetFriends ((success, friendsList) => {
 			if (success) {
 				int listCount = friendsList.Count;
 				string friendsLog = string.Empty;
@@ -80,12 +80,12 @@ public class FBTestScreenUI : DCUIComponent {
 
 	public void OnAskHeartsClick ()
 	{
-		if (!CYROTO.IsLoggedIn) {
+		if (!PPLSDK.IsLoggedIn) {
 			Log ("You are not logged in!");
 			return;
 		}
 				
-		CYROTO.RequestCenter.AskFromFriend (Request.ItemType.Heart, success => {
+		PPLSDK.RequestCenter.AskFromFriend (Request.ItemType.Heart, success => {
 			if (success) {
 				Log ("Ask Heart Success!");
 			} else {
@@ -96,12 +96,12 @@ public class FBTestScreenUI : DCUIComponent {
 
 	public void OnSendHeartsClick ()
 	{
-		if (!CYROTO.IsLoggedIn) {
+		if (!PPLSDK.IsLoggedIn) {
 			Log ("You are not logged in!");
 			return;
 		}
 				
-		CYROTO.RequestCenter.SendToFriend (Request.ItemType.Heart, success => {
+		PPLSDK.RequestCenter.SendToFriend (Request.ItemType.Heart, success => {
 			if (success) {
 				Log ("Send Heart Success!");
 			} else {
@@ -116,12 +116,12 @@ public class FBTestScreenUI : DCUIComponent {
 	}
 
 	private static string baseUrl {
-		get {	return CYROTO.HostName + "/open_graph/stories/bubblecubes/"; }
+		get {	return PPLSDK.HostName + "/open_graph/stories/bubblecubes/"; }
 	}
 
 	public void OnPostFeedClick ()
 	{
-		if (!CYROTO.IsLoggedIn) {
+		if (!PPLSDK.IsLoggedIn) {
 			Log ("You are not logged in!");
 			return;
 		}
@@ -131,12 +131,12 @@ public class FBTestScreenUI : DCUIComponent {
 		var eventType = "bubblecubes:share";
 		var optionalProperties = new Dictionary<string,string> ();
 		optionalProperties.Add ("heart", baseUrl + "share_a_heart?PlayerName=XXXXXXXX");
-		CYROTO.SocialHelper.PostActivityFeed (eventType, optionalProperties);
+		PPLSDK.SocialHelper.PostActivityFeed (eventType, optionalProperties);
 	}
 
 	public void OnInviteFriendsClick ()
 	{
-		if (!CYROTO.IsLoggedIn) {
+		if (!PPLSDK.IsLoggedIn) {
 			Log ("You are not logged in!");
 			return;
 		}
@@ -145,7 +145,7 @@ public class FBTestScreenUI : DCUIComponent {
 		string title = "Invite title.";
 
 		Debug.Log ("Initiating Invite request to all!");
-		CYROTO.SocialHelper.Invite (requestMessage, null, (success, requestID, friendIDs) => {
+		PPLSDK.SocialHelper.Invite (requestMessage, null, (success, requestID, friendIDs) => {
 			if (success) {
 				Debug.Log ("INVITE SENT!");
 			} else {
@@ -161,12 +161,12 @@ public class FBTestScreenUI : DCUIComponent {
 
 	public void AskFromFriends ()
 	{
-		if (!CYROTO.IsLoggedIn) {
+		if (!PPLSDK.IsLoggedIn) {
 			Log ("You are not logged in!");
 			return;
 		}
 				
-		CYROTO.RequestCenter.AskFromFriend (Request.ItemType.MapPiece, success => {
+		PPLSDK.RequestCenter.AskFromFriend (Request.ItemType.MapPiece, success => {
 			if (success) {
 				Log ("Map Piece Success!");
 			} else {

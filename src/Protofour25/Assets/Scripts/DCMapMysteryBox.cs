@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using PPLSDK.GoldStore;
+using static PPLSDK;
 
 public class DCMapMysteryBox : MonoBehaviour
 {
@@ -200,27 +200,27 @@ public class DCMapMysteryBox : MonoBehaviour
         {
             case 3:
                 AnalyticsManager.GetInstance().GetAnalytics().GoldGain(mysteryBoxData.goldReward, DCAnalytics.GoldSource.Chest, PlayerProfile.GetInstance().GetGold());
-                RewardManager.RedeemReward("mysteryBoxGold_3", 0);
+                PPLSDK.GoldStore.RewardManager.RedeemReward("mysteryBoxGold_3", 0);
                 break;
             case 5:
                 AnalyticsManager.GetInstance().GetAnalytics().GoldGain(mysteryBoxData.goldReward, DCAnalytics.GoldSource.Chest, PlayerProfile.GetInstance().GetGold());
-                RewardManager.RedeemReward("mysteryBoxGold_5", 0);
+                PPLSDK.GoldStore.RewardManager.RedeemReward("mysteryBoxGold_5", 0);
                 break;
             case 10:
                 AnalyticsManager.GetInstance().GetAnalytics().GoldGain(mysteryBoxData.goldReward, DCAnalytics.GoldSource.Chest, PlayerProfile.GetInstance().GetGold());
-                RewardManager.RedeemReward("mysteryBoxGold_10", 0);
+                PPLSDK.GoldStore.RewardManager.RedeemReward("mysteryBoxGold_10", 0);
                 break;
             case 15:
                 AnalyticsManager.GetInstance().GetAnalytics().GoldGain(mysteryBoxData.goldReward, DCAnalytics.GoldSource.Chest, PlayerProfile.GetInstance().GetGold());
-                RewardManager.RedeemReward("mysteryBoxGold_15", 0);
+                PPLSDK.GoldStore.RewardManager.RedeemReward("mysteryBoxGold_15", 0);
                 break;
             case 20:
                 AnalyticsManager.GetInstance().GetAnalytics().GoldGain(mysteryBoxData.goldReward, DCAnalytics.GoldSource.Chest, PlayerProfile.GetInstance().GetGold());
-                RewardManager.RedeemReward("mysteryBoxGold_20", 0);
+                PPLSDK.GoldStore.RewardManager.RedeemReward("mysteryBoxGold_20", 0);
                 break;
             case 25:
                 AnalyticsManager.GetInstance().GetAnalytics().GoldGain(mysteryBoxData.goldReward, DCAnalytics.GoldSource.Chest, PlayerProfile.GetInstance().GetGold());
-                RewardManager.RedeemReward("mysteryBoxGold_25", 0);
+                PPLSDK.GoldStore.RewardManager.RedeemReward("mysteryBoxGold_25", 0);
                 break;
         }
         

@@ -49,12 +49,12 @@ public class DCGachaponTransactionHelper
 
     public bool DrawSuperGachapon(GachaponManager.DrawGachaponCallback pCallback)
     {
-        return CYROTO.GachaponManagerInstance.DrawRandomGachapon(new string[2] { "rare", "super" }, pCallback);
+        return PPLSDK.GachaponManagerInstance.DrawRandomGachapon(new string[2] { "rare", "super" }, pCallback);
     }
 
     public bool DrawCommonGachapon(GachaponManager.DrawGachaponCallback pCallback)
     {
-        return CYROTO.GachaponManagerInstance.DrawRandomGachapon(new string[2] { "common", "rare" }, pCallback);
+        return PPLSDK.GachaponManagerInstance.DrawRandomGachapon(new string[2] { "common", "rare" }, pCallback);
     }
 
 	public bool DoesPlayerHaveAllGachaponAndMaxedThem()

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using IFacebook;
+using Facebook;
 using System.Text;
 using System.Text.RegularExpressions;
 using NorneRel;

@@ -119,7 +119,7 @@ public class FacebookHelper : ISocialHelper
 
     public void GetInviatableFriends(Action<bool, InvitableFriendList> callback)
     {
-        int profileSize = CYROTOConfig.inst.FacebookProfileSize;
+        int profileSize = PPLSDKConfig.inst.FacebookProfileSize;
 		
         APICall("me/invitable_friends?fields=picture.width(" + profileSize + ").height(" + profileSize + "),name", HttpMethod.GET,
             result =>
@@ -241,7 +241,7 @@ public class FacebookHelper : ISocialHelper
         bool isSessionValid = isSessionValidByFBResult(result);
         if (!isSessionValid)
         {
-            CYROTO.Login(null);
+            PPLSDK.Login(null);
             return;
         }
 
@@ -343,7 +343,7 @@ public class FacebookHelper : ISocialHelper
 
     public string GetImageUrlBySocialId(string socialId)
     {
-        int profileSize = CYROTOConfig.inst.FacebookProfileSize;
+        int profileSize = PPLSDKConfig.inst.FacebookProfileSize;
         return "https://graph.facebook.com/" + socialId + "/picture?width=" + profileSize + "&height=" + profileSize;
     }
 
@@ -420,7 +420,7 @@ public class FacebookHelper : ISocialHelper
 
     private void loadImageByUrlKey(string url, Transform target, Action<Texture> textureCallback)
     {
-        CYROTO.StartCoroutine(LoadPictureRoutine(url, target, textureCallback));
+        PPLSDK.StartCoroutine(LoadPictureRoutine(url, target, textureCallback));
     }
 
     private IEnumerator LoadPictureRoutine(string url, Transform target, Action<Texture> loadedTextureCallback)
@@ -455,13 +455,13 @@ public class FacebookHelper : ISocialHelper
             }
 
             // save profile picutre in local registry/hard disk
-            if (CYROTOConfig.inst.ThreadedFBPictureSave)
+            if (PPLSDKConfig.inst.ThreadedFBPictureSave)
             {
-                CYROTO.StartCoroutine(UserProfilePicManager.SavePictureAsync(dictKey + ".jpg", pic));
+                PPLSDK.StartCoroutine(UserProfilePicManager.SavePictureAsync(dictKey + ".jpg", pic));
             }
             else
             {
-                CYROTO.StartCoroutine(UserProfilePicManager.SavePicture(dictKey + ".jpg", pic));
+                PPLSDK.StartCoroutine(UserProfilePicManager.SavePicture(dictKey + ".jpg", pic));
             }
         }
     }

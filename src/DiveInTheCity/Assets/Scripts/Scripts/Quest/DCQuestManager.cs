@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using PPLSDK;
+using static PPLSDK;
 using JsonFx.Json;
 
 /// <summary>

@@ -1,0 +1,9 @@
+namespace NorneRel.Data
+{
+    public abstract class DataModelAbstract<T>
+    {
+        public T Data;
+
+        public abstract void GenerateDefaultData();
+    }
+}

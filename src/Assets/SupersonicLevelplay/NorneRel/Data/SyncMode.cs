@@ -1,0 +1,9 @@
+namespace NorneRel.Data
+{
+    public enum SyncMode
+    {
+        LOCAL,
+        REMOTE,
+        BOTH
+    }
+}

@@ -1,0 +1,5 @@
+public class FriendData
+{
+    public string SocialId;
+    public string Name;
+}

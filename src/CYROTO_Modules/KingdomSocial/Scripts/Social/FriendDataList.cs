@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+public class FriendDataList : List<FriendData>, IUserData
+{
+    public void GenerateDefaultData()
+    {
+        Clear();
+    }
+}

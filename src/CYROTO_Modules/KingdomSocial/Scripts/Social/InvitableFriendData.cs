@@ -1,0 +1,6 @@
+public class InvitableFriendData
+{
+    public string InvitationId;
+    public string Name;
+    public string ProfilePictureUrl;
+}
