@@ -476,9 +476,13 @@ namespace UnityEngine
 	{
 		internal readonly List<Transform> children = new List<Transform>();
 		Transform parent_;
-		public Vector3 localPosition;
-		public Quaternion localRotation = Quaternion.identity;
-		public Vector3 localScale = Vector3.one;
+		Vector3 localPosition_;
+		Quaternion localRotation_ = Quaternion.identity;
+		Vector3 localScale_ = Vector3.one;
+
+		public Vector3 localPosition { get { return localPosition_; } set { localPosition_ = value; } }
+		public Quaternion localRotation { get { return localRotation_; } set { localRotation_ = value; } }
+		public Vector3 localScale { get { return localScale_; } set { localScale_ = value; } }
 
 		internal void CopyFrom(Transform o)
 		{
