@@ -11,8 +11,6 @@ public interface IBackendHandler {
 
     void MakeBackendRequest (string url, BackendCallback callback, string body, IWWW2_HttpMethod httpMethod = IWWW2_HttpMethod.AUTO);
 
-    void MakeBackendRequest (string url, BackendCallback callback, IJsonSerializable body, IWWW2_HttpMethod httpMethod = IWWW2_HttpMethod.AUTO);
-
     string GetUserID ();
 
     string GetUserItemID ();
