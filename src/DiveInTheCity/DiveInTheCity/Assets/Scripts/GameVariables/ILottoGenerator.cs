@@ -1,0 +1,6 @@
+public interface ILottoGenerator
+{
+	bool GetLottoResult();
+
+	double WaitingTimeInHour();
+}

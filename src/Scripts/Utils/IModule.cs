@@ -1,0 +1,4 @@
+public interface IModule
+{
+	void Init(ILocalStorage localStorage, IBackendHandler backendHandler, ILocalStorage previousLocalStorage = null);
+}
