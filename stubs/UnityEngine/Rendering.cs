@@ -32,8 +32,20 @@ namespace UnityEngine
 			bool ok = ImageSize(data, out w, out h);
 			m_Width = ok ? w : 8;
 			m_Height = ok ? h : 8;
+			imageData = ok ? data : null;
 			return ok;
 		}
+
+		// No pixels are kept: the image bytes it was loaded from, else a PNG header holding its size.
+		byte[] imageData;
+		public byte[] EncodeToPNG()
+		{
+			if (imageData != null) return (byte[])imageData.Clone();
+			byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 0, 0, 0, 0, 0, 8, 6, 0, 0, 0 };
+			for (int i = 0; i < 4; i++) { png[16 + i] = (byte)(m_Width >> (24 - 8 * i)); png[20 + i] = (byte)(m_Height >> (24 - 8 * i)); }
+			return png;
+		}
+		public byte[] EncodeToJPG() { return EncodeToPNG(); }
 
 		public void Apply() { }
 		public void Resize(int width, int height) { m_Width = width; m_Height = height; }

@@ -1,0 +1,9 @@
+/// <summary>
+/// kind of gold transaction sent to the server
+/// </summary>
+public enum GoldTransactionType
+{
+	SpendGold,
+	SpendGoldByAmount,
+	BuyGold
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// gold pack bought in a market
+/// </summary>
+public interface IGoldItem
+{
+	int CurrencyAmount { get; }
+}

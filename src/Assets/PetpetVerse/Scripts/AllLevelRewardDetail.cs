@@ -1,0 +1,4 @@
+public class AllLevelRewardDetail : BaseRewardDetail
+{
+    public bool IsGateNode;
+}

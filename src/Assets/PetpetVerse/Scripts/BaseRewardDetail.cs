@@ -1,0 +1,5 @@
+public class BaseRewardDetail
+{
+    public string RewardId = string.Empty;
+    public int GoldAmount;
+}

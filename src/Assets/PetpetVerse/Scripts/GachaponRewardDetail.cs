@@ -1,0 +1,5 @@
+public class GachaponRewardDetail : BaseRewardDetail
+{
+    public string GachaponReward = string.Empty;
+    public bool IsReusable;
+}

@@ -1,0 +1,4 @@
+public class ReuseRewardDetail : BaseRewardDetail
+{
+    public double CoolDownInHours;
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+public class FriendProgressList : List<FriendProgress>, IUserData
+{
+    public void GenerateDefaultData()
+    {
+        Clear();
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+public class FriendScoreList : List<FriendScoreLevel>, IUserData
+{
+    public void GenerateDefaultData()
+    {
+        Clear();
+    }
+}

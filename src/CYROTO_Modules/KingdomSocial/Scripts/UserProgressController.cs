@@ -1,0 +1,195 @@
+using System;
+using System.Linq;
+using JsonFx.Json;
+
+/// <summary>
+/// levels and gates the player has unlocked, their scores, map pieces and the gate lotto; changes go
+/// on to the PlayerProgressStore, which keeps and syncs them
+/// </summary>
+public class UserProgressController
+{
+    private const int MapPiecesToPassGate = 3;
+    private const string LottoKey = "LottoResult:";
+
+    private UserProgress userProgress = new UserProgress();
+
+    public void SetUserDataModel(UserProgress userProgress)
+    {
+        this.userProgress = userProgress;
+    }
+
+    public UserNode GetLastUnlockedNode(bool includeGates)
+    {
+        UserNode lastNode = userProgress.UserLevelList
+            .Where(l => l.Unlocked)
+            .Cast<UserNode>()
+            .Concat(includeGates ? userProgress.UserGateList.Where(g => g.Unlocked).Cast<UserNode>() : Enumerable.Empty<UserNode>())
+            .OrderByDescending(n => n.NodeId)
+            .FirstOrDefault();
+        return lastNode ?? new UserLevel(1, true);
+    }
+
+    public int GetLastUnlockedNodeId(bool includeGates)
+    {
+        return GetLastUnlockedNode(includeGates).NodeId;
+    }
+
+    public bool IsNodeUnlocked(int nodeId)
+    {
+        UserNode node = findNode(nodeId);
+        return node != null && node.Unlocked;
+    }
+
+    public void SetLevelUnlocked(int nodeId, bool unlocked, bool save)
+    {
+        getOrAddNode(nodeId).Unlocked = unlocked;
+        if (unlocked && save && PPLSDK.PlayerProgressStore != null)
+        {
+            PPLSDK.PlayerProgressStore.UnlockLevel(nodeId);
+        }
+    }
+
+    public void UnlockNextLevel(int nodeId)
+    {
+        SetLevelUnlocked(nodeId, true, true);
+    }
+
+    public void LockAllLevel()
+    {
+        userProgress.UserLevelList.ForEach(l => l.Unlocked = l.NodeId == 1);
+        userProgress.UserGateList.ForEach(g => g.Unlocked = false);
+    }
+
+    public void UnlockAllLevelToLevelId(int levelId)
+    {
+        for (int id = 1; id < levelId; id++)
+        {
+            SetLevelUnlocked(id, true, false);
+        }
+        SetLevelUnlocked(levelId, true, true);
+    }
+
+    public int GetLevelHighScore(int levelId)
+    {
+        UserLevel level = userProgress.UserLevelList.Find(l => l.NodeId == levelId);
+        return level == null ? 0 : level.HighScore;
+    }
+
+    public void SetLevelHighScore(int levelId, int score)
+    {
+        UserLevel level = (UserLevel)getOrAddNode(levelId);
+        if (score > level.HighScore)
+        {
+            level.HighScore = score;
+            if (PPLSDK.PlayerProgressStore != null)
+            {
+                PPLSDK.PlayerProgressStore.SetLevelScore(levelId, score);
+            }
+        }
+    }
+
+    public int GetLevelPlayCount(int levelId)
+    {
+        UserLevel level = userProgress.UserLevelList.Find(l => l.NodeId == levelId);
+        return level == null ? 0 : level.PlayCount;
+    }
+
+    public void IncreaseLevelPlayCount(int levelId)
+    {
+        ((UserLevel)getOrAddNode(levelId)).PlayCount++;
+        if (PPLSDK.PlayerProgressStore != null)
+        {
+            PPLSDK.PlayerProgressStore.IncreasePlayCount(levelId);
+        }
+    }
+
+    public int GetMapPieceNeededToPass(int gateId)
+    {
+        return MapPiecesToPassGate;
+    }
+
+    public int GetNumberOfMapPiecesAcquiredForGate(int gateId)
+    {
+        UserGate gate = userProgress.UserGateList.Find(g => g.NodeId == gateId);
+        return gate == null ? 0 : gate.FriendMapPieceList.Count + gate.BoughtMapPieces;
+    }
+
+    public bool CanPassGate(int gateId)
+    {
+        return GetNumberOfMapPiecesAcquiredForGate(gateId) >= GetMapPieceNeededToPass(gateId);
+    }
+
+    public void BuyMapPiece(int gateId, int mapPieces, bool save)
+    {
+        UserGate gate = (UserGate)getOrAddNode(gateId);
+        gate.BuyMapPieces(mapPieces);
+        if (save && PPLSDK.PlayerProgressStore != null)
+        {
+            PlayerProgress playerProgress = PPLSDK.PlayerProgressStore.GetPlayerProgress();
+            GateProgressData gateProgressData = playerProgress.AllGateData.Find(g => g.GateId == gateId);
+            if (gateProgressData == null)
+            {
+                gateProgressData = new GateProgressData();
+                gateProgressData.GateId = gateId;
+                playerProgress.AllGateData.Add(gateProgressData);
+            }
+            gateProgressData.BoughtMapPieces = gate.BoughtMapPieces;
+            PPLSDK.PlayerProgressStore.UnlockLevel(gateId);
+        }
+    }
+
+    public LottoResult SetupLotto(ILottoGenerator lottoGenerator)
+    {
+        LottoResult lottoResult = new LottoResult();
+        lottoResult.Status = LottoResult.LottoStatus.Pending;
+        lottoResult.Result = lottoGenerator.GetLottoResult();
+        lottoResult.EndTime = DateTime.UtcNow.AddHours(lottoGenerator.WaitingTimeInHour());
+        PersistentStorage.SetString(LottoKey + PPLSDK.AccountId, JsonWriter.Serialize(lottoResult));
+        return lottoResult;
+    }
+
+    public LottoResult GetLottoResult()
+    {
+        string json = PersistentStorage.GetString(LottoKey + PPLSDK.AccountId);
+        LottoResult lottoResult = string.IsNullOrEmpty(json) ? new LottoResult() : JsonReader.Deserialize<LottoResult>(json);
+        if (lottoResult.Status == LottoResult.LottoStatus.Pending && lottoResult.EndTime <= DateTime.UtcNow)
+        {
+            lottoResult.Status = LottoResult.LottoStatus.Finished;
+        }
+        return lottoResult;
+    }
+
+    public void ClearLotto()
+    {
+        PersistentStorage.DeleteKey(LottoKey + PPLSDK.AccountId);
+    }
+
+    private UserNode findNode(int nodeId)
+    {
+        if (UserProgress.IsGateLevel(nodeId))
+        {
+            return userProgress.UserGateList.Find(g => g.NodeId == nodeId);
+        }
+        return userProgress.UserLevelList.Find(l => l.NodeId == nodeId);
+    }
+
+    private UserNode getOrAddNode(int nodeId)
+    {
+        UserNode node = findNode(nodeId);
+        if (node != null)
+        {
+            return node;
+        }
+
+        if (UserProgress.IsGateLevel(nodeId))
+        {
+            UserGate gate = new UserGate(nodeId, false);
+            userProgress.UserGateList.Add(gate);
+            return gate;
+        }
+
+        UserLevel level = new UserLevel(nodeId, false);
+        userProgress.UserLevelList.Add(level);
+        return level;
+    }
+}
