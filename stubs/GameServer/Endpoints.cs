@@ -67,6 +67,7 @@ namespace GameServer
 				{
 					int id = Int(level, "levelID") ?? 0, score = Int(level, "score") ?? 0, old;
 					u.LevelScores[id] = u.LevelScores.TryGetValue(id, out old) ? Math.Max(old, score) : score;
+					u.LastPlayed = DateTime.UtcNow;
 				}
 				foreach (JsonNode chapterData in List(b, "chapterData"))
 				{
@@ -317,6 +318,45 @@ namespace GameServer
 			u.Gold += gold;
 			if (order != null) order.Fulfilled = true;
 			return Ok(new JsonObject { ["verified"] = true, ["productId"] = productId, ["gold"] = gold, ["balance"] = u.Gold });
+		}
+
+		// A request recorded by its sender lands in each receiver's messages, found by social id.
+		Reply Messages(Request r, User u)
+		{
+			if (r.Method == "POST")
+			{
+				JsonObject b = Body(r);
+				foreach (JsonNode to in List(b, "to"))
+					foreach (User receiver in Users.Values.Where(x => x.SocialId == Text(to)))
+						receiver.Inbox.Add(new JsonObject
+						{
+							["requestId"] = Str(b, "requestId"), ["fromSocialId"] = u.SocialId, ["itemType"] = Str(b, "itemType"),
+							["actionType"] = Str(b, "actionType"), ["levelId"] = Int(b, "levelId") ?? 0,
+						});
+			}
+			return Ok(new JsonObject { ["requests"] = new JsonArray(u.Inbox.Select(m => m.DeepClone()).ToArray()) });
+		}
+
+		Reply AcceptRequests(Request r, User u)
+		{
+			List<string> ids = List(Body(r), "requestIds").Select(Text).ToList();
+			u.Inbox.RemoveAll(m => ids.Contains(Str(m, "requestId")));
+			return Ok(new JsonObject { ["accepted"] = ids.Count });
+		}
+
+		// Each friend's furthest level and scores, from the progress the friend's game posted.
+		Reply FriendsProgress(Request r)
+		{
+			JsonArray friends = new JsonArray();
+			foreach (JsonNode id in List(Body(r), "friends"))
+				foreach (User f in Users.Values.Where(x => x.SocialId == Text(id)))
+					friends.Add(new JsonObject
+					{
+						["socialId"] = f.SocialId, ["levelId"] = f.LevelScores.Count == 0 ? 1 : f.LevelScores.Keys.Max(),
+						["lastPlayTime"] = f.LastPlayed.ToString("o"),
+						["scores"] = new JsonArray(f.LevelScores.Select(x => (JsonNode)new JsonObject { ["levelId"] = x.Key, ["score"] = x.Value }).ToArray()),
+					});
+			return Ok(new JsonObject { ["friends"] = friends });
 		}
 
 		User TokenUser(Request r)

@@ -196,6 +196,9 @@ namespace GameServer
 			string rest = string.Join("/", s.Skip(at + 2));
 			if (isAccount && rest == "progress") return Allow(r, "GET", "POST", "PUT") ?? Progress(r, user);
 			if (isAccount && rest == "devicetokens") return Allow(r, "GET", "POST") ?? DeviceTokens(r, user);
+			if (isAccount && rest == "requests") return Allow(r, "GET", "POST") ?? Messages(r, user);
+			if (isAccount && rest == "requests/accept") return Allow(r, "POST") ?? AcceptRequests(r, user);
+			if (isAccount && rest == "friends/progress") return Allow(r, "POST") ?? FriendsProgress(r);
 			if (isUserItem && rest == "") return Allow(r, "GET") ?? UserItems(user);
 			if (isUserItem && rest == "gold/spend") return Allow(r, "POST") ?? SpendGold(r, user);
 			if (isUserItem && rest == "gold/remove") return Allow(r, "POST") ?? RemoveGold(r, user);

@@ -20,7 +20,10 @@ namespace GameServer
 		// api/users/{id}/progress
 		public List<string> Charms = new List<string>();
 		public SortedDictionary<int, int> LevelScores = new SortedDictionary<int, int>();
+		public DateTime LastPlayed = DateTime.UtcNow;
 		public SortedDictionary<int, Chapter> Chapters = new SortedDictionary<int, Chapter>();
+		// api/users/{id}/requests: what friends sent to or asked of this player, until accepted
+		public List<JsonObject> Inbox = new List<JsonObject>();
 		// api/users/{id}/devicetokens
 		public List<DeviceToken> DeviceTokens = new List<DeviceToken>();
 
