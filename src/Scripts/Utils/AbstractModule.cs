@@ -77,6 +77,7 @@ public abstract class AbstractModule<T> : IModule where T : IUserData, new()
 	{
 		if (result.Success){
 			pendingTransactionList.Remove(sendingTransaction);
+			sendingTransaction = null;
 			saveLocally();
 			
 			if (!pendingTransactionList.IsEmpty()){

@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using Soomla.Store;
+using UnityEngine;
+
+// A fresh device for each test: its own persistent folder, a reset engine and plug-ins, and the code's
+// server name sent to the given address (a loopback server, or a closed port for "no server").
+public static class Sdk
+{
+	public const string ClosedServer = "http://127.0.0.1:1";
+
+	// A new run of the program: the engine and the SDK's static state start over.
+	public static void Restart()
+	{
+		EngineHost.Reset();
+		foreach (FieldInfo field in typeof(PPLSDK).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+	}
+
+	public static void NewDevice(string server)
+	{
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "diggycubes-test-" + Guid.NewGuid().ToString("N")));
+		Route(server);
+		Restart();
+		FB.ResetForTest();
+		SoomlaStore.ResetForTest();
+	}
+
+	public static void Route(string server)
+	{
+		Environment.SetEnvironmentVariable("UNITY_WWW_HOSTS", "https://bubblecubes-test.example=" + server);
+	}
+
+	public static bool Until(Func<bool> done, int frames = 3000)
+	{
+		for (int frame = 0; frame < frames && !done(); frame++)
+		{
+			EngineHost.Frame();
+			Thread.Sleep(1);
+		}
+		return done();
+	}
+
+	public static bool Init()
+	{
+		bool? result = null;
+		PPLSDK.Init("diggycubes", "game-token", "1.03.00", ok => result = ok);
+		Until(() => result.HasValue);
+		return result == true;
+	}
+
+	public static bool Login(string socialId)
+	{
+		FB.SignInForTest(socialId, "fb-token-" + socialId);
+		bool? result = null;
+		PPLSDK.Login(ok => result = ok);
+		Until(() => result.HasValue);
+		return result == true;
+	}
+}

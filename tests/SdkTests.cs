@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameServer;
+using Soomla.Store;
+using Xunit;
+
+public class SdkTests : IDisposable
+{
+	readonly Server server = new Server(0);
+
+	public SdkTests()
+	{
+		server.Start();
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+	}
+
+	[Fact]
+	public void ProgressIsSavedAndReadBackOnTheNextRunWithoutAServer()
+	{
+		Sdk.NewDevice(Sdk.ClosedServer);
+		Assert.True(Sdk.Init());
+		Assert.False(PPLSDK.IsLoggedIn);
+		PPLSDK.PlayerProgressStore.UnlockLevel(5);
+		PPLSDK.PlayerProgressStore.SetLevelScore(5, 1200);
+		PPLSDK.GoldStore.GiveGold(7);
+
+		Sdk.Restart();
+		Assert.True(Sdk.Init());
+		Assert.Equal(1200, PPLSDK.PlayerProgressStore.GetPlayerProgress().AllLevelsData[5].Score);
+		Assert.Equal(7, PPLSDK.GoldStore.GetGoldLeft());
+	}
+
+	[Fact]
+	public void LoginWithoutAServerFailsAndKeepsTheDeviceData()
+	{
+		Sdk.NewDevice(Sdk.ClosedServer);
+		Assert.True(Sdk.Init());
+		PPLSDK.GoldStore.GiveGold(4);
+		Assert.False(Sdk.Login("player-1"));
+		Assert.False(PPLSDK.IsLoggedIn);
+		Assert.Equal(4, PPLSDK.GoldStore.GetGoldLeft());
+	}
+
+	[Fact]
+	public void GoldSpentIsSyncedToTheServer()
+	{
+		Sdk.NewDevice(server.BaseUrl);
+		server.StartingGold = 40;
+		Assert.True(Sdk.Init());
+		Assert.True(Sdk.Login("player-1"));
+		User user = server.Users.Values.Single(u => u.SocialId == "player-1");
+		Assert.True(Sdk.Until(() => PPLSDK.GoldStore.GetGoldLeft() == 40));
+
+		Assert.True(PPLSDK.GoldStore.SpendGold(12));
+		PPLSDK.GoldStore.GoldSyncController.reportSpendGoldByAmount(12, "movesPlus5");
+		Assert.Equal(28, PPLSDK.GoldStore.GetGoldLeft());
+		Assert.True(Sdk.Until(() => user.Gold == 28));
+		Assert.False(PPLSDK.GoldStore.SpendGold(29));
+	}
+
+	[Fact]
+	public void HeartSentToAFriendIsAcceptedByTheFriend()
+	{
+		Sdk.NewDevice(server.BaseUrl);
+		Assert.True(Sdk.Init());
+		Assert.True(Sdk.Login("friend-b"));
+		Sdk.NewDevice(server.BaseUrl);
+		Assert.True(Sdk.Init());
+		Assert.True(Sdk.Login("player-a"));
+		bool? sent = null;
+		PPLSDK.RequestCenter.SendToFriend(Request.ItemType.Heart, ok => sent = ok, 0, new[] { "friend-b" });
+		Assert.True(Sdk.Until(() => sent.HasValue));
+		Assert.True(sent.Value);
+
+		Sdk.NewDevice(server.BaseUrl);
+		Assert.True(Sdk.Init());
+		Assert.True(Sdk.Login("friend-b"));
+		List<Request> messages = null;
+		PPLSDK.RequestCenter.GetMessage(m => messages = m);
+		Assert.True(Sdk.Until(() => messages != null));
+		Request heart = Assert.Single(messages);
+		Assert.Equal("player-a", heart.fromSocialId);
+		Assert.Equal(Request.ItemType.Heart, heart.itemType);
+
+		bool? accepted = null;
+		PPLSDK.RequestCenter.AcceptSendRequest(messages, ok => accepted = ok);
+		Assert.True(Sdk.Until(() => accepted.HasValue));
+		Assert.True(accepted.Value);
+		Assert.Empty(server.Users.Values.Single(u => u.SocialId == "friend-b").Inbox);
+	}
+
+	class GoldPacks : IStoreAssets
+	{
+		public VirtualCurrencyPack[] GetCurrencyPacks()
+		{
+			return new[] { new VirtualCurrencyPack("10 gold", "", "gold_10", 10, "gold", new PurchaseWithMarket("com.diggycubes.gold10", 0.99)) };
+		}
+	}
+
+	[Fact]
+	public void GoldPurchaseEndsUnpaid()
+	{
+		Sdk.NewDevice(server.BaseUrl);
+		GoldStore.StoreAssets = new GoldPacks();
+		try
+		{
+			Assert.True(Sdk.Init());
+			Assert.True(Sdk.Login("player-1"));
+			SoomlaGoldMarket market = SoomlaGoldMarket.Create(GoldStore.StoreAssets, PPLSDK.GoldStore.GoldSyncController);
+			bool cancelled = false, paid = false;
+			market.AddOnCancelPurchase(() => cancelled = true);
+			market.AddOnPurchase(item => paid = true);
+			market.BuyItem("gold_10");
+			Sdk.Until(() => cancelled);
+			market.Destroy();
+
+			Assert.True(cancelled);
+			Assert.False(paid);
+			Assert.Equal(0, PPLSDK.GoldStore.GetGoldLeft());
+			Assert.Empty(server.Users.Values.Single(u => u.SocialId == "player-1").Purchases);
+		}
+		finally
+		{
+			GoldStore.StoreAssets = null;
+		}
+	}
+
+	[Fact]
+	public void RewardIsRedeemedOnceAndRefusedWithinItsCooldown()
+	{
+		Sdk.NewDevice(server.BaseUrl);
+		Assert.True(Sdk.Init());
+		Assert.True(Sdk.Login("player-1"));
+		RewardManager rewards = PPLSDK.GoldStore.RewardManager;
+
+		Assert.Equal(1, rewards.RedeemReward("videoAdGold"));
+		Assert.Equal(0, rewards.RedeemReward("videoAdGold"));
+		Assert.False(rewards.IsRewardAvailable("videoAdGold"));
+		Assert.Equal(10, rewards.RedeemReward("facebookLoginGold"));
+		Assert.Equal(0, rewards.RedeemReward("facebookLoginGold"));
+		Assert.Equal(1, rewards.RedeemReward("levelCompleteGold", 3));
+		Assert.Equal(0, rewards.RedeemReward("levelCompleteGold", 3));
+		Assert.Equal(1, rewards.RedeemReward("levelCompleteGold", 4));
+		Assert.True(Sdk.Until(() => server.Users.Values.Single(u => u.SocialId == "player-1").Rewards.Count == 4));
+	}
+
+	[Fact]
+	public void ModuleKeepsItsTransactionWhileTheServerIsAwayAndSendsItWhenBack()
+	{
+		Sdk.NewDevice(server.BaseUrl);
+		TestModule module = new TestModule();
+		PPLSDK.AddCustomModule(module);
+		Assert.True(Sdk.Init());
+		Assert.True(Sdk.Login("player-1"));
+		User user = server.Users.Values.Single(u => u.SocialId == "player-1");
+
+		Sdk.Route(Sdk.ClosedServer);
+		module.AddGift("heart");
+		Sdk.Until(() => false, 200);
+		Assert.Equal(0, user.GiftCount("heart", 1));
+		Assert.NotNull(module.LoadGift("heart"));
+
+		Sdk.Route(server.BaseUrl);
+		module.AddGift("moves");
+		Assert.True(Sdk.Until(() => user.GiftCount("moves", 1) == 1));
+		Assert.Equal(1, user.GiftCount("heart", 1));
+	}
+}
