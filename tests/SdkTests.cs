@@ -170,4 +170,55 @@ public class SdkTests : IDisposable
 		Assert.True(Sdk.Until(() => user.GiftCount("moves", 1) == 1));
 		Assert.Equal(1, user.GiftCount("heart", 1));
 	}
+
+	[Fact]
+	public void DeviceProgressMergesIntoTheAccountKeepingTheFurthest()
+	{
+		Sdk.NewDevice(server.BaseUrl);
+		Assert.True(Sdk.Init());
+		Assert.True(Sdk.Login("player-1"));
+		PPLSDK.PlayerProgressStore.SetLevelScore(3, 200);
+		PPLSDK.PlayerProgressStore.SetLevelScore(7, 900);
+		User user = server.Users.Values.Single(u => u.SocialId == "player-1");
+		Assert.True(Sdk.Until(() => user.LevelScores.ContainsKey(7)));
+
+		Sdk.NewDevice(server.BaseUrl);
+		Assert.True(Sdk.Init());
+		PPLSDK.PlayerProgressStore.SetLevelScore(3, 500);
+		Assert.True(Sdk.Login("player-1"));
+		PlayerProgress progress = PPLSDK.PlayerProgressStore.GetPlayerProgress();
+		Assert.Equal(500, progress.AllLevelsData[3].Score);
+		Assert.Equal(900, progress.AllLevelsData[7].Score);
+		Assert.True(Sdk.Until(() => user.LevelScores[3] == 500));
+	}
+
+	[Fact]
+	public void StorePaidPurchaseWaitsForTheServerToVerifyIt()
+	{
+		Sdk.NewDevice(server.BaseUrl);
+		server.ProductGold["com.diggycubes.gold10"] = 10;
+		GoldStore.StoreAssets = new GoldPacks();
+		try
+		{
+			Assert.True(Sdk.Init());
+			Assert.True(Sdk.Login("player-1"));
+			User user = server.Users.Values.Single(u => u.SocialId == "player-1");
+			SoomlaStore.ApproveNextPurchaseForTest("order-1", "token-1");
+			StoreInventory.BuyItem("gold_10");
+			Assert.True(Sdk.Until(() => user.Purchases.Count == 1));
+			Assert.False(user.Purchases[0].Verified);
+			Assert.Equal(0, user.Gold);
+
+			server.VerifyPurchases = true;
+			Sdk.Restart();
+			Assert.True(Sdk.Init());
+			Assert.True(Sdk.Login("player-1"));
+			Assert.True(Sdk.Until(() => user.Gold == 10 && PPLSDK.GoldStore.GetGoldLeft() == 10));
+			Assert.True(user.Purchases.Last().Verified);
+		}
+		finally
+		{
+			GoldStore.StoreAssets = null;
+		}
+	}
 }
