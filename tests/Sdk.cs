@@ -38,7 +38,7 @@ public static class Sdk
 		for (int frame = 0; frame < frames && !done(); frame++)
 		{
 			EngineHost.Frame();
-			Thread.Sleep(1);
+			Thread.Sleep(5);
 		}
 		return done();
 	}
