@@ -6,9 +6,6 @@ using System;
 /// </summary>
 public class UserItemController
 {
-    private const int DefaultHeartSlots = 5;
-    private const int ExtraHeartSlots = 3;
-
     private readonly ILocalStorage localStorage;
     private readonly UserItem userItem;
 
@@ -28,7 +25,7 @@ public class UserItemController
     {
         bool hasExtraSlots = PPLSDK.PlayerProgressStore != null
             && PPLSDK.PlayerProgressStore.GetPlayerProgress().PermanentBoosterList.Contains(PPLSDKConfig.inst.PlusMaxHeartBoosterName);
-        return DefaultHeartSlots + (hasExtraSlots ? ExtraHeartSlots : 0);
+        return GameConstants.MIN_HEARTS_COUNT + (hasExtraSlots ? 1 : 0);
     }
 
     public bool IsHeartFull()
