@@ -44,10 +44,7 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
-			T copy = (T)Cloner.Clone(original, null);
-			Transform t = Cloner.TransformOf(copy);
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return copy;
+			return (T)Cloner.Clone(original, null, t => { t.position = position; t.rotation = rotation; });
 		}
 		public static Object Instantiate(Object original) { return Cloner.Clone(original, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instantiate<Object>(original, position, rotation); }
@@ -410,6 +407,7 @@ namespace UnityEngine
 		readonly MonoBehaviour owner;
 		object waitingFor;
 		internal string methodName;
+		internal Coroutine continuation;
 		internal bool finished;
 		internal int lastStepFrame = -1;
 
@@ -447,7 +445,10 @@ namespace UnityEngine
 			{
 				if (Waiting()) return;
 				IEnumerator top = stack.Peek();
-				if (!top.MoveNext())
+				bool more;
+				try { more = top.MoveNext(); }
+				catch (Exception e) { Debug.LogException(e); Stop(); return; }
+				if (!more)
 				{
 					stack.Pop();
 					continue;
@@ -458,12 +459,17 @@ namespace UnityEngine
 					stack.Push((IEnumerator)current);
 					continue;
 				}
+				Coroutine child = current as Coroutine;
+				if (child != null && child.finished) continue;
 				waitingFor = current;
-				if (current is Coroutine && !((Coroutine)current).finished) return;
+				if (child != null) { child.continuation = this; return; }
 				if (current is YieldInstruction || current is IDoneChecker) Waiting();
 				return;
 			}
-			if (!finished) Stop();
+			if (finished) return;
+			Stop();
+			// As in Unity, a coroutine waiting on this one goes on at once.
+			if (continuation != null) continuation.Step();
 		}
 	}
 
@@ -583,7 +589,7 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public void Translate(Vector3 t) { localPosition += localRotation * t; }
+		public void Translate(Vector3 t) { position += rotation * t; }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }

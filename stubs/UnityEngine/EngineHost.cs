@@ -250,7 +250,8 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static Object Clone(Object original, Transform parent)
+		// place sets the copy's position before its Awake, as Instantiate(original, position, rotation) does in Unity.
+		internal static Object Clone(Object original, Transform parent, Action<Transform> place = null)
 		{
 			Dictionary<object, object> map = new Dictionary<object, object>();
 			Transform source = TransformOf(original);
@@ -270,6 +271,7 @@ namespace UnityEngine
 					if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, typeof(MonoBehaviour), map);
 				root.name = source.name + "(Clone)";
 				if (parent != null) root.transform.SetParent(parent, false);
+				if (place != null) place(root.transform);
 			}
 			finally
 			{
