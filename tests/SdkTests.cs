@@ -168,7 +168,10 @@ public class SdkTests : IDisposable
 		Sdk.Route(server.BaseUrl);
 		module.AddGift("moves");
 		Assert.True(Sdk.Until(() => user.GiftCount("moves", 1) == 1));
+		Sdk.Until(() => false, 300);
+		Assert.Equal(new[] { "heart", "moves" }, user.Gifts.Select(g => g.GiftType));
 		Assert.Equal(1, user.GiftCount("heart", 1));
+		Assert.Equal(1, user.GiftCount("moves", 1));
 	}
 
 	[Fact]

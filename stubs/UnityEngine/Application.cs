@@ -74,7 +74,7 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static event Action quitting;
 
-		public static bool HasProLicense() { return true; }
+		public static bool HasProLicense() { return false; }
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 		public static void CancelQuit() { }
 

@@ -90,10 +90,9 @@ public abstract class AbstractModule<T> : IModule where T : IUserData, new()
 				}
 			}
 		} else {
+			sendingTransaction = null;
 			saveLocally();	
 		}
-		
-		sendingTransaction 		= null;
 	}
 	
 	protected void loadRemotely()
