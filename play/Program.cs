@@ -1,29 +1,130 @@
-// The host's part: Unity's player loop driving the game's scripts on the engine stand-in.
+// The host's part: Unity's player loop starting the game's first scene, and a player's hands and eyes on it.
+// Commands come from the arguments, or from standard input (one a line) when there are none or "-" is given.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class Program
 {
 	public static int Main(string[] args)
 	{
-		foreach (string arg in args)
+		EngineHost.LoadScene("OpeningScene");
+		EngineHost.Frame();
+		int failed = 0;
+		string last = "";
+		foreach (string command in args.Length == 0 ? Lines() : args.SelectMany(a => a == "-" ? Lines() : new[] { a }))
 		{
-			string[] parts = arg.Split(':');
-			switch (parts[0])
+			if (!Run(command))
 			{
-			case "frames":
-				for (int i = int.Parse(parts[1]); i > 0; i--) EngineHost.Frame();
-				break;
-			case "seconds":
-				EngineHost.Run(float.Parse(parts[1], CultureInfo.InvariantCulture));
-				break;
-			default:
-				Console.WriteLine("unknown command: " + arg);
-				return 1;
+				Console.WriteLine("bad command: " + command);
+				failed = 1;
 			}
+			last = command;
 		}
-		Console.WriteLine("frames: " + Time.frameCount + ", time: " + Time.time.ToString("F2", CultureInfo.InvariantCulture));
-		return 0;
+		if (last != "print") Print();
+		return failed;
+	}
+
+	static IEnumerable<string> Lines()
+	{
+		for (string line = Console.ReadLine(); line != null; line = Console.ReadLine())
+			if (line.Trim().Length > 0) yield return line.Trim();
+	}
+
+	static bool Run(string command)
+	{
+		int colon = command.IndexOf(':');
+		string name = colon < 0 ? command : command.Substring(0, colon), arg = colon < 0 ? "" : command.Substring(colon + 1);
+		float[] n = arg.Split(',').Select(Number).ToArray();
+		int needed = name == "drag" ? 4 : name == "tap" ? 2 : name == "frames" || name == "seconds" ? 1 : 0;
+		if (n.Take(needed).Count(x => !float.IsNaN(x)) < needed) return false;
+		switch (name)
+		{
+		case "frames":
+			for (int i = (int)n[0]; i > 0; i--) EngineHost.Frame();
+			return true;
+		case "seconds":
+			EngineHost.Run(n[0]);
+			return true;
+		case "tap":
+			Drag(new Vector2(n[0], n[1]), new Vector2(n[0], n[1]), 0);
+			return true;
+		case "drag":
+			Drag(new Vector2(n[0], n[1]), new Vector2(n[2], n[3]), 10);
+			return true;
+		case "press":
+			Press(arg);
+			return true;
+		case "choose":
+			Choose(arg.Split(',')[0], arg.Substring(arg.IndexOf(',') + 1));
+			return true;
+		case "print":
+			Print();
+			return true;
+		}
+		return false;
+	}
+
+	static float Number(string text)
+	{
+		float f;
+		return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : float.NaN;
+	}
+
+	// One finger down at from, moved to to in steps (a frame each), lifted there.
+	static void Drag(Vector2 from, Vector2 to, int steps)
+	{
+		UnityEngine.Input.SetTouch(0, from, TouchPhase.Began);
+		EngineHost.Frame();
+		for (int i = 1; i <= steps; i++)
+		{
+			UnityEngine.Input.SetTouch(0, Vector2.Lerp(from, to, (float)i / steps), TouchPhase.Moved);
+			EngineHost.Frame();
+		}
+		UnityEngine.Input.SetTouch(0, to, TouchPhase.Ended);
+		EngineHost.Frame();
+	}
+
+	// A UI Button calls its onClick; otherwise the object gets NGUI's OnClick (a UIButton calls what is wired to it).
+	static void Press(string objectName)
+	{
+		GameObject go = GameObject.Find(objectName);
+		if (go == null) Console.WriteLine("press: no active object " + objectName);
+		else if (go.GetComponent<Button>() != null) go.GetComponent<Button>().OnSubmit(null);
+		else go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		EngineHost.Frame();
+	}
+
+	static void Choose(string objectName, string item)
+	{
+		GameObject go = GameObject.Find(objectName);
+		UIPopupList popup = go == null ? null : go.GetComponent<UIPopupList>();
+		if (popup == null || !popup.items.Contains(item)) Console.WriteLine("choose: no active list " + objectName + " with " + item);
+		else popup.value = item;
+		EngineHost.Frame();
+	}
+
+	// The screen: the active objects as a tree, with the texts they show.
+	static void Print()
+	{
+		Console.WriteLine("== " + SceneManager.GetActiveScene().name + ", frame " + Time.frameCount + ", "
+			+ Time.time.ToString("F2", CultureInfo.InvariantCulture) + " s");
+		foreach (GameObject root in EngineHost.RootObjects()) Print(root.transform, "");
+	}
+
+	static void Print(Transform t, string indent)
+	{
+		if (!t.gameObject.activeInHierarchy) return;
+		IEnumerable<string> shown = t.GetComponents<UILabel>().Select(l => l.text)
+			.Concat(t.GetComponents<Text>().Select(l => l.text))
+			.Select(s => " \"" + s.Replace("\n", "\\n") + "\"")
+			.Concat(t.GetComponents<UIPopupList>().Select(p => " [" + p.value + " of " + string.Join("|", p.items) + "]"));
+		bool button = t.GetComponent<Button>() != null || t.GetComponent<UIButton>() != null;
+		Console.WriteLine(indent + t.name + string.Concat(shown) + (button ? " (button)" : ""));
+		foreach (Transform child in t) Print(child, indent + "  ");
 	}
 }

@@ -33,7 +33,15 @@ namespace UnityEngine
 			}
 		}
 
-		public static string dataPath { get { return Path.Combine(ProjectRoot, "src", "Assets"); } }
+		// UNITY_DATA_PATH if set (read on each use), else src/Assets: the scenes, Resources and StreamingAssets are under it.
+		public static string dataPath
+		{
+			get
+			{
+				string env = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
+				return string.IsNullOrEmpty(env) ? Path.Combine(ProjectRoot, "src", "Assets") : env;
+			}
+		}
 
 		public static string streamingAssetsPath
 		{
@@ -75,6 +83,9 @@ namespace UnityEngine
 		public static event Action quitting;
 
 		public static bool HasProLicense() { return false; }
+		// The scene loads at the end of the frame (SceneFiles.cs).
+		public static void LoadLevel(string name) { SceneFiles.Request(name); }
+		public static AsyncOperation LoadLevelAsync(string levelName) { return SceneFiles.Request(levelName); }
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 		public static void CancelQuit() { }
 
@@ -177,28 +188,39 @@ namespace UnityEngine
 	public static class Resources
 	{
 		static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".xml", ".csv" };
-		static readonly Dictionary<string, TextAsset> loaded = new Dictionary<string, TextAsset>();
+		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
 		public static string resourcesPath { get { return Path.Combine(Application.dataPath, "Resources"); } }
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
-		// Text assets are read from src/Assets/Resources/<path>.txt|.json|.bytes|.xml|.csv; other asset types: null.
+		// A load as a GameObject, a component or untyped finds a prefab in src/Assets/Resources/<path>.txt (SceneFiles.cs);
+		// a text asset is read from <path>.txt|.json|.bytes|.xml|.csv there; other asset types: null.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			if (path == null || !systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
-			TextAsset asset;
-			if (loaded.TryGetValue(path, out asset)) return asset;
+			if (path == null) return null;
+			string prefab = Path.Combine(resourcesPath, path + ".txt");
+			bool asPrefab = systemTypeInstance.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(systemTypeInstance);
+			if (asPrefab && File.Exists(prefab))
+			{
+				GameObject root = (GameObject)Cached("prefab:" + prefab, () => SceneFiles.LoadPrefab(prefab));
+				return root == null || systemTypeInstance.IsInstanceOfType(root) ? root : root.GetComponent(systemTypeInstance);
+			}
+			if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
 			foreach (string ext in textExtensions)
 			{
 				string file = Path.Combine(resourcesPath, path + ext);
-				if (!File.Exists(file)) continue;
-				asset = new TextAsset(Path.GetFileName(path), File.ReadAllBytes(file));
-				loaded[path] = asset;
-				return asset;
+				if (File.Exists(file)) return Cached(file, () => new TextAsset(Path.GetFileName(path), File.ReadAllBytes(file)));
 			}
 			return null;
+		}
+
+		static Object Cached(string file, Func<Object> read)
+		{
+			Object asset;
+			if (!loaded.TryGetValue(file, out asset) || !asset) loaded[file] = asset = read();
+			return asset;
 		}
 
 		public static Object LoadAssetAtPath(string assetPath, Type type) { return null; }

@@ -69,6 +69,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
+		internal readonly bool isAsset;
 		bool activeSelf_ = true;
 		public string tag = "Untagged";
 		public int layer;
@@ -80,9 +81,11 @@ namespace UnityEngine
 			foreach (Type t in types) AddComponent(t);
 		}
 
+		// Not registered: a prefab's object, out of the scene, whose scripts don't run.
 		internal GameObject(string name, bool register)
 		{
 			this.name = name;
+			isAsset = !register;
 			RectTransform t = new RectTransform();
 			t.gameObject = this;
 			components.Add(t);
@@ -94,7 +97,7 @@ namespace UnityEngine
 		public bool activeSelf { get { return activeSelf_; } }
 		public bool activeInHierarchy
 		{
-			get { return !destroyed && activeSelf_ && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+			get { return !destroyed && !isAsset && activeSelf_ && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
 		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public bool CompareTag(string t) { return tag == t; }
@@ -188,7 +191,14 @@ namespace UnityEngine
 				MethodInfo m = EngineHost.FindMethod(c.GetType(), methodName);
 				if (m == null) continue;
 				received = true;
-				m.Invoke(c, m.GetParameters().Length == 0 ? null : new object[] { value });
+				try
+				{
+					m.Invoke(c, m.GetParameters().Length == 0 ? null : new object[] { value });
+				}
+				catch (TargetInvocationException e)
+				{
+					Debug.LogException(e.InnerException);
+				}
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");

@@ -67,7 +67,7 @@ namespace UnityEngine
 		internal static void ComponentAdded(Component c)
 		{
 			MonoBehaviour b = c as MonoBehaviour;
-			if (b == null) return;
+			if (b == null || c.gameObject.isAsset) return;
 			behaviours.Add(b);
 			if (suspended == 0) Sync(b);
 		}
@@ -158,6 +158,7 @@ namespace UnityEngine
 				pendingDestroys.Remove(d);
 				if (d.Key) d.Key.DestroyNow();
 			}
+			SceneFiles.LoadPending();
 			if (FrameEnded != null) FrameEnded();
 		}
 
@@ -167,6 +168,9 @@ namespace UnityEngine
 		{
 			for (float t = 0; t < seconds; t += deltaTime) Frame(deltaTime);
 		}
+
+		// Loads src/Assets/Scenes/NAME.txt now (the host's first scene); the game's own loads wait for the frame's end.
+		public static void LoadScene(string name) { SceneFiles.Load(name); }
 
 		public static void DestroyScene(bool keepPersistent)
 		{
@@ -179,6 +183,7 @@ namespace UnityEngine
 			pendingDestroys.Clear();
 			behaviours.Clear();
 			all.Clear();
+			SceneFiles.Reset();
 			Time.Reset();
 		}
 	}

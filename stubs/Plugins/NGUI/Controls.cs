@@ -1,11 +1,50 @@
-// Stand-in for the NGUI plug-in: UIButton, UIPopupList and UIGrid as plain components holding their state.
+// Stand-in for the NGUI plug-in: UIButton (with the EventDelegate calls wired to it), UIPopupList and UIGrid as plain
+// components holding their state.
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
+
+// A call wired in a scene or prefab: a method of a target script.
+[Serializable]
+public class EventDelegate
+{
+	[SerializeField] MonoBehaviour mTarget;
+	[SerializeField] string mMethodName;
+
+	public EventDelegate() { }
+	public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
+
+	public void Execute()
+	{
+		if (mTarget == null) return;
+		MethodInfo m = mTarget.GetType().GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+		if (m == null)
+		{
+			Debug.LogError("EventDelegate: no method " + mMethodName + " on " + mTarget);
+			return;
+		}
+		try
+		{
+			m.Invoke(mTarget, null);
+		}
+		catch (TargetInvocationException e)
+		{
+			Debug.LogException(e.InnerException);
+		}
+	}
+
+	public static void Execute(List<EventDelegate> list) { foreach (EventDelegate d in list.ToArray()) d.Execute(); }
+}
 
 public class UIButton : MonoBehaviour
 {
+	public List<EventDelegate> onClick = new List<EventDelegate>();
 	protected bool isHovered;
 	protected bool isPressed;
+
+	// NGUI sends OnClick to the object a click lands on.
+	protected virtual void OnClick() { if (enabled) EventDelegate.Execute(onClick); }
 
 	protected virtual void OnHover(bool isOver) { isHovered = isOver; }
 	protected virtual void OnPress(bool isPressed) { this.isPressed = isPressed; }

@@ -15,7 +15,7 @@ public class UIWidget : MonoBehaviour
 
 public class UILabel : UIWidget
 {
-	string mText = "";
+	[SerializeField] string mText = "";
 
 	public string text { get { return mText; } set { mText = value ?? ""; } }
 }
