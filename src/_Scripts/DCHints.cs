@@ -16,7 +16,7 @@ public class DCHints : MonoBehaviour
 	void Update ()
 	{
 
-		if (!gameScene.HasValidMoves || gameScene.DiggyGameFlow.CurrentState.Id != (int)GameStates.Idle ||
+		if (!gameScene.HasValidMoves || gameScene.DiggyGameFlow.CurrentState.Id != (int)DiggyCubesFlow.GameState.WaitForUserInput ||
 			gameScene.Tutorial_System.IsInTutorial)
 		{
 			hintTimer = 0f;

@@ -169,7 +169,7 @@ public class DCAnalytics : Analytics
 		Dictionary<string, string> defaultParameters = getDefaultParameters();
 		defaultParameters.Add("FromScreen", fromScreen.ToString());
 		Analytics.ScreenType screenType = targetScreen;
-		if (screenType == Analytics.ScreenType.GoldShop)
+		if (screenType == Analytics.ScreenType.GoldScreen)
 		{
 			AnalyticsCenter.getInstance().logEventWithParameters("203_ViewGoldScreen", defaultParameters);
 		}

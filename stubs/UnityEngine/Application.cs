@@ -86,6 +86,7 @@ namespace UnityEngine
 		// The scene loads at the end of the frame (SceneFiles.cs).
 		public static void LoadLevel(string name) { SceneFiles.Request(name); }
 		public static AsyncOperation LoadLevelAsync(string levelName) { return SceneFiles.Request(levelName); }
+		public static string loadedLevelName { get { return SceneFiles.activeScene; } }
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 		public static void CancelQuit() { }
 
@@ -196,10 +197,12 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
 		// A load as a GameObject, a component or untyped finds a prefab in src/Assets/Resources/<path>.txt (SceneFiles.cs);
-		// a text asset is read from <path>.txt|.json|.bytes|.xml|.csv there; other asset types: null.
+		// a text asset is read from <path>.txt|.json|.bytes|.xml|.csv there; ScriptableObjects and AudioClips below; other asset types: null.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (path == null) return null;
+			if (typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance)) return LoadScriptableObject(path, systemTypeInstance);
+			if (systemTypeInstance == typeof(AudioClip)) return Cached("clip:" + path, () => new AudioClip { name = Path.GetFileName(path) });
 			string prefab = Path.Combine(resourcesPath, path + ".txt");
 			bool asPrefab = systemTypeInstance.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(systemTypeInstance);
 			if (asPrefab && File.Exists(prefab))
@@ -214,6 +217,20 @@ namespace UnityEngine
 				if (File.Exists(file)) return Cached(file, () => new TextAsset(Path.GetFileName(path), File.ReadAllBytes(file)));
 			}
 			return null;
+		}
+
+		// A ScriptableObject asset: src/Assets/Resources/<path>.json holding its serialized fields.
+		static Object LoadScriptableObject(string path, Type type)
+		{
+			string file = Path.Combine(resourcesPath, path + ".json");
+			if (!File.Exists(file)) return null;
+			return Cached(file, () =>
+			{
+				ScriptableObject so = ScriptableObject.CreateInstance(type);
+				Newtonsoft.Json.JsonConvert.PopulateObject(File.ReadAllText(file), so);
+				so.name = Path.GetFileName(path);
+				return so;
+			});
 		}
 
 		static Object Cached(string file, Func<Object> read)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ObjectiveId = Object_LevelGoalData.ObjectiveId;
 
 public class DiggyCubesGameStats : GameStats {
 

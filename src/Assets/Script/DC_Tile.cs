@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 using Holoville.HOTween;
 using Object = UnityEngine.Object;
+using ObjectiveId = Object_LevelGoalData.ObjectiveId;
 
 public class DCTile : Tile
 {

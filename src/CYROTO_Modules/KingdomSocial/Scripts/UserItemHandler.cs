@@ -44,6 +44,12 @@ public class UserItemHandler : MonoBehaviour
         return instance;
     }
 
+    // The hearts of the account now in use, with those that came back since they were last counted
+    public void Initialize()
+    {
+        accountChanged();
+    }
+
     // Hearts are kept with the account now in use
     private void accountChanged()
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using JsonFx.Json;
 
@@ -12,10 +13,57 @@ public class UserProgressController
     private const string LottoKey = "LottoResult:";
 
     private UserProgress userProgress = new UserProgress();
+    private AdventureData adventureData;
+    private List<LevelData> levelDataList;
 
     public void SetUserDataModel(UserProgress userProgress)
     {
         this.userProgress = userProgress;
+    }
+
+    public void SetAdventureData(AdventureData adventureData, List<LevelData> levelDataList)
+    {
+        this.adventureData = adventureData;
+        this.levelDataList = levelDataList;
+    }
+
+    // The node after this one on the map: the next level, the chapter's gate after its last level, the next
+    // chapter's first level after a gate; the last gate has none after it
+    public int GetNextLevelId(int nodeId)
+    {
+        for (int i = 0; i < adventureData.Count; i++)
+        {
+            ChapterData chapter = adventureData[i];
+            if (nodeId == chapter.GateId)
+            {
+                return i + 1 < adventureData.Count ? adventureData[i + 1].FirstLevelId : nodeId;
+            }
+            if (nodeId == chapter.LastLevelId)
+            {
+                return chapter.GateId;
+            }
+            if (nodeId >= chapter.FirstLevelId && nodeId < chapter.LastLevelId)
+            {
+                return nodeId + 1;
+            }
+        }
+        return nodeId;
+    }
+
+    // Stars for a score (the level's high score when score is negative): one for each of the level's score targets reached
+    public int GetLevelStar(int levelId, int score)
+    {
+        if (score < 0)
+        {
+            score = GetLevelHighScore(levelId);
+        }
+
+        LevelData levelData = levelDataList.Find(l => l.id == levelId);
+        if (levelData == null || score <= 0)
+        {
+            return 0;
+        }
+        return levelData.scoreTarget.Count(target => score >= target);
     }
 
     public UserNode GetLastUnlockedNode(bool includeGates)
@@ -51,7 +99,7 @@ public class UserProgressController
 
     public void UnlockNextLevel(int nodeId)
     {
-        SetLevelUnlocked(nodeId, true, true);
+        SetLevelUnlocked(GetNextLevelId(nodeId), true, true);
     }
 
     public void LockAllLevel()

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class UserProgressHandler : MonoBehaviour
@@ -5,6 +6,9 @@ public class UserProgressHandler : MonoBehaviour
     private static UserProgressHandler instance;
 
     public UserProgressController Controller;
+
+    private AdventureData adventureData;
+    private List<LevelData> levelDataList;
 
     void Awake()
     {
@@ -30,6 +34,17 @@ public class UserProgressHandler : MonoBehaviour
         return instance;
     }
 
+    // The chapters and levels the progress runs through
+    public void Initialize(AdventureData adventureData, List<LevelData> levelDataList)
+    {
+        this.adventureData = adventureData;
+        this.levelDataList = levelDataList;
+        if (Controller != null)
+        {
+            Controller.SetAdventureData(adventureData, levelDataList);
+        }
+    }
+
     // The player's progress comes from the PlayerProgressStore of the account now in use
     private void playerProgressStoreChanged()
     {
@@ -43,6 +58,7 @@ public class UserProgressHandler : MonoBehaviour
         if (Controller == null)
         {
             Controller = new UserProgressController();
+            Controller.SetAdventureData(adventureData, levelDataList);
         }
         Controller.SetUserDataModel(userProgress);
     }

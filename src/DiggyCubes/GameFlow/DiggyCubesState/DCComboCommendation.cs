@@ -20,7 +20,7 @@ public class DCComboCommendation : DCBaseState {
         base.OnEnter(fromState);
 
         if (determineState == null) {
-            determineState = GetGameFlow().GetBaseState(DiggyCubesFlow.GameState.DetermineRemovables) as DCDetermineRemovables;
+            determineState = GetGameFlow().GetBaseState((int)DiggyCubesFlow.GameState.DetermineRemovables) as DCDetermineRemovables;
         }
 
         isAnimating = isReallyAnimating = false;
@@ -70,10 +70,10 @@ public class DCComboCommendation : DCBaseState {
             }
         }
 
-        DCLoadBoardState loadBoardState = (DCLoadBoardState)GetGameFlow().GetBaseState(DiggyCubesFlow.GameState.LoadBoard);
+        DCLoadBoardState loadBoardState = (DCLoadBoardState)GetGameFlow().GetBaseState((int)DiggyCubesFlow.GameState.LoadBoard);
         
         if (inputState == null) {
-            inputState = (DCWaitForInputState)GetGameFlow().GetBaseState(DiggyCubesFlow.GameState.WaitForUserInput);
+            inputState = (DCWaitForInputState)GetGameFlow().GetBaseState((int)DiggyCubesFlow.GameState.WaitForUserInput);
         }
 
         if (!loadBoardState.isFromInitialization) {

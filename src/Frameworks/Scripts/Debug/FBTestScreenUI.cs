@@ -10,10 +10,10 @@ public class FBTestScreenUI : DCUIComponent {
 	private UILabel logConsoleLabel;
 
 	[SerializeField]
-	private MapMessages mapMessages;
+	private uMapMessages mapMessages;
 
 	[SerializeField]
-	private MapBriefingScreen levelScreen;
+	private uMapBriefing levelScreen;
 
 	[SerializeField]
 	private WinResultUI winResult;

@@ -131,7 +131,7 @@ public class DCDetermineRemovables : DCBaseState
 
 		private bool HasCollectedObjectivesOnBoard ()
 		{
-				if (gameScene.GetLevelObjectiveType != DiggyCubesGameScene.LevelObjectiveType.Score) {
+				if (gameScene.GetLevelObjectiveType != DiggyCubesGameScene.LevelObjectiveType.CollectTarget) {
 						return false;
 				}
 				if (gameScene.GetRemainingObjectiveTiles () <= 0) {
@@ -175,7 +175,7 @@ public class DCDetermineRemovables : DCBaseState
 									for (int i = 0; i < gameScene.UGuiHUD.GachaponViewCount(); i++) {
 											if (gameScene.UGuiHUD.GetGachaponView (i).Gachapon != null) {
 													if (gameScene.UGuiHUD.GetGachaponView (i).Gachapon.IsManaRequirementMet) {
-															if (gameScene.UGuiHUD.GetGachaponView (i).Gachapon.GetCurrentTargetType () == DiggyCubes.Gacha.TargetType.TARGET_CUBES) {
+															if (gameScene.UGuiHUD.GetGachaponView (i).Gachapon.GetCurrentTargetType () == GachaponTargetType.CUBE) {
 																	tileToTransform = true;
 															}
 													}
@@ -214,7 +214,7 @@ public class DCDetermineRemovables : DCBaseState
 
 					if (!hasGoalPoint) {
 
-							if (gameScene.GetLevelObjectiveType == DiggyCubesGameScene.LevelObjectiveType.Score && HasCollectedObjectivesOnBoard ()) {
+							if (gameScene.GetLevelObjectiveType == DiggyCubesGameScene.LevelObjectiveType.CollectTarget && HasCollectedObjectivesOnBoard ()) {
 									return GetGameFlow ().GetState (DiggyCubesFlow.GameState.BoardSwitch);
 							}
 

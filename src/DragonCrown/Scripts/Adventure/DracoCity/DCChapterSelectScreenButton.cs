@@ -30,7 +30,7 @@ public class DCChapterSelectScreenButton : MonoBehaviour
 	[SerializeField]
 	private int chapterNumber;
 
-	[SerializeField]
+	[field: SerializeField]
 	public int ChapterNumber
 	{
 		get

@@ -43,7 +43,7 @@ public class DCLoadBoardState : DCBaseState
 		{
 			Tile tile = DiggyCubesGameScene.GetTileFromObject(gameTile.UserData);
 			if (tile is DCTile) {
-				((DCTile)tile).UpdateCheckeredTile((int)gameTile.Y, (int)gameTile.X);
+				((DCTile)tile).UpdateCheckeredTile(gameTile.Y, gameTile.X);
 			}
 		}
 	}

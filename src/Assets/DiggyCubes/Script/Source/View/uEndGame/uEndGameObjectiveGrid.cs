@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using ObjectiveId = Object_LevelGoalData.ObjectiveId;
 using UnityEngine.UI;
 
 public class uEndGameObjectiveGrid : MonoBehaviour 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using ObjectiveId = Object_LevelGoalData.ObjectiveId;
 
 public class EndGameObjectiveGridUI : MonoBehaviour {
     [SerializeField] List<EndGameObjectiveItem> objItems;

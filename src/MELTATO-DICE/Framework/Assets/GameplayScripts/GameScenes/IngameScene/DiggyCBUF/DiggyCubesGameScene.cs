@@ -888,7 +888,7 @@ public class DiggyCubesGameScene : GameScene
         this.tutorialCamera.orthographicSize = this.MainCamera.orthographicSize;
         this.tutorialCamera.transform.position = this.MainCamera.transform.position;
 
-        DCGachaState gachaState = this.diggyFlow.GetBaseState((int)DiggyCubesFlow.GameState.GachaScreen) as DCGachaState;
+        DCGachaState gachaState = this.diggyFlow.GetBaseState((int)DiggyCubesFlow.GameState.Gacha) as DCGachaState;
         this.initializeObjectPool();
     }
 
@@ -1794,7 +1794,7 @@ public class DiggyCubesGameScene : GameScene
         }
         set
         {
-            if (this.diggyFlow.CurrentState.Id == (int)DiggyCubesFlow.GameState.CheckForCloneCombinations)
+            if (this.diggyFlow.CurrentState.Id == (int)DiggyCubesFlow.GameState.WaitForUserInput)
             {
                 this.tileToSwap = value;
             }

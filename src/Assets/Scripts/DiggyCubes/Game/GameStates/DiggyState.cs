@@ -1,0 +1,6 @@
+/// <summary>
+/// Base of the states of the Diggy Cubes game flow.
+/// </summary>
+public abstract class DiggyState
+{
+}

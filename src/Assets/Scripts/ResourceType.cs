@@ -1,0 +1,6 @@
+public enum ResourceType
+{
+	Pearl,
+	Shell,
+	CoralReef
+}

@@ -1,0 +1,5 @@
+public enum TriggerPoints
+{
+	TRIGGER_SCREEN_CLOSE,
+	FINISH_SCREEN_OPENING
+}

@@ -1,0 +1,7 @@
+public partial class DCCube {
+	public void HideBubble() {
+		if (bubble != null) {
+			bubble.gameObject.SetActive(false);
+		}
+	}
+}

@@ -1,0 +1,6 @@
+public enum EDIT_MODE
+{
+	POSITION,
+	SCALE,
+	ROTATION
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class MaskPosition : BaseTransformData
+{
+	public string maskType = string.Empty;
+}

@@ -1,0 +1,6 @@
+public enum TRIGGER_EXIT_TYPE
+{
+	TAP,
+	ANY_INPUT,
+	MATCH
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class TutorialTextData : BaseTransformData
+{
+	public string tutorialKey = string.Empty;
+}

@@ -1,0 +1,4 @@
+public enum CubeType
+{
+	Item = GameConstants.ITEM_CUBE_BOOTS
+}

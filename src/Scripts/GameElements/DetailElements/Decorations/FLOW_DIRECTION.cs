@@ -1,0 +1,7 @@
+public enum FLOW_DIRECTION
+{
+	LEFT,
+	RIGHT,
+	UP,
+	DOWN
+}

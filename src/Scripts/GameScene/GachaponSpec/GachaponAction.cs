@@ -1,0 +1,25 @@
+public enum GachaponAction
+{
+	Custom,
+	CollectCubes,
+	CollectTiles,
+	CollectObstacles,
+	CollectTilesAndCubes,
+	CollectTilesCubesAndObstacles,
+	CollectTilesCubesAndObstaclesPlusMove,
+	CollectAllCubesOfSameType,
+	FullCollect,
+	DestroyAllObstacles,
+	DestroyTilesOfSameType,
+	ForceShuffle,
+	IncreaseScore,
+	SummonBomb,
+	TransformToBombRowBomb,
+	TransformToBombColumnBomb,
+	TransformToBombCrossBomb,
+	TransformToBombAreaBomb,
+	TransformToBombSuperAreaBomb,
+	TransformToBombColorBomb,
+	TransformToRandomBombAndCollect,
+	TransformToRandomLineBombAndCollect
+}

@@ -1,0 +1,11 @@
+public enum GachaponAnimationCode
+{
+	None,
+	InkSplash,
+	LightOrb,
+	Rainbow,
+	SamuraiSlash,
+	ShootBubbles,
+	ShootPlunger,
+	ShootShuriken
+}

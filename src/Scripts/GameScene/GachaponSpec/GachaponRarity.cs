@@ -1,0 +1,6 @@
+public enum GachaponRarity
+{
+	Common,
+	Rare,
+	Super
+}

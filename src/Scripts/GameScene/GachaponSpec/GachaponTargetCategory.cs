@@ -1,0 +1,7 @@
+public enum GachaponTargetCategory
+{
+	Cube,
+	Bombs,
+	BreakableTile,
+	Obstacles
+}

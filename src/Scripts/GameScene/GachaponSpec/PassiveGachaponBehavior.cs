@@ -1,0 +1,5 @@
+public enum PassiveGachaponBehavior
+{
+	NONE,
+	BRING_BONUS
+}
