@@ -11,12 +11,15 @@ public static class Sdk
 {
 	public const string ClosedServer = "http://127.0.0.1:1";
 
-	// A new run of the program: the engine and the SDK's static state start over.
+	// A new run of the program: the engine, the SDK's static state and the game's singletons start over.
 	public static void Restart()
 	{
 		EngineHost.Reset();
 		foreach (FieldInfo field in typeof(PPLSDK).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 			if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+		foreach (Type type in typeof(PPLSDK).Assembly.GetTypes())
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (field.FieldType == type && !field.IsLiteral && !field.IsInitOnly && !type.ContainsGenericParameters) field.SetValue(null, null);
 	}
 
 	public static void NewDevice(string server)

@@ -372,7 +372,7 @@ public class DCGachapon
 
 	public void AddCharge(int pNumberOfChargesToAdd)
 	{
-		if (GachaponTargetType.None == targetTypes[currentLevel])
+		if (GachaponTargetType.None == targetTypes[currentLevel-1])
 		{
 			return;
 		}
