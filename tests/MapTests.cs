@@ -36,9 +36,13 @@ public class MapTests : IDisposable
 		return GameObject.Find(path);
 	}
 
+	// A uGUI Button's onClick, or NGUI's OnClick on the object.
 	static void Press(string path)
 	{
-		GameObject.Find(path).GetComponent<Button>().onClick.Invoke();
+		GameObject button = GameObject.Find(path);
+		Assert.NotNull(button);
+		if (button.GetComponent<Button>() != null) button.GetComponent<Button>().onClick.Invoke();
+		else button.SendMessage("OnClick");
 	}
 
 	[Fact]
@@ -56,15 +60,90 @@ public class MapTests : IDisposable
 	public void AMarkerOpensTheBriefingWithTheLevelsObjectiveAndPlayGoesToTheLoaderWithThatLevel()
 	{
 		OpenMap(3);
-		Press("Level2");
+		Press("Level3");
 		EngineHost.Run(1);
 		uMapBriefing briefing = (uMapBriefing)uGUIScreenManager.GetInstance().GetActiveScreen("MapLevelBriefingScreen");
 		Assert.NotNull(briefing);
-		Assert.Equal(AdventureMapLoader.GetInstance().GetRawDCLevelData(2).levelName, Find("MapLevelBriefingScreen/LevelName").GetComponent<Text>().text);
+		Assert.Equal(AdventureMapLoader.GetInstance().GetRawDCLevelData(3).levelName, Find("MapLevelBriefingScreen/LevelName").GetComponent<Text>().text);
+		Assert.True(briefing.transform.Find("Objectives").gameObject.activeSelf);
+		Assert.False(briefing.transform.Find("Score").gameObject.activeSelf);
 
 		Press("MapLevelBriefingScreen/PlayButton");
 		EngineHost.Frame();
 		Assert.Equal("IngameLoader", Application.loadedLevelName);
-		Assert.Equal(2, PlayerProfile.GetInstance().SelectedLevel);
+		Assert.Equal(3, PlayerProfile.GetInstance().SelectedLevel);
+	}
+
+	[Fact]
+	public void ALockedLevelOpensNoBriefing()
+	{
+		OpenMap(3);
+		Press("Level4");
+		EngineHost.Run(1);
+		Assert.Null(uGUIScreenManager.GetInstance().GetActiveScreen("MapLevelBriefingScreen"));
+		Assert.NotEqual(4, PlayerProfile.GetInstance().SelectedLevel);
+	}
+
+	[Fact]
+	public void AGatePaidWithGoldOpensTheNextChapter()
+	{
+		OpenMap(10001);
+		PlayerProfile.GetInstance().DebugGiveGold(10);
+		Press("Gate10001");
+		EngineHost.Run(1);
+		Assert.True(Find("NGUI/ChapterGateScreen").GetComponent<UIPanel>().enabled);
+		Press("NGUI/ChapterGateScreen/GoldButton");
+		EngineHost.Run(1);
+		Assert.Equal(2, PlayerProfile.GetInstance().GetGold());
+		Assert.True(PlayerProfile.GetInstance().DoesGateHaveEnoughMapPieces(10001));
+		Assert.True(PlayerProfile.GetInstance().IsNodeUnlocked(6));
+	}
+
+	[Fact]
+	public void AGateIsNotPaidWithoutEnoughGold()
+	{
+		OpenMap(10001);
+		PlayerProfile.GetInstance().DebugGiveGold(7);
+		Press("Gate10001");
+		EngineHost.Run(1);
+		Press("NGUI/ChapterGateScreen/GoldButton");
+		EngineHost.Run(1);
+		Assert.Equal(7, PlayerProfile.GetInstance().GetGold());
+		Assert.False(PlayerProfile.GetInstance().IsNodeUnlocked(6));
+		Assert.True(Find("NGUI/GetGold").GetComponent<UIPanel>().enabled);
+	}
+
+	[Fact]
+	public void MusicSwitchedOffInTheOptionsStaysOff()
+	{
+		OpenMap(3);
+		PlayerProfile.GetInstance().LoadSoundProfile();
+		Assert.True(PlayerProfile.GetInstance().MusicEnabled);
+		Press("MapHUD/Options/MusicButton");
+		Assert.False(PlayerProfile.GetInstance().MusicEnabled);
+		Assert.True(Find("MapHUD/Options/MusicOff").activeSelf);
+		PlayerProfile.GetInstance().LoadSoundProfile();
+		Assert.False(PlayerProfile.GetInstance().MusicEnabled);
+	}
+
+	[Fact]
+	public void AHeartComesBackOnItsTimer()
+	{
+		OpenMap(3);
+		Assert.Equal(1800f, PPLSDKConfig.inst.HeartCooldown);
+		UserItemController hearts = UserItemHandler.GetInstance().Controller;
+		Assert.Equal(5, hearts.Hearts);
+		hearts.UseHeart(3);
+		EngineHost.Run(2);
+		Text count = Find("MapHUD/Status/Hearts/Count").GetComponent<Text>();
+		Assert.Equal("2", count.text);
+		Assert.InRange(hearts.GetTimeToNextHeartFulfilment().TotalSeconds, 1790, 1800);
+
+		PPLSDKConfig.inst.HeartCooldown = 1;
+		System.Threading.Thread.Sleep(1100);
+		EngineHost.Run(2);
+		PPLSDKConfig.inst.HeartCooldown = 1800;
+		Assert.Equal("3", count.text);
+		Assert.Equal("FULL", Find("MapHUD/Status/HeartTimer/Time").GetComponent<Text>().text);
 	}
 }

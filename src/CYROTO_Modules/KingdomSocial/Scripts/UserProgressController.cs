@@ -108,11 +108,14 @@ public class UserProgressController
         userProgress.UserGateList.ForEach(g => g.Unlocked = false);
     }
 
+    // Every node on the map up to this one, in the map's order (levels and gates)
     public void UnlockAllLevelToLevelId(int levelId)
     {
-        for (int id = 1; id < levelId; id++)
+        int id = adventureData.Count > 0 ? adventureData[0].FirstLevelId : levelId;
+        while (id != levelId && GetNextLevelId(id) != id)
         {
             SetLevelUnlocked(id, true, false);
+            id = GetNextLevelId(id);
         }
         SetLevelUnlocked(levelId, true, true);
     }
