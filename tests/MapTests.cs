@@ -36,6 +36,16 @@ public class MapTests : IDisposable
 		return GameObject.Find(path);
 	}
 
+	// Each button pressed in turn, a second of frames after each.
+	static void Tap(params string[] paths)
+	{
+		foreach (string path in paths)
+		{
+			Press(path);
+			EngineHost.Run(1);
+		}
+	}
+
 	// A uGUI Button's onClick, or NGUI's OnClick on the object.
 	static void Press(string path)
 	{
@@ -60,8 +70,7 @@ public class MapTests : IDisposable
 	public void AMarkerOpensTheBriefingWithTheLevelsObjectiveAndPlayGoesToTheLoaderWithThatLevel()
 	{
 		OpenMap(3);
-		Press("Level3");
-		EngineHost.Run(1);
+		Tap("Level3");
 		uMapBriefing briefing = (uMapBriefing)uGUIScreenManager.GetInstance().GetActiveScreen("MapLevelBriefingScreen");
 		Assert.NotNull(briefing);
 		Assert.Equal(AdventureMapLoader.GetInstance().GetRawDCLevelData(3).levelName, Find("MapLevelBriefingScreen/LevelName").GetComponent<Text>().text);
@@ -78,8 +87,7 @@ public class MapTests : IDisposable
 	public void ALockedLevelOpensNoBriefing()
 	{
 		OpenMap(3);
-		Press("Level4");
-		EngineHost.Run(1);
+		Tap("Level4");
 		Assert.Null(uGUIScreenManager.GetInstance().GetActiveScreen("MapLevelBriefingScreen"));
 		Assert.NotEqual(4, PlayerProfile.GetInstance().SelectedLevel);
 	}
@@ -89,11 +97,9 @@ public class MapTests : IDisposable
 	{
 		OpenMap(10001);
 		PlayerProfile.GetInstance().DebugGiveGold(10);
-		Press("Gate10001");
-		EngineHost.Run(1);
+		Tap("Gate10001");
 		Assert.True(Find("NGUI/ChapterGateScreen").GetComponent<UIPanel>().enabled);
-		Press("NGUI/ChapterGateScreen/GoldButton");
-		EngineHost.Run(1);
+		Tap("NGUI/ChapterGateScreen/GoldButton");
 		Assert.Equal(2, PlayerProfile.GetInstance().GetGold());
 		Assert.True(PlayerProfile.GetInstance().DoesGateHaveEnoughMapPieces(10001));
 		Assert.True(PlayerProfile.GetInstance().IsNodeUnlocked(6));
@@ -104,10 +110,7 @@ public class MapTests : IDisposable
 	{
 		OpenMap(10001);
 		PlayerProfile.GetInstance().DebugGiveGold(7);
-		Press("Gate10001");
-		EngineHost.Run(1);
-		Press("NGUI/ChapterGateScreen/GoldButton");
-		EngineHost.Run(1);
+		Tap("Gate10001", "NGUI/ChapterGateScreen/GoldButton");
 		Assert.Equal(7, PlayerProfile.GetInstance().GetGold());
 		Assert.False(PlayerProfile.GetInstance().IsNodeUnlocked(6));
 		Assert.True(Find("NGUI/GetGold").GetComponent<UIPanel>().enabled);
@@ -145,5 +148,45 @@ public class MapTests : IDisposable
 		PPLSDKConfig.inst.HeartCooldown = 1800;
 		Assert.Equal("3", count.text);
 		Assert.Equal("FULL", Find("MapHUD/Status/HeartTimer/Time").GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void AStructureIsBuiltWithPearlsAndSpedUpWithGold()
+	{
+		OpenMap(5);
+		PlayerProfile.GetInstance().Pearls = 50;
+		PlayerProfile.GetInstance().DebugGiveGold(100);
+		Tap("SHELL_GARDEN_BuildView", "BuildScreen/BuildButton");
+		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
+		Assert.True(PlayerProfile.GetInstance().HasStructureConstructionBegan("SHELL_GARDEN"));
+		Assert.InRange(PlayerProfile.GetInstance().GetRemainingBuildTimeInSeconds("SHELL_GARDEN"), 290, 300);
+
+		Tap("SHELL_GARDEN_ConstructionView", "BuildSpeedUpScreen/SpeedUpButton");
+		Assert.True(PlayerProfile.GetInstance().IsStructureBuilt("SHELL_GARDEN"));
+		Assert.True(PlayerProfile.GetInstance().GetGold() < 100);
+		Assert.Contains("SHURI_KEN", PlayerProfile.GetInstance().GetListOfPubInInventory());
+	}
+
+	[Fact]
+	public void AStructureIsNotBuiltWithoutEnoughPearls()
+	{
+		OpenMap(5);
+		PlayerProfile.GetInstance().Pearls = 30;
+		Tap("SHELL_GARDEN_BuildView", "BuildScreen/BuildButton");
+		Assert.Equal(30, PlayerProfile.GetInstance().Pearls);
+		Assert.False(PlayerProfile.GetInstance().HasStructureConstructionBegan("SHELL_GARDEN"));
+		Assert.Equal("You need 10 more pearls!", Find("BuildScreen/NotEnough/Missing").GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void AMysteryBoxOpensOnceAndGivesItsReward()
+	{
+		OpenMap(3);
+		Press("MYSTERY_BOX_1/Collect");
+		EngineHost.Run(8);
+		Assert.True(PlayerProfile.GetInstance().IsMysteryBoxRedeemed("MYSTERY_BOX_1"));
+		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
+		Assert.Equal(5, PlayerProfile.GetInstance().GetGold());
+		Assert.Null(GameObject.Find("MYSTERY_BOX_1/Collect"));
 	}
 }

@@ -9,7 +9,8 @@
 // MEMBER is a serialized field or a settable property. VALUE is read by the member's type: a number, true or false, an
 // enum member, text ("quotes" keep outer spaces, \n is a new line), a struct's fields in order apart by spaces
 // (Vector3, Color), [A, B, ...] for an array or list, an object of the file by name or path (Parent/Child: the game
-// object, or its component of the member's type), @PATH for what Resources.Load gives, OBJECT.METHOD for a call (a
+// object, or its component of the member's type), none for no object (a prefab's reference to a scene object, which
+// the code then finds), @PATH for what Resources.Load gives, OBJECT.METHOD for a call (a
 // UnityEvent's persistent call, or a type built from a target and a method name, as NGUI's EventDelegate), or a name
 // for blank art (a Sprite, Material, ... of that name).
 // As Unity deserializes, a game script's serialized string, array and list fields left null start empty, and its
@@ -141,6 +142,7 @@ namespace UnityEngine
 			readonly bool asset;
 			readonly List<GameObject> objects = new List<GameObject>();
 			readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
+			readonly HashSet<KeyValuePair<Object, string>> none = new HashSet<KeyValuePair<Object, string>>();
 			int line;
 
 			internal Reader(string file, bool asset)
@@ -215,6 +217,11 @@ namespace UnityEngine
 				if (f == null && p == null)
 				{
 					Error(owner.GetType().Name + " has no serialized field or settable property " + member);
+					return;
+				}
+				if (text == "none" && f != null)
+				{
+					none.Add(new KeyValuePair<Object, string>(owner, member));
 					return;
 				}
 				object current = f != null ? f.GetValue(owner) : p.CanRead ? p.GetValue(owner) : null;
@@ -355,7 +362,7 @@ namespace UnityEngine
 				{
 					Type t = f.FieldType;
 					object value = f.GetValue(c);
-					if (IsStandIn(f.DeclaringType) || (value != null && !(value is Object && !(Object)value))) continue;
+					if (IsStandIn(f.DeclaringType) || (value != null && !(value is Object && !(Object)value)) || none.Contains(new KeyValuePair<Object, string>(c, f.Name))) continue;
 					if (t == typeof(string)) f.SetValue(c, "");
 					else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
 					else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
