@@ -1,0 +1,192 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The adventure map as the program reaches it: a fresh device, the SDK started, the level data read, then the
+// "AdventureMap_BC2" scene loaded and its frames run.
+public class MapTests : IDisposable
+{
+	public void Dispose()
+	{
+		EngineHost.Reset();
+	}
+
+	// A new run of the game whose player has played up to lastLevel, on the map.
+	static void OpenMap(int lastLevel)
+	{
+		Sdk.NewDevice(Sdk.ClosedServer);
+		foreach (Type type in new[] { typeof(PlayerProfile), typeof(AdventureMapLoader), typeof(UIDataManager), typeof(DCStructureDataManager),
+			typeof(DCMysteryBoxDataManager), typeof(DCGachaponDataManager), typeof(DCQuestManager), typeof(DCSoundManager) })
+			foreach (FieldInfo single in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType == type))
+				single.SetValue(null, null);
+		AdventureMapController.CACHED_LAST_LEVEL = -1;
+		AdventureMapController.enteredMap = false;
+		AdventureMapController.IS_FIRST_LOAD = true;
+		Assert.True(Sdk.Init());
+		PlayerProfile.GetInstance().SetLastUnlockedLevel(lastLevel);
+		EngineHost.LoadScene("AdventureMap_BC2");
+		EngineHost.Run(8);
+	}
+
+	static GameObject Find(string path)
+	{
+		return GameObject.Find(path);
+	}
+
+	// Each button pressed in turn, a second of frames after each.
+	static void Tap(params string[] paths)
+	{
+		foreach (string path in paths)
+		{
+			Press(path);
+			EngineHost.Run(1);
+		}
+	}
+
+	// A uGUI Button's onClick, or NGUI's OnClick on the object.
+	static void Press(string path)
+	{
+		GameObject button = GameObject.Find(path);
+		Assert.NotNull(button);
+		if (button.GetComponent<Button>() != null) button.GetComponent<Button>().onClick.Invoke();
+		else button.SendMessage("OnClick");
+	}
+
+	[Fact]
+	public void MarkersShowTheProfilesLevelsWithThePlayerOnTheLastOne()
+	{
+		OpenMap(3);
+		MapCube[] markers = UnityEngine.Object.FindObjectsOfType<MapCube>();
+		Assert.Equal(new[] { 1, 2, 3, 4, 5, 10001 }, markers.Select(m => m.LevelNumber).OrderBy(n => n));
+		Assert.Equal(new[] { 1, 2, 3 }, markers.Where(m => m.IsUnlocked).Select(m => m.LevelNumber).OrderBy(n => n));
+		MapCube third = markers.First(m => m.LevelNumber == 3);
+		Assert.Equal(third.transform.localPosition, Find("AdventureMap/Player").transform.localPosition);
+	}
+
+	[Fact]
+	public void AMarkerOpensTheBriefingWithTheLevelsObjectiveAndPlayGoesToTheLoaderWithThatLevel()
+	{
+		OpenMap(3);
+		Tap("Level3");
+		uMapBriefing briefing = (uMapBriefing)uGUIScreenManager.GetInstance().GetActiveScreen("MapLevelBriefingScreen");
+		Assert.NotNull(briefing);
+		Assert.Equal(AdventureMapLoader.GetInstance().GetRawDCLevelData(3).levelName, Find("MapLevelBriefingScreen/LevelName").GetComponent<Text>().text);
+		Assert.True(briefing.transform.Find("Objectives").gameObject.activeSelf);
+		Assert.False(briefing.transform.Find("Score").gameObject.activeSelf);
+
+		Press("MapLevelBriefingScreen/PlayButton");
+		EngineHost.Frame();
+		Assert.Equal("IngameLoader", Application.loadedLevelName);
+		Assert.Equal(3, PlayerProfile.GetInstance().SelectedLevel);
+	}
+
+	[Fact]
+	public void ALockedLevelOpensNoBriefing()
+	{
+		OpenMap(3);
+		Tap("Level4");
+		Assert.Null(uGUIScreenManager.GetInstance().GetActiveScreen("MapLevelBriefingScreen"));
+		Assert.NotEqual(4, PlayerProfile.GetInstance().SelectedLevel);
+	}
+
+	[Fact]
+	public void AGatePaidWithGoldOpensTheNextChapter()
+	{
+		OpenMap(10001);
+		PlayerProfile.GetInstance().DebugGiveGold(10);
+		Tap("Gate10001");
+		Assert.True(Find("NGUI/ChapterGateScreen").GetComponent<UIPanel>().enabled);
+		Tap("NGUI/ChapterGateScreen/GoldButton");
+		Assert.Equal(2, PlayerProfile.GetInstance().GetGold());
+		Assert.True(PlayerProfile.GetInstance().DoesGateHaveEnoughMapPieces(10001));
+		Assert.True(PlayerProfile.GetInstance().IsNodeUnlocked(6));
+	}
+
+	[Fact]
+	public void AGateIsNotPaidWithoutEnoughGold()
+	{
+		OpenMap(10001);
+		PlayerProfile.GetInstance().DebugGiveGold(7);
+		Tap("Gate10001", "NGUI/ChapterGateScreen/GoldButton");
+		Assert.Equal(7, PlayerProfile.GetInstance().GetGold());
+		Assert.False(PlayerProfile.GetInstance().IsNodeUnlocked(6));
+		Assert.True(Find("NGUI/GetGold").GetComponent<UIPanel>().enabled);
+	}
+
+	[Fact]
+	public void MusicSwitchedOffInTheOptionsStaysOff()
+	{
+		OpenMap(3);
+		PlayerProfile.GetInstance().LoadSoundProfile();
+		Assert.True(PlayerProfile.GetInstance().MusicEnabled);
+		Press("MapHUD/Options/MusicButton");
+		Assert.False(PlayerProfile.GetInstance().MusicEnabled);
+		Assert.True(Find("MapHUD/Options/MusicOff").activeSelf);
+		PlayerProfile.GetInstance().LoadSoundProfile();
+		Assert.False(PlayerProfile.GetInstance().MusicEnabled);
+	}
+
+	[Fact]
+	public void AHeartComesBackOnItsTimer()
+	{
+		OpenMap(3);
+		Assert.Equal(1800f, PPLSDKConfig.inst.HeartCooldown);
+		UserItemController hearts = UserItemHandler.GetInstance().Controller;
+		Assert.Equal(5, hearts.Hearts);
+		hearts.UseHeart(3);
+		EngineHost.Run(2);
+		Text count = Find("MapHUD/Status/Hearts/Count").GetComponent<Text>();
+		Assert.Equal("2", count.text);
+		Assert.InRange(hearts.GetTimeToNextHeartFulfilment().TotalSeconds, 1790, 1800);
+
+		PPLSDKConfig.inst.HeartCooldown = 1;
+		System.Threading.Thread.Sleep(1100);
+		EngineHost.Run(2);
+		PPLSDKConfig.inst.HeartCooldown = 1800;
+		Assert.Equal("3", count.text);
+		Assert.Equal("FULL", Find("MapHUD/Status/HeartTimer/Time").GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void AStructureIsBuiltWithPearlsAndSpedUpWithGold()
+	{
+		OpenMap(5);
+		PlayerProfile.GetInstance().Pearls = 50;
+		PlayerProfile.GetInstance().DebugGiveGold(100);
+		Tap("SHELL_GARDEN_BuildView", "BuildScreen/BuildButton");
+		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
+		Assert.True(PlayerProfile.GetInstance().HasStructureConstructionBegan("SHELL_GARDEN"));
+		Assert.InRange(PlayerProfile.GetInstance().GetRemainingBuildTimeInSeconds("SHELL_GARDEN"), 290, 300);
+
+		Tap("SHELL_GARDEN_ConstructionView", "BuildSpeedUpScreen/SpeedUpButton");
+		Assert.True(PlayerProfile.GetInstance().IsStructureBuilt("SHELL_GARDEN"));
+		Assert.True(PlayerProfile.GetInstance().GetGold() < 100);
+		Assert.Contains("SHURI_KEN", PlayerProfile.GetInstance().GetListOfPubInInventory());
+	}
+
+	[Fact]
+	public void AStructureIsNotBuiltWithoutEnoughPearls()
+	{
+		OpenMap(5);
+		PlayerProfile.GetInstance().Pearls = 30;
+		Tap("SHELL_GARDEN_BuildView", "BuildScreen/BuildButton");
+		Assert.Equal(30, PlayerProfile.GetInstance().Pearls);
+		Assert.False(PlayerProfile.GetInstance().HasStructureConstructionBegan("SHELL_GARDEN"));
+		Assert.Equal("You need 10 more pearls!", Find("BuildScreen/NotEnough/Missing").GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void AMysteryBoxOpensOnceAndGivesItsReward()
+	{
+		OpenMap(3);
+		Press("MYSTERY_BOX_1/Collect");
+		EngineHost.Run(8);
+		Assert.True(PlayerProfile.GetInstance().IsMysteryBoxRedeemed("MYSTERY_BOX_1"));
+		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
+		Assert.Equal(5, PlayerProfile.GetInstance().GetGold());
+		Assert.Null(GameObject.Find("MYSTERY_BOX_1/Collect"));
+	}
+}
