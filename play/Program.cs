@@ -40,7 +40,7 @@ public static class Program
 		int colon = command.IndexOf(':');
 		string name = colon < 0 ? command : command.Substring(0, colon), arg = colon < 0 ? "" : command.Substring(colon + 1);
 		float[] n = arg.Split(',').Select(Number).ToArray();
-		int needed = name == "drag" ? 4 : name == "tap" ? 2 : name == "frames" || name == "seconds" ? 1 : 0;
+		int needed = name == "drag" || (name == "board" && n.Length == 4) ? 4 : name == "tap" || name == "board" ? 2 : name == "frames" || name == "seconds" || name == "seed" ? 1 : 0;
 		if (n.Take(needed).Count(x => !float.IsNaN(x)) < needed) return false;
 		switch (name)
 		{
@@ -50,11 +50,18 @@ public static class Program
 		case "seconds":
 			EngineHost.Run(n[0]);
 			return true;
+		case "seed":
+			UnityEngine.Random.InitState((int)n[0]);
+			return true;
 		case "tap":
 			Drag(new Vector2(n[0], n[1]), new Vector2(n[0], n[1]), 0);
 			return true;
 		case "drag":
 			Drag(new Vector2(n[0], n[1]), new Vector2(n[2], n[3]), 10);
+			return true;
+		case "board":
+			Vector2 from = Board((int)n[0], (int)n[1]), to = n.Length == 4 ? Board((int)n[2], (int)n[3]) : from;
+			Drag(from, to, from == to ? 0 : 10);
 			return true;
 		case "press":
 			Press(arg);
@@ -89,6 +96,15 @@ public static class Program
 		EngineHost.Frame();
 	}
 
+	// The screen position of the board's tile at a column and row, through the camera that the input manager reads.
+	static Vector2 Board(int column, int row)
+	{
+		DiggyCubesGameScene game = DiggyCubesGameScene.Instance;
+		GameTile<Transform> tile = game == null ? null : game.DCGameBoardProperty[column, row];
+		if (tile == null || tile.UserData == null) Console.WriteLine("board: no tile " + column + "," + row);
+		return tile == null || tile.UserData == null ? new Vector2(-1, -1) : (Vector2)Camera.main.WorldToScreenPoint(tile.UserData.position);
+	}
+
 	// A UI Button calls its onClick; otherwise the object gets NGUI's OnClick (a UIButton calls what is wired to it).
 	static void Press(string objectName)
 	{
@@ -114,11 +130,23 @@ public static class Program
 		Console.WriteLine("== " + SceneManager.GetActiveScene().name + ", frame " + Time.frameCount + ", "
 			+ Time.time.ToString("F2", CultureInfo.InvariantCulture) + " s");
 		foreach (GameObject root in EngineHost.RootObjects()) Print(root.transform, "");
+		DiggyCubesGameScene game = DiggyCubesGameScene.Instance;
+		for (int row = 0; game != null && game.DiggyGameFlow.CurrentState != null && row < game.BoardHeight; row++)
+			Console.WriteLine("board " + row + ": " + string.Concat(Enumerable.Range(0, game.BoardWidth).Select(column => Cube(game, column, row))));
+	}
+
+	// A cube as its name's initial, lower case when it is a bomb; '.' for none, '#' for no tile.
+	static char Cube(DiggyCubesGameScene game, int column, int row)
+	{
+		GameTile<Transform> tile = game.DCGameBoardProperty[column, row];
+		if (tile == null || tile.UserData == null || !tile.UserData.GetComponent<Tile>().IsNormal) return '#';
+		DCCube cube = GameScene.GetCubeFromGameTile(tile) as DCCube;
+		return cube == null ? '.' : cube.CubeStatusProperty == CubeStatus.Normal ? cube.name[0] : char.ToLower(cube.name[0]);
 	}
 
 	static void Print(Transform t, string indent)
 	{
-		if (!t.gameObject.activeInHierarchy) return;
+		if (!t.gameObject.activeInHierarchy || (indent.Length > 0 && !Shows(t))) return;
 		IEnumerable<string> shown = t.GetComponents<UILabel>().Select(l => l.text)
 			.Concat(t.GetComponents<Text>().Select(l => l.text))
 			.Select(s => " \"" + s.Replace("\n", "\\n") + "\"")
@@ -126,5 +154,12 @@ public static class Program
 		bool button = t.GetComponent<Button>() != null || t.GetComponent<UIButton>() != null;
 		Console.WriteLine(indent + t.name + string.Concat(shown) + (button ? " (button)" : ""));
 		foreach (Transform child in t) Print(child, indent + "  ");
+	}
+
+	// Whether the object or one below it shows a text, a list or a button.
+	static bool Shows(Transform t)
+	{
+		return t.gameObject.activeInHierarchy && (t.GetComponent<UILabel>() != null || t.GetComponent<Text>() != null || t.GetComponent<UIPopupList>() != null
+			|| t.GetComponent<Button>() != null || t.GetComponent<UIButton>() != null || t.Cast<Transform>().Any(Shows));
 	}
 }

@@ -6,6 +6,8 @@ public class UIDataManager
 
 	private Dictionary<string, string> values = new Dictionary<string, string>();
 
+	public event System.Action<string, string> OnValueChanged;
+
 	public static UIDataManager Instance
 	{
 		get
@@ -21,6 +23,10 @@ public class UIDataManager
 	public void ChangeValue(string key, string value)
 	{
 		values[key] = value;
+		if (OnValueChanged != null)
+		{
+			OnValueChanged(key, value);
+		}
 	}
 
 	public string GetValue(string key)

@@ -39,6 +39,7 @@ public class AnalyticsManager : MonoBehaviour
 		{
 			AnalyticsManager.instance = this;
 			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+			this.Initialize();
 		}
 		else if (this != AnalyticsManager.instance)
 		{

@@ -348,51 +348,39 @@ public abstract class GameScene : MonoBehaviour
     }
 
     /// <summary>
-    /// Finds every row and column line of three or more combinable cubes of one type and reports each one.
+    /// Finds every cluster of three or more neighbouring combinable cubes of one type and reports each one
+    /// by its first tile in row order and its size (a cluster has no direction: xDir and yDir are 0).
     /// </summary>
     protected void checkForCombinations(CombinationCallback callback)
     {
-        for (int y = 0; y < this.BoardHeight; y++)
+        bool[,] seen = new bool[this.BoardWidth, this.BoardHeight];
+
+        foreach (GameTile<Transform> start in this.gameBoard.AllTilesByRow())
         {
-            this.checkLineForCombinations(0, y, 1, 0, this.BoardWidth, callback);
-        }
-
-        for (int x = 0; x < this.BoardWidth; x++)
-        {
-            this.checkLineForCombinations(x, 0, 0, 1, this.BoardHeight, callback);
-        }
-    }
-
-    private void checkLineForCombinations(int startX, int startY, int xDir, int yDir, int length, CombinationCallback callback)
-    {
-        int runStart = 0;
-        int runType = -1;
-
-        for (int i = 0; i <= length; i++)
-        {
-            int type = -1;
-            if (i < length)
-            {
-                GameTile<Transform> gameTile = this.gameBoard[startX + xDir * i, startY + yDir * i];
-                if (this.holdsCombinableCube(gameTile))
-                {
-                    type = this.getCubeType(gameTile);
-                }
-            }
-
-            if (type != -1 && type == runType)
+            if (seen[start.X, start.Y] || !this.holdsCombinableCube(start))
             {
                 continue;
             }
 
-            int runLength = i - runStart;
-            if (runType != -1 && runLength >= 3)
+            int type = this.getCubeType(start);
+            List<GameTile<Transform>> cluster = new List<GameTile<Transform>>() { start };
+            seen[start.X, start.Y] = true;
+            for (int i = 0; i < cluster.Count; i++)
             {
-                callback(this.gameBoard[startX + xDir * runStart, startY + yDir * runStart], runLength, xDir, yDir);
+                foreach (GameTile<Transform> next in this.gameBoard.AdjacentTiles((int)cluster[i].X, (int)cluster[i].Y))
+                {
+                    if (!seen[next.X, next.Y] && this.holdsCombinableCube(next) && this.getCubeType(next) == type)
+                    {
+                        seen[next.X, next.Y] = true;
+                        cluster.Add(next);
+                    }
+                }
             }
 
-            runStart = i;
-            runType = type;
+            if (cluster.Count >= 3)
+            {
+                callback(start, cluster.Count, 0, 0);
+            }
         }
     }
 
