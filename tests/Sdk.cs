@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Soomla.Store;
@@ -11,11 +12,11 @@ public static class Sdk
 {
 	public const string ClosedServer = "http://127.0.0.1:1";
 
-	// A new run of the program: the engine and the SDK's static state start over.
+	// A new run of the program: the engine, the SDK's static state and the level list's start over.
 	public static void Restart()
 	{
 		EngineHost.Reset();
-		foreach (FieldInfo field in typeof(PPLSDK).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		foreach (FieldInfo field in new[] { typeof(PPLSDK), typeof(TempAdventureMapController) }.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
 			if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
 	}
 
