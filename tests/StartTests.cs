@@ -7,7 +7,7 @@ using Xunit;
 // The program's start as a player meets it: the splash, the level list, Play, the loader and the game scene.
 public class StartTests
 {
-	static DiggyCubesGameScene PlayFromTheStart(string level)
+	internal static DiggyCubesGameScene PlayFromTheStart(string level)
 	{
 		Sdk.NewDevice(Sdk.ClosedServer);
 		Random.InitState(1);
@@ -27,7 +27,7 @@ public class StartTests
 		return go == null ? null : go.GetComponent<T>();
 	}
 
-	static bool InputAwaited()
+	internal static bool InputAwaited()
 	{
 		DiggyCubesGameScene game = DiggyCubesGameScene.Instance;
 		return game != null && game.DiggyGameFlow.CurrentState != null
@@ -54,7 +54,7 @@ public class StartTests
 		return cluster;
 	}
 
-	static void Tap(DiggyCubesGameScene game, int x, int y)
+	internal static void Tap(DiggyCubesGameScene game, int x, int y)
 	{
 		Vector2 screen = Camera.main.WorldToScreenPoint(game.DCGameBoardProperty[x, y].UserData.position);
 		UnityEngine.Input.SetTouch(0, screen, TouchPhase.Began);

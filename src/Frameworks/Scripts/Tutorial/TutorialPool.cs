@@ -4,9 +4,8 @@ using JsonFx.Json;
 
 public class TutorialPool
 {
-	private const string LEVEL_TUTORIALS_FILE	= "Tutorials/LevelTutorials.json";
-	private const string MAP_TUTORIALS_FILE		= "Tutorials/MapTutorials.json";
-	private const string EVENT_TYPE				= "Event";
+	private const string TUTORIALS_PATH	= "Tutorials/";
+	private const string FILE_EXT			= ".json";
 
 	private Dictionary<string, LevelTutorial>	levelTutorials	= new Dictionary<string, LevelTutorial>();
 	private Dictionary<string, LevelTutorial>	eventTutorials	= new Dictionary<string, LevelTutorial>();
@@ -28,30 +27,41 @@ public class TutorialPool
 
 	private TutorialPool()
 	{
-		LevelTutorial[] levels = Load<LevelTutorial[]>(LEVEL_TUTORIALS_FILE);
-		if (levels != null)
+		foreach (LevelTutorial tutorial in LoadList<LevelTutorial>(GameConstants.LVL_TUTORIAL_LIST))
 		{
-			foreach (LevelTutorial tutorial in levels)
-			{
-				if (tutorial.tutorialType == EVENT_TYPE)
-				{
-					eventTutorials[tutorial.target] = tutorial;
-				}
-				else
-				{
-					levelTutorials[tutorial.target] = tutorial;
-				}
-			}
+			levelTutorials[tutorial.target] = tutorial;
 		}
 
-		MapTutorialData[] maps = Load<MapTutorialData[]>(MAP_TUTORIALS_FILE);
-		if (maps != null)
+		foreach (LevelTutorial tutorial in LoadList<LevelTutorial>(GameConstants.EVT_TUTORIAL_LIST))
 		{
-			foreach (MapTutorialData tutorial in maps)
+			eventTutorials[tutorial.target] = tutorial;
+		}
+
+		foreach (MapTutorialData tutorial in LoadList<MapTutorialData>(GameConstants.MAP_TUTORIAL_LIST))
+		{
+			mapTutorials[tutorial.id] = tutorial;
+		}
+	}
+
+	// A list file (Tutorials/<listName>.json) names the tutorials' files, each Tutorials/<name>.json, as the data managers' lists do.
+	private static List<T> LoadList<T>(string listName) where T : class
+	{
+		List<T> tutorials = new List<T>();
+		string[] names = Load<string[]>(TUTORIALS_PATH + listName + FILE_EXT);
+		if (names == null)
+		{
+			return tutorials;
+		}
+
+		foreach (string name in names)
+		{
+			T tutorial = Load<T>(TUTORIALS_PATH + name + FILE_EXT);
+			if (tutorial != null)
 			{
-				mapTutorials[tutorial.id] = tutorial;
+				tutorials.Add(tutorial);
 			}
 		}
+		return tutorials;
 	}
 
 	private static T Load<T>(string path) where T : class

@@ -27,6 +27,11 @@ public class DCWaitForInputState : DCBaseState
         string selectedLevel = PlayerProfile.GetInstance().SelectedLevel.ToString();
         this.hasTutorial = TutorialPool.Instance.GetLevelTutorial(selectedLevel) != null
             && !PlayerProfile.GetInstance().IsTutorialComplete("Level_" + selectedLevel);
+
+        if (gameScene.Tutorial_System.HasActiveTutorial && !gameScene.Tutorial_System.TutorialStarted)
+        {
+            gameScene.Tutorial_System.StartTutorial();
+        }
     }
 
     public override GameFlow.State OnUpdate()
