@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 public class UIDataManager
@@ -5,6 +6,8 @@ public class UIDataManager
 	private static UIDataManager instance;
 
 	private Dictionary<string, string> values = new Dictionary<string, string>();
+
+	public event Action<string, string> ValueChanged;
 
 	public static UIDataManager Instance
 	{
@@ -21,6 +24,10 @@ public class UIDataManager
 	public void ChangeValue(string key, string value)
 	{
 		values[key] = value;
+		if (ValueChanged != null)
+		{
+			ValueChanged(key, value);
+		}
 	}
 
 	public string GetValue(string key)

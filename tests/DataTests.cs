@@ -89,7 +89,7 @@ public class DataTests
 		Assert.Equal("MAIN_QUEST_1", quests.CurrentMainQuest.questId);
 		Assert.False(quests.IsMainQuestComplete());
 
-		quests.TrackLevelCompletionPlease(3);
+		quests.TrackCollectionOfPearlsPlease(10);
 		Assert.True(quests.IsMainQuestComplete());
 		quests.CompleteAndRewardMainQuestPlease();
 		Assert.Equal("MAIN_QUEST_2", quests.CurrentMainQuest.questId);

@@ -187,6 +187,35 @@ public class MapTests : IDisposable
 		Assert.True(PlayerProfile.GetInstance().IsMysteryBoxRedeemed("MYSTERY_BOX_1"));
 		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
 		Assert.Equal(5, PlayerProfile.GetInstance().GetGold());
+		Assert.Equal("10", Find("MapHUD/Status/Pearls").GetComponent<Text>().text);
+		Assert.Equal("5", Find("MapHUD/Status/Gold").GetComponent<Text>().text);
 		Assert.Null(GameObject.Find("MYSTERY_BOX_1/Collect"));
+	}
+
+	[Fact]
+	public void APetPickedInTheBriefingsSlotIsEquippedForTheLevel()
+	{
+		OpenMap(3);
+		PlayerProfile.GetInstance().AddPUBToInventory("SHURI_KEN");
+		Tap("Level3", "MapLevelBriefingScreen/Pets/Slot2", "MapLevelBriefingScreen/PetWindow/View/SHURI_KEN");
+		Assert.Equal(new[] { "", "SHURI_KEN" }, PlayerProfile.GetInstance().GetCurrentlyEquippedPubs());
+		Assert.True(Find("MapLevelBriefingScreen/Pets/Slot3/lockedView").activeSelf);
+	}
+
+	[Fact]
+	public void AMainQuestDoneIsPaidOutFromTheQuestScreen()
+	{
+		OpenMap(3);
+		Tap("UI/Menu/QuestsButton");
+		Assert.Equal("COLLECT 10 PEARLS!", Find("QuestScreen/Main/Description").GetComponent<Text>().text);
+		Assert.Null(Find("QuestScreen/Main/ClaimButton"));
+
+		Tap("QuestScreen/Main/CloseButton");
+		Press("MYSTERY_BOX_1/Collect");
+		EngineHost.Run(8);
+		Tap("UI/Menu/QuestsButton", "QuestScreen/Main/ClaimButton");
+		Assert.Equal(30, PlayerProfile.GetInstance().Pearls);
+		Assert.Equal("MAIN_QUEST_2", DCQuestManager.GetInstance().CurrentMainQuest.questId);
+		Assert.Equal("BUILD THE SHIPWRECK_AREA!", Find("QuestScreen/Main/Description").GetComponent<Text>().text);
 	}
 }

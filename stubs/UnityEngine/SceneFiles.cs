@@ -11,7 +11,8 @@
 // (Vector3, Color), [A, B, ...] for an array or list, an object of the file by name or path (Parent/Child: the game
 // object, or its component of the member's type), none for no object (a prefab's reference to a scene object, which
 // the code then finds), @PATH for what Resources.Load gives, OBJECT.METHOD for a call (a
-// UnityEvent's persistent call, or a type built from a target and a method name, as NGUI's EventDelegate), or a name
+// UnityEvent's persistent call, OBJECT.METHOD(ARG) with a fixed argument, or a type built from a target and a method
+// name, as NGUI's EventDelegate), or a name
 // for blank art (a Sprite, Material, ... of that name).
 // As Unity deserializes, a game script's serialized string, array and list fields left null start empty, and its
 // GameObject and component fields left empty get a blank placeholder: a child of the owner named after the field,
@@ -239,11 +240,14 @@ namespace UnityEngine
 					if (typeof(UnityEventBase).IsAssignableFrom(type))
 					{
 						UnityEventBase e = (UnityEventBase)(current ?? Activator.CreateInstance(type));
-						foreach (string call in text.StartsWith("[") ? Items(text) : new[] { text })
+						foreach (string item in text.StartsWith("[") ? Items(text) : new[] { text })
 						{
 							Component target;
 							string method;
-							if (Call(call, typeof(Object), out target, out method)) e.AddPersistentListener(target, method);
+							int open = item.EndsWith(")") ? item.IndexOf('(') : -1;
+							string call = open > 0 ? item.Substring(0, open) : item;
+							string argument = open > 0 ? item.Substring(open + 1, item.Length - open - 2) : null;
+							if (Call(call, typeof(Object), out target, out method)) e.AddPersistentListener(target, method, argument);
 						}
 						return e;
 					}

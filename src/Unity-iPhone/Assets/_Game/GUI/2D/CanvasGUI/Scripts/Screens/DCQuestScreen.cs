@@ -18,9 +18,9 @@ public class DCQuestScreen : uGUIScreen {
 		base.Show();
 		AnalyticsManager.GetInstance().GetAnalytics().DCViewScreen(Analytics.ScreenType.QuestScreen,
 						AnalyticsManager.GetInstance().GetAnalytics().lastScreenType);
-		GoToMainQuests();
 		dailyQuestTab.didSetUp = false;
 		mainQuestTab.didSetUp = false;
+		GoToMainQuests();
 	}
 	
 	public void CloseWindow() {
