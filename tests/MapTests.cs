@@ -14,10 +14,10 @@ public class MapTests : IDisposable
 		EngineHost.Reset();
 	}
 
-	// A new run of the game whose player has played up to lastLevel, on the map.
-	static void OpenMap(int lastLevel)
+	// A new run of the game whose player has played up to lastLevel, on the map, signed in by signIn if given.
+	static void OpenMap(int lastLevel, string server = Sdk.ClosedServer, Action signIn = null)
 	{
-		Sdk.NewDevice(Sdk.ClosedServer);
+		Sdk.NewDevice(server);
 		foreach (Type type in new[] { typeof(PlayerProfile), typeof(AdventureMapLoader), typeof(UIDataManager), typeof(DCStructureDataManager),
 			typeof(DCMysteryBoxDataManager), typeof(DCGachaponDataManager), typeof(DCQuestManager), typeof(DCSoundManager) })
 			foreach (FieldInfo single in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType == type))
@@ -26,6 +26,7 @@ public class MapTests : IDisposable
 		AdventureMapController.enteredMap = false;
 		AdventureMapController.IS_FIRST_LOAD = true;
 		Assert.True(Sdk.Init());
+		if (signIn != null) signIn();
 		PlayerProfile.GetInstance().SetLastUnlockedLevel(lastLevel);
 		EngineHost.LoadScene("AdventureMap_BC2");
 		EngineHost.Run(8);
@@ -217,5 +218,37 @@ public class MapTests : IDisposable
 		Assert.Equal(30, PlayerProfile.GetInstance().Pearls);
 		Assert.Equal("MAIN_QUEST_2", DCQuestManager.GetInstance().CurrentMainQuest.questId);
 		Assert.Equal("BUILD THE SHIPWRECK_AREA!", Find("QuestScreen/Main/Description").GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void AHeartSentByAFriendIsAcceptedFromTheMessages()
+	{
+		GameServer.Server server = new GameServer.Server(0);
+		server.Start();
+		try
+		{
+			foreach (string player in new[] { "friend-b", "player-a" })
+			{
+				Sdk.NewDevice(server.BaseUrl);
+				Assert.True(Sdk.Init() && Sdk.Login(player));
+			}
+			bool? sent = null;
+			PPLSDK.RequestCenter.SendToFriend(Request.ItemType.Heart, ok => sent = ok, 0, new[] { "friend-b" });
+			Assert.True(Sdk.Until(() => sent == true));
+
+			OpenMap(3, server.BaseUrl, () => { FB.TestGraph.Friends["player-a"] = "Alice"; Assert.True(Sdk.Login("friend-b")); });
+			UserItemHandler.GetInstance().Controller.UseHeart(1);
+			Tap("UI/Menu/MessagesButton");
+			Assert.True(Sdk.Until(() => Find("MessagesScreen/Grid/Message(Clone)") != null));
+			Assert.Equal("sent you a heart.", Find("MessagesScreen/Grid/Message(Clone)/Text").GetComponent<Text>().text);
+			Find("MessagesScreen/CheckAll").GetComponent<Toggle>().isOn = true;
+			Press("MessagesScreen/AcceptButton");
+			Assert.True(Sdk.Until(() => Find("MessagesScreen/Info").GetComponent<Text>().text == "You don't have any messages."));
+			Assert.Equal(5, UserItemHandler.GetInstance().Controller.Hearts);
+		}
+		finally
+		{
+			server.Stop();
+		}
 	}
 }
