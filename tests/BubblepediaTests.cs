@@ -1,0 +1,50 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The bubblepedia scene as the program reaches it: a fresh device, the SDK started, then "Bubblepedia" loaded.
+public class BubblepediaTests : IDisposable
+{
+	public void Dispose()
+	{
+		EngineHost.Reset();
+	}
+
+	// A new run whose player owns SHURI_KEN at level 1 with the given pearls, in the bubblepedia.
+	static void OpenBubblepedia(int pearls)
+	{
+		Sdk.NewDevice(Sdk.ClosedServer);
+		Assert.True(Sdk.Init());
+		PlayerProfile.GetInstance().AddPUBToInventory("SHURI_KEN");
+		PlayerProfile.GetInstance().GetPlayerSavedData().Data.maxMana = 10;
+		PlayerProfile.GetInstance().Pearls = pearls;
+		EngineHost.LoadScene("Bubblepedia");
+		EngineHost.Run(3);
+		GameObject.Find("Pets/SHURI_KEN").GetComponent<Button>().onClick.Invoke();
+	}
+
+	[Fact]
+	public void APetIsUpgradedWithPearls()
+	{
+		OpenBubblepedia(60);
+		Assert.Equal("50", GameObject.Find("Inventory/UpgradeButton/Price").GetComponent<Text>().text);
+		GameObject.Find("Inventory/UpgradeButton").GetComponent<Button>().onClick.Invoke();
+		EngineHost.Run(1);
+		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
+		Assert.False(PlayerProfile.GetInstance().IsPubAvailable("SHURI_KEN"));
+		Assert.InRange(PlayerProfile.GetInstance().GetRemainingPubUpgdradeTimeInSeconds("SHURI_KEN"), 55, 60);
+		Assert.NotNull(GameObject.Find("Inventory/SpeedUpButton"));
+	}
+
+	[Fact]
+	public void APetIsNotUpgradedWithoutEnoughPearls()
+	{
+		OpenBubblepedia(30);
+		GameObject.Find("Inventory/UpgradeButton").GetComponent<Button>().onClick.Invoke();
+		EngineHost.Run(1);
+		Assert.Equal(30, PlayerProfile.GetInstance().Pearls);
+		Assert.True(PlayerProfile.GetInstance().IsPubAvailable("SHURI_KEN"));
+		Assert.Equal("20", GameObject.Find("NotEnoughPearls/Missing").GetComponent<Text>().text);
+	}
+}
