@@ -14,10 +14,10 @@ public class MapTests : IDisposable
 		EngineHost.Reset();
 	}
 
-	// A new run of the game whose player has played up to lastLevel, on the map.
-	static void OpenMap(int lastLevel)
+	// A new run of the game whose player has played up to lastLevel, on the map, signed in by signIn if given.
+	static void OpenMap(int lastLevel, string server = Sdk.ClosedServer, Action signIn = null)
 	{
-		Sdk.NewDevice(Sdk.ClosedServer);
+		Sdk.NewDevice(server);
 		foreach (Type type in new[] { typeof(PlayerProfile), typeof(AdventureMapLoader), typeof(UIDataManager), typeof(DCStructureDataManager),
 			typeof(DCMysteryBoxDataManager), typeof(DCGachaponDataManager), typeof(DCQuestManager), typeof(DCSoundManager) })
 			foreach (FieldInfo single in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType == type))
@@ -26,6 +26,7 @@ public class MapTests : IDisposable
 		AdventureMapController.enteredMap = false;
 		AdventureMapController.IS_FIRST_LOAD = true;
 		Assert.True(Sdk.Init());
+		if (signIn != null) signIn();
 		PlayerProfile.GetInstance().SetLastUnlockedLevel(lastLevel);
 		EngineHost.LoadScene("AdventureMap_BC2");
 		EngineHost.Run(8);
@@ -187,6 +188,67 @@ public class MapTests : IDisposable
 		Assert.True(PlayerProfile.GetInstance().IsMysteryBoxRedeemed("MYSTERY_BOX_1"));
 		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
 		Assert.Equal(5, PlayerProfile.GetInstance().GetGold());
+		Assert.Equal("10", Find("MapHUD/Status/Pearls").GetComponent<Text>().text);
+		Assert.Equal("5", Find("MapHUD/Status/Gold").GetComponent<Text>().text);
 		Assert.Null(GameObject.Find("MYSTERY_BOX_1/Collect"));
+	}
+
+	[Fact]
+	public void APetPickedInTheBriefingsSlotIsEquippedForTheLevel()
+	{
+		OpenMap(3);
+		PlayerProfile.GetInstance().AddPUBToInventory("SHURI_KEN");
+		Tap("Level3", "MapLevelBriefingScreen/Pets/Slot2", "MapLevelBriefingScreen/PetWindow/View/SHURI_KEN");
+		Assert.Equal(new[] { "", "SHURI_KEN" }, PlayerProfile.GetInstance().GetCurrentlyEquippedPubs());
+		Assert.True(Find("MapLevelBriefingScreen/Pets/Slot3/lockedView").activeSelf);
+	}
+
+	[Fact]
+	public void AMainQuestDoneIsPaidOutFromTheQuestScreen()
+	{
+		OpenMap(3);
+		Tap("UI/Menu/QuestsButton");
+		Assert.Equal("COLLECT 10 PEARLS!", Find("QuestScreen/Main/Description").GetComponent<Text>().text);
+		Assert.Null(Find("QuestScreen/Main/ClaimButton"));
+
+		Tap("QuestScreen/Main/CloseButton");
+		Press("MYSTERY_BOX_1/Collect");
+		EngineHost.Run(8);
+		Tap("UI/Menu/QuestsButton", "QuestScreen/Main/ClaimButton");
+		Assert.Equal(30, PlayerProfile.GetInstance().Pearls);
+		Assert.Equal("MAIN_QUEST_2", DCQuestManager.GetInstance().CurrentMainQuest.questId);
+		Assert.Equal("BUILD THE SHIPWRECK_AREA!", Find("QuestScreen/Main/Description").GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void AHeartSentByAFriendIsAcceptedFromTheMessages()
+	{
+		GameServer.Server server = new GameServer.Server(0);
+		server.Start();
+		try
+		{
+			foreach (string player in new[] { "friend-b", "player-a" })
+			{
+				Sdk.NewDevice(server.BaseUrl);
+				Assert.True(Sdk.Init() && Sdk.Login(player));
+			}
+			bool? sent = null;
+			PPLSDK.RequestCenter.SendToFriend(Request.ItemType.Heart, ok => sent = ok, 0, new[] { "friend-b" });
+			Assert.True(Sdk.Until(() => sent == true));
+
+			OpenMap(3, server.BaseUrl, () => { FB.TestGraph.Friends["player-a"] = "Alice"; Assert.True(Sdk.Login("friend-b")); });
+			UserItemHandler.GetInstance().Controller.UseHeart(1);
+			Tap("UI/Menu/MessagesButton");
+			Assert.True(Sdk.Until(() => Find("MessagesScreen/Grid/Message(Clone)") != null));
+			Assert.Equal("sent you a heart.", Find("MessagesScreen/Grid/Message(Clone)/Text").GetComponent<Text>().text);
+			Find("MessagesScreen/CheckAll").GetComponent<Toggle>().isOn = true;
+			Press("MessagesScreen/AcceptButton");
+			Assert.True(Sdk.Until(() => Find("MessagesScreen/Info").GetComponent<Text>().text == "You don't have any messages."));
+			Assert.Equal(5, UserItemHandler.GetInstance().Controller.Hearts);
+		}
+		finally
+		{
+			server.Stop();
+		}
 	}
 }
