@@ -15,7 +15,7 @@ public class MapTests : IDisposable
 	}
 
 	// A new run of the game whose player has played up to lastLevel, on the map, signed in by signIn if given.
-	static void OpenMap(int lastLevel, string server = Sdk.ClosedServer, Action signIn = null)
+	internal static void OpenMap(int lastLevel, string server = Sdk.ClosedServer, Action signIn = null)
 	{
 		Sdk.NewDevice(server);
 		foreach (Type type in new[] { typeof(PlayerProfile), typeof(AdventureMapLoader), typeof(UIDataManager), typeof(DCStructureDataManager),
@@ -38,7 +38,7 @@ public class MapTests : IDisposable
 	}
 
 	// Each button pressed in turn, a second of frames after each.
-	static void Tap(params string[] paths)
+	internal static void Tap(params string[] paths)
 	{
 		foreach (string path in paths)
 		{

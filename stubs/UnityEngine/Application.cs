@@ -191,6 +191,9 @@ namespace UnityEngine
 		static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".xml", ".csv" };
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
+		// A new run of the program loads its assets afresh.
+		internal static void Reset() { loaded.Clear(); }
+
 		public static string resourcesPath { get { return Path.Combine(Application.dataPath, "Resources"); } }
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }

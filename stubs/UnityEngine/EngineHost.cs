@@ -184,6 +184,7 @@ namespace UnityEngine
 			behaviours.Clear();
 			all.Clear();
 			SceneFiles.Reset();
+			Resources.Reset();
 			Time.Reset();
 		}
 	}

@@ -217,6 +217,10 @@ public class TutorialSystem : MonoBehaviour
 		}
 
 		endedTutorials.Add(currentFlow.GetTutorialId());
+		if (currentFlow.GetType() == TutorialType.MAP)
+		{
+			UpdateMapDisabledComponents(new TutorialMapDisable());
+		}
 		currentFlow = null;
 		isInTimeOut = false;
 		Clear(true, true);
@@ -776,7 +780,7 @@ public class TutorialSystem : MonoBehaviour
 		mapDisable.enableMapScroll	= enableScroll;
 		mapDisable.enableMarkerTap	= enableMarkerTap;
 
-		DCMapCameraPan cameraPan = FindObjectOfType<DCMapCameraPan>();
+		DCMapCameraPan cameraPan = (AdventureMapController.GetInstance() != null) ? AdventureMapController.GetInstance().MapCameraPan : null;
 		if (cameraPan != null)
 		{
 			cameraPan.enabled = enableScroll;
