@@ -15,7 +15,7 @@ public class MapTests : IDisposable
 	}
 
 	// A new run of the game whose player has played up to lastLevel, on the map, signed in by signIn if given.
-	static void OpenMap(int lastLevel, string server = Sdk.ClosedServer, Action signIn = null)
+	internal static void OpenMap(int lastLevel, string server = Sdk.ClosedServer, Action signIn = null)
 	{
 		Sdk.NewDevice(server);
 		foreach (Type type in new[] { typeof(PlayerProfile), typeof(AdventureMapLoader), typeof(UIDataManager), typeof(DCStructureDataManager),
@@ -32,13 +32,13 @@ public class MapTests : IDisposable
 		EngineHost.Run(8);
 	}
 
-	static GameObject Find(string path)
+	internal static GameObject Find(string path)
 	{
 		return GameObject.Find(path);
 	}
 
 	// Each button pressed in turn, a second of frames after each.
-	static void Tap(params string[] paths)
+	internal static void Tap(params string[] paths)
 	{
 		foreach (string path in paths)
 		{
@@ -48,7 +48,7 @@ public class MapTests : IDisposable
 	}
 
 	// A uGUI Button's onClick, or NGUI's OnClick on the object.
-	static void Press(string path)
+	internal static void Press(string path)
 	{
 		GameObject button = GameObject.Find(path);
 		Assert.NotNull(button);

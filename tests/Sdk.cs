@@ -30,6 +30,7 @@ public static class Sdk
 		Restart();
 		FB.ResetForTest();
 		SoomlaStore.ResetForTest();
+		typeof(SoomlaGoldMarket).GetField("soomlaInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 	}
 
 	public static void Route(string server)

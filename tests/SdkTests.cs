@@ -126,7 +126,7 @@ public class SdkTests : IDisposable
 		}
 		finally
 		{
-			GoldStore.StoreAssets = null;
+			GoldStore.StoreAssets = new OCStoreAssets();
 		}
 	}
 
@@ -221,7 +221,7 @@ public class SdkTests : IDisposable
 		}
 		finally
 		{
-			GoldStore.StoreAssets = null;
+			GoldStore.StoreAssets = new OCStoreAssets();
 		}
 	}
 }

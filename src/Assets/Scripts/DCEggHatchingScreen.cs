@@ -55,6 +55,7 @@ public class DCEggHatchingScreen: MonoBehaviour {
 		GachaponRarity rarity = EggHatchingScreenCommunicator.GetInstance().Rarity;
 		
 		string fishPrefabString = "Prefabs/Gachapon/" + gachaponId;
+		PlayerProfile.GetInstance().AddPUBToInventory(gachaponId);
 		
 		int previousLevel = PlayerProfile.GetInstance().GetGachaponLevel(gachaponId);
 		if(previousLevel <= 1) {

@@ -228,6 +228,20 @@ public class DCPurchasingHelper
 		);
 	}
 
+	public static void BuyGachapon(bool isSuperEgg, Action<bool> callback)
+	{
+		int amount = isSuperEgg ? GameConstants.COST_SUPER_EGG : GameConstants.COST_COMMON_EGG;
+		SpendGold (amount, success =>
+			{
+				if (success)
+				{
+					AnalyticsManager.GetInstance().GetAnalytics().GoldLoss(amount, isSuperEgg ? "superEgg" : "commonEgg", PlayerProfile.GetInstance().GetGold() + amount);
+				}
+				callback(success);
+			}
+		);
+	}
+
 	public static void BuyPubUpgrade(int amount, string pubUpgradeName, Action<bool> callback)
 	{
 		SpendGold (amount, success => 

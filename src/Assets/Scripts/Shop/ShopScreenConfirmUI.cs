@@ -191,6 +191,21 @@ public class ShopScreenConfirmUI : DCUIComponent
 
 	private void PurchaseGachapon()
 	{
+		DCPurchasingHelper.BuyGachapon(buyMode == BuyMode.Super, success =>
+		{
+			if (success)
+			{
+				OnPurchaseGachaponComplete();
+				return;
+			}
+			tweenBundle.GetSequence("HIDE").BeginSequence(() =>
+			{
+				GetGold dcUiComponent = DCUIManager.Instance.GetUIComponent("GetGold") as GetGold;
+				dcUiComponent.returningUi = "ShopScreen";
+				DCUIManager.Instance.Show("GetGold");
+				Hide();
+			});
+		});
 	}
 	
 	private void TrackGachaPurchase(string gachaID, bool isSuperEgg)

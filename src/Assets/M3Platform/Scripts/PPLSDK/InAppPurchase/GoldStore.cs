@@ -16,9 +16,9 @@ public class GoldStore
 	private Action<bool> initCallback;
 
 	/// <summary>
-	/// gold packs on sale, set by the game before the store starts
+	/// gold packs on sale: the game's own (OCStoreAssets) unless set before the store starts
 	/// </summary>
-	public static Soomla.Store.IStoreAssets StoreAssets { get; set; }
+	public static Soomla.Store.IStoreAssets StoreAssets { get; set; } = new OCStoreAssets();
 
 	public bool UseLocalData;
 

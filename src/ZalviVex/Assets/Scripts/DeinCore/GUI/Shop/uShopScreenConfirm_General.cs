@@ -111,6 +111,14 @@ public class uShopScreenConfirm : uGUIScreen {
 	}
 
 	private void PurchaseGachapon(){
+		DCPurchasingHelper.BuyGachapon(buyMode == BuyMode.Super, success => {
+			if(success) {
+				OnPurchaseGachaponComplete();
+			}
+			else {
+				OnGoldClicked();
+			}
+		});
 	}
 	
 	
