@@ -200,10 +200,9 @@ public class ShopScreenConfirmUI : DCUIComponent
 			}
 			tweenBundle.GetSequence("HIDE").BeginSequence(() =>
 			{
-				GetGold dcUiComponent = DCUIManager.Instance.GetUIComponent("GetGold") as GetGold;
-				dcUiComponent.returningUi = "ShopScreen";
-				DCUIManager.Instance.Show("GetGold");
+				DCUIManager.Instance.Show("ShopScreen");
 				Hide();
+				((ShopScreenUI)DCUIManager.Instance.GetUIComponent("ShopScreen")).OnGoldClick();
 			});
 		});
 	}
