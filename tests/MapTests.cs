@@ -251,4 +251,26 @@ public class MapTests : IDisposable
 			server.Stop();
 		}
 	}
+
+	[Fact]
+	public void ABuiltStructuresPearlsAreCollectedThenWaitForItsCooldown()
+	{
+		OpenMap(5, Sdk.ClosedServer, () => {
+			PlayerProfile.GetInstance().SetStructureBuildStatus("SHELL_GARDEN", true);
+			PlayerProfile.GetInstance().SetStructureBuildStatus("SHELL_GARDEN", DateTime.Now);
+		});
+		Assert.Null(Find("SHELL_GARDEN_BuildView"));
+		Assert.Equal("COLLECT!", Find("SHELL_GARDEN_CollectView/Timer").GetComponent<Text>().text);
+		Tap("SHELL_GARDEN_CollectView/Select");
+		Transform picker = Find("SHELL_GARDEN_CollectView").transform.parent.parent.Find("Resources/View");
+		Assert.True(picker.gameObject.activeSelf);
+		picker.Find("Pearl").GetComponent<Button>().onClick.Invoke();
+		picker.Find("Close").GetComponent<Button>().onClick.Invoke();
+		Assert.False(picker.gameObject.activeSelf);
+		Tap("SHELL_GARDEN_CollectView");
+		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
+		Assert.NotEqual("COLLECT!", Find("SHELL_GARDEN_CollectView/Timer").GetComponent<Text>().text);
+		Tap("SHELL_GARDEN_CollectView");
+		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
+	}
 }

@@ -92,6 +92,10 @@ public class DCMapStructureButton : MonoBehaviour {
 	}	
 	
 	public void SetButtonModeToCollector() {
+		
+		this.resourceSelectionButton.Hide();
+		this.collectionButton.Initialize();
+		this.collectionButton.Show();
 	}
 	
 	private void SetButtonModeToBuild() {

@@ -121,7 +121,7 @@ public class DCResourceCollectionButton : MonoBehaviour {
 			
 			DateTime timeReady = DateTime.Now;
 			timeReady = timeReady.AddSeconds(COOLDOWN_SECONDS);
-			PlayerProfile.GetInstance().SetStructureCooldown(this.mapStructButt.Structure.StructureData.structureId, timeReady);
+			PlayerProfile.GetInstance().SetStructureBuildStatus(this.mapStructButt.Structure.StructureData.structureId, timeReady);
 			
         	LoadTimeFillFromSave();		
 		}
