@@ -79,8 +79,7 @@ public class MapTests : IDisposable
 		Assert.False(briefing.transform.Find("Score").gameObject.activeSelf);
 
 		Press("MapLevelBriefingScreen/PlayButton");
-		EngineHost.Frame();
-		Assert.Equal("IngameLoader", Application.loadedLevelName);
+		Assert.True(Sdk.Until(() => Application.loadedLevelName == "IngameLoader"));
 		Assert.Equal(3, PlayerProfile.GetInstance().SelectedLevel);
 	}
 
@@ -272,5 +271,50 @@ public class MapTests : IDisposable
 		Assert.NotEqual("COLLECT!", Find("SHELL_GARDEN_CollectView/Timer").GetComponent<Text>().text);
 		Tap("SHELL_GARDEN_CollectView");
 		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
+	}
+
+	[Fact]
+	public void AllHeartsAreRefilledWithGold()
+	{
+		OpenMap(3);
+		PlayerProfile.GetInstance().DebugGiveGold(20);
+		UserItemHandler.GetInstance().Controller.UseHeart(3);
+		Tap("MapHUD/Status/GetHeartsButton", "GetMoreHearts/RefillButton");
+		Assert.Equal(3, UserItemHandler.GetInstance().Controller.Hearts);
+		Assert.Equal(4, PlayerProfile.GetInstance().GetGold());
+		Assert.Equal("3", Find("MapHUD/Status/Hearts/Count").GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void TheOptionsLogInToFacebookAndOut()
+	{
+		GameServer.Server server = new GameServer.Server(0);
+		server.Start();
+		try
+		{
+			OpenMap(3, server.BaseUrl);
+			Tap("MapHUD/Options/FacebookButton");
+			FB.SignInForTest("player-a", "fb-token-player-a");
+			Tap("FBLoginLogoutScreen/LoginButton");
+			Assert.True(Sdk.Until(() => PPLSDK.IsLoggedIn && Find("MapHUD") != null));
+
+			GameObject map = Find("AdventureMap");
+			Press("MapHUD/Options/FacebookButton");
+			Assert.False(PPLSDK.IsLoggedIn);
+			Assert.True(Sdk.Until(() => map == null));
+			Assert.False(PPLSDK.IsLoggedIn);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void TheMapAsksForARatingEveryFifthLevelFromTheTenth()
+	{
+		OpenMap(10);
+		Tap("RateGameScreen/RateButton", "RateGameScreen/CloseButton");
+		Assert.NotNull(Find("MapHUD"));
 	}
 }

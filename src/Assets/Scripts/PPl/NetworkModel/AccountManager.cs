@@ -118,7 +118,7 @@ namespace NorneRel.Account
 			useDeviceAccount();
 			save();
 			Debug.Log("AccountManager | " + LoginMessages.LoggedOut);
-			raise(LogoutComplete);
+			engine.StartCoroutine(raiseNextFrame(LogoutComplete));
 		}
 
 		private void onSocialInit()
@@ -169,6 +169,12 @@ namespace NorneRel.Account
 		private void save()
 		{
 			sharedStorage.SaveUserData(accountData, AccountDataKey);
+		}
+
+		private System.Collections.IEnumerator raiseNextFrame(Action accountEvent)
+		{
+			yield return null;
+			raise(accountEvent);
 		}
 
 		private void raise(Action accountEvent)
