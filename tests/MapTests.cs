@@ -32,6 +32,21 @@ public class MapTests : IDisposable
 		EngineHost.Run(8);
 	}
 
+	// The test run against a game server stand-in of its own.
+	internal static void WithServer(Action<GameServer.Server> test)
+	{
+		GameServer.Server server = new GameServer.Server(0);
+		server.Start();
+		try
+		{
+			test(server);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
 	internal static GameObject Find(string path)
 	{
 		return GameObject.Find(path);
@@ -222,9 +237,7 @@ public class MapTests : IDisposable
 	[Fact]
 	public void AHeartSentByAFriendIsAcceptedFromTheMessages()
 	{
-		GameServer.Server server = new GameServer.Server(0);
-		server.Start();
-		try
+		WithServer(server =>
 		{
 			foreach (string player in new[] { "friend-b", "player-a" })
 			{
@@ -244,11 +257,7 @@ public class MapTests : IDisposable
 			Press("MessagesScreen/AcceptButton");
 			Assert.True(Sdk.Until(() => Find("MessagesScreen/Info").GetComponent<Text>().text == "You don't have any messages."));
 			Assert.Equal(5, UserItemHandler.GetInstance().Controller.Hearts);
-		}
-		finally
-		{
-			server.Stop();
-		}
+		});
 	}
 
 	[Fact]
@@ -288,9 +297,7 @@ public class MapTests : IDisposable
 	[Fact]
 	public void TheOptionsLogInToFacebookAndOut()
 	{
-		GameServer.Server server = new GameServer.Server(0);
-		server.Start();
-		try
+		WithServer(server =>
 		{
 			OpenMap(3, server.BaseUrl);
 			Tap("MapHUD/Options/FacebookButton");
@@ -303,11 +310,7 @@ public class MapTests : IDisposable
 			Assert.False(PPLSDK.IsLoggedIn);
 			Assert.True(Sdk.Until(() => map == null));
 			Assert.False(PPLSDK.IsLoggedIn);
-		}
-		finally
-		{
-			server.Stop();
-		}
+		});
 	}
 
 	[Fact]

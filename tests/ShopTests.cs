@@ -22,10 +22,9 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void GoldIsSpentOnAnEggThatHatchesAPetIntoTheInventory()
 	{
-		GameServer.Server server = new GameServer.Server(0) { StartingGold = 25 };
-		server.Start();
-		try
+		MapTests.WithServer(server =>
 		{
+			server.StartingGold = 25;
 			MapTests.OpenMap(3, server.BaseUrl, () => Assert.True(Sdk.Login("player-a")));
 			Assert.True(Sdk.Until(() => PlayerProfile.GetInstance().GetGold() == 25));
 			MapTests.Tap("UI/Menu/ShopButton", "NGUI/ShopScreen/CommonButton", "NGUI/ShopScreenConfirm/ConfirmButton");
@@ -39,11 +38,7 @@ public class ShopTests : IDisposable
 			Assert.Contains(pet, PlayerProfile.GetInstance().GetListOfPubInInventory());
 			MapTests.Tap("Hatching/FishAppear/BackButton");
 			Assert.Equal("AdventureMap_BC2", Application.loadedLevelName);
-		}
-		finally
-		{
-			server.Stop();
-		}
+		});
 	}
 
 	[Fact]
