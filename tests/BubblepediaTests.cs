@@ -47,4 +47,22 @@ public class BubblepediaTests : IDisposable
 		Assert.True(PlayerProfile.GetInstance().IsPubAvailable("SHURI_KEN"));
 		Assert.Equal("20", GameObject.Find("NotEnoughPearls/Missing").GetComponent<Text>().text);
 	}
+
+	[Fact]
+	public void AnUpgradedPetEvolvesToItsNextLevel()
+	{
+		OpenBubblepedia(60);
+		PlayerProfile.GetInstance().DebugGiveGold(100);
+		foreach (string button in new[] { "Inventory/UpgradeButton", "Inventory/SpeedUpButton", "Inventory/EvolveButton" })
+		{
+			GameObject.Find(button).GetComponent<Button>().onClick.Invoke();
+			EngineHost.Run(1);
+		}
+		Assert.True(Sdk.Until(() => Application.loadedLevelName == "EvolutionScreen"));
+		Assert.Equal(2, PlayerProfile.GetInstance().GetGachaponLevel("SHURI_KEN"));
+		EngineHost.Run(5);
+		Assert.Equal(DCGachaponDataManager.GetInstance().GetGachaponData("SHURI_KEN").displayName + "\nLEVEL 2!", GameObject.Find("Evolution/LevelUp").GetComponent<Text>().text);
+		GameObject.Find("Evolution/BackButton").GetComponent<Button>().onClick.Invoke();
+		Assert.True(Sdk.Until(() => Application.loadedLevelName == "Bubblepedia"));
+	}
 }
