@@ -32,7 +32,22 @@ public class MapTests : IDisposable
 		EngineHost.Run(8);
 	}
 
-	static GameObject Find(string path)
+	// The test run against a game server stand-in of its own.
+	internal static void WithServer(Action<GameServer.Server> test)
+	{
+		GameServer.Server server = new GameServer.Server(0);
+		server.Start();
+		try
+		{
+			test(server);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	internal static GameObject Find(string path)
 	{
 		return GameObject.Find(path);
 	}
@@ -48,7 +63,7 @@ public class MapTests : IDisposable
 	}
 
 	// A uGUI Button's onClick, or NGUI's OnClick on the object.
-	static void Press(string path)
+	internal static void Press(string path)
 	{
 		GameObject button = GameObject.Find(path);
 		Assert.NotNull(button);
@@ -79,8 +94,7 @@ public class MapTests : IDisposable
 		Assert.False(briefing.transform.Find("Score").gameObject.activeSelf);
 
 		Press("MapLevelBriefingScreen/PlayButton");
-		EngineHost.Frame();
-		Assert.Equal("IngameLoader", Application.loadedLevelName);
+		Assert.True(Sdk.Until(() => Application.loadedLevelName == "IngameLoader"));
 		Assert.Equal(3, PlayerProfile.GetInstance().SelectedLevel);
 	}
 
@@ -223,9 +237,7 @@ public class MapTests : IDisposable
 	[Fact]
 	public void AHeartSentByAFriendIsAcceptedFromTheMessages()
 	{
-		GameServer.Server server = new GameServer.Server(0);
-		server.Start();
-		try
+		WithServer(server =>
 		{
 			foreach (string player in new[] { "friend-b", "player-a" })
 			{
@@ -245,10 +257,67 @@ public class MapTests : IDisposable
 			Press("MessagesScreen/AcceptButton");
 			Assert.True(Sdk.Until(() => Find("MessagesScreen/Info").GetComponent<Text>().text == "You don't have any messages."));
 			Assert.Equal(5, UserItemHandler.GetInstance().Controller.Hearts);
-		}
-		finally
+		});
+	}
+
+	[Fact]
+	public void ABuiltStructuresPearlsAreCollectedThenWaitForItsCooldown()
+	{
+		OpenMap(5, Sdk.ClosedServer, () => {
+			PlayerProfile.GetInstance().SetStructureBuildStatus("SHELL_GARDEN", true);
+			PlayerProfile.GetInstance().SetStructureBuildStatus("SHELL_GARDEN", DateTime.Now);
+		});
+		Assert.Null(Find("SHELL_GARDEN_BuildView"));
+		Assert.Equal("COLLECT!", Find("SHELL_GARDEN_CollectView/Timer").GetComponent<Text>().text);
+		Tap("SHELL_GARDEN_CollectView/Select");
+		Transform picker = Find("SHELL_GARDEN_CollectView").transform.parent.parent.Find("Resources/View");
+		Assert.True(picker.gameObject.activeSelf);
+		picker.Find("Pearl").GetComponent<Button>().onClick.Invoke();
+		picker.Find("Close").GetComponent<Button>().onClick.Invoke();
+		Assert.False(picker.gameObject.activeSelf);
+		Tap("SHELL_GARDEN_CollectView");
+		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
+		Assert.NotEqual("COLLECT!", Find("SHELL_GARDEN_CollectView/Timer").GetComponent<Text>().text);
+		Tap("SHELL_GARDEN_CollectView");
+		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
+	}
+
+	[Fact]
+	public void AllHeartsAreRefilledWithGold()
+	{
+		OpenMap(3);
+		PlayerProfile.GetInstance().DebugGiveGold(20);
+		UserItemHandler.GetInstance().Controller.UseHeart(3);
+		Tap("MapHUD/Status/GetHeartsButton", "GetMoreHearts/RefillButton");
+		Assert.Equal(3, UserItemHandler.GetInstance().Controller.Hearts);
+		Assert.Equal(4, PlayerProfile.GetInstance().GetGold());
+		Assert.Equal("3", Find("MapHUD/Status/Hearts/Count").GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void TheOptionsLogInToFacebookAndOut()
+	{
+		WithServer(server =>
 		{
-			server.Stop();
-		}
+			OpenMap(3, server.BaseUrl);
+			Tap("MapHUD/Options/FacebookButton");
+			FB.SignInForTest("player-a", "fb-token-player-a");
+			Tap("FBLoginLogoutScreen/LoginButton");
+			Assert.True(Sdk.Until(() => PPLSDK.IsLoggedIn && Find("MapHUD") != null));
+
+			GameObject map = Find("AdventureMap");
+			Press("MapHUD/Options/FacebookButton");
+			Assert.False(PPLSDK.IsLoggedIn);
+			Assert.True(Sdk.Until(() => map == null));
+			Assert.False(PPLSDK.IsLoggedIn);
+		});
+	}
+
+	[Fact]
+	public void TheMapAsksForARatingEveryFifthLevelFromTheTenth()
+	{
+		OpenMap(10);
+		Tap("RateGameScreen/RateButton", "RateGameScreen/CloseButton");
+		Assert.NotNull(Find("MapHUD"));
 	}
 }

@@ -191,6 +191,20 @@ public class ShopScreenConfirmUI : DCUIComponent
 
 	private void PurchaseGachapon()
 	{
+		DCPurchasingHelper.BuyGachapon(buyMode == BuyMode.Super, success =>
+		{
+			if (success)
+			{
+				OnPurchaseGachaponComplete();
+				return;
+			}
+			tweenBundle.GetSequence("HIDE").BeginSequence(() =>
+			{
+				DCUIManager.Instance.Show("ShopScreen");
+				Hide();
+				((ShopScreenUI)DCUIManager.Instance.GetUIComponent("ShopScreen")).OnGoldClick();
+			});
+		});
 	}
 	
 	private void TrackGachaPurchase(string gachaID, bool isSuperEgg)
