@@ -13,6 +13,8 @@ public abstract class DCGachaponTileTargetting : DCGachaponTargettingSystem
 
 	protected override void FindRandomTargets ()
 	{
+		// The board's positions as it is now: the pet is made before its level's board is loaded.
+		InitializeRandomIndexers ();
 		Shuffle (xyValues);
 		for (int i = 0; i < xyValues.Count; i++) {
 			GameTile<Transform> randomTile = dcGameScene.DCGameBoardProperty [(int)xyValues [i].x, (int)xyValues [i].y];

@@ -63,11 +63,14 @@ public class uGachaponView : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Shows how much of the pet's mana cost the level's mana covers.
+    /// </summary>
     public void UpdateChargeFill()
     {
         if (this.chargeFillImage != null && this.gachapon != null)
         {
-            this.chargeFillImage.fillAmount = this.gachapon.GetCurrentChargeFillAmount();
+            this.chargeFillImage.fillAmount = Mathf.Clamp01((float)DiggyCubesGameScene.Instance.Mana / this.gachapon.GetCurrentManaCost());
         }
     }
 

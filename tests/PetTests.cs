@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Pets in a level from the start: equipped through the profile, filled with mana as cubes clear, picked on the HUD,
+// aimed on the board and fired.
+public class PetTests
+{
+	static DiggyCubesGameScene PlayWithPets(string level, params string[] pets)
+	{
+		Sdk.NewDevice(Sdk.ClosedServer);
+		Random.InitState(1);
+		EngineHost.LoadScene("OpeningScene");
+		UIPopupList list = null;
+		Assert.True(Sdk.Until(() => GameObject.Find("Map/LevelList") != null && (list = GameObject.Find("Map/LevelList").GetComponent<UIPopupList>()).items.Count > 0));
+		foreach (string pet in pets) PlayerProfile.GetInstance().AddPUBToInventory(pet);
+		PlayerProfile.GetInstance().SetEquippedGachapon(pets);
+		list.value = level;
+		GameObject.Find("Map/Play").SendMessage("OnClick");
+		Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.WaitForUserInput)));
+		return DiggyCubesGameScene.Instance;
+	}
+
+	static bool InState(DiggyCubesFlow.GameState state)
+	{
+		DiggyCubesGameScene game = DiggyCubesGameScene.Instance;
+		return game != null && game.DiggyGameFlow.CurrentState != null && game.GetCurrentDiggyCubesFlowState() == (int)state;
+	}
+
+	static void Tap(DiggyCubesGameScene game, GameTile<Transform> tile)
+	{
+		Vector2 screen = Camera.main.WorldToScreenPoint(tile.UserData.position);
+		UnityEngine.Input.SetTouch(0, screen, TouchPhase.Began);
+		EngineHost.Frame();
+		UnityEngine.Input.SetTouch(0, screen, TouchPhase.Ended);
+		EngineHost.Frame();
+	}
+
+	static Cube CubeAt(GameTile<Transform> tile)
+	{
+		return GameScene.GetCubeFromGameTile(tile);
+	}
+
+	// Swaps that clear clusters until the pet's mana is full.
+	static void FillWithMana(DiggyCubesGameScene game, DCGachapon pet)
+	{
+		for (int swaps = 0; !pet.IsManaRequirementMet; swaps++)
+		{
+			Assert.True(swaps < 15, "mana " + game.Mana + " after " + swaps + " swaps");
+			var move = game.DCGameBoardProperty.GetPossibleMoves(t => CubeAt(t).Type, t => CubeAt(t) != null).First();
+			Tap(game, move.From);
+			Tap(game, move.To);
+			Assert.True(Sdk.Until(() => !InState(DiggyCubesFlow.GameState.WaitForUserInput), 10));
+			Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.WaitForUserInput)), "state " + (DiggyCubesFlow.GameState)game.GetCurrentDiggyCubesFlowState() + " swaps " + swaps + " mana " + game.Mana);
+		}
+	}
+
+	static void Press(string path)
+	{
+		GameObject.Find(path).GetComponent<Button>().OnSubmit(null);
+		EngineHost.Frame();
+	}
+
+	static uGachaponView Slot(int i)
+	{
+		return DiggyCubesGameScene.Instance.UGuiHUD.GetGachaponView(i - 1);
+	}
+
+	static ClusterMatch<Transform> Removed(DiggyCubesGameScene game)
+	{
+		return ((DCDetermineRemovables)game.DiggyGameFlow.GetBaseState((int)DiggyCubesFlow.GameState.DetermineRemovables)).OriginalCluster;
+	}
+
+	// The pet picked on the HUD, fired at the tile tapped: the tiles its power clears, as the game determined them.
+	static ClusterMatch<Transform> PickAndAim(DiggyCubesGameScene game, int slot, int x, int y)
+	{
+		Press("UI/InGameHUD/Pet" + slot);
+		Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.GachaSelectTarget), 10));
+		Tap(game, game.DCGameBoardProperty[x, y]);
+		Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.BoardAnimation)));
+		return Removed(game);
+	}
+
+	[Fact]
+	public void AFullPetIsPickedAimedAndFiredClearingItsShape()
+	{
+		DiggyCubesGameScene game = PlayWithPets("2", "PUFFER_FISH");
+		uGachaponView view = Slot(1);
+		Assert.Equal("PUFFER_FISH", view.Gachapon.GachaponId);
+		Assert.False(Slot(2).gameObject.activeSelf);
+		FillWithMana(game, view.Gachapon);
+		int mana = game.Mana, score = game.DCGameStats.Score, moves = game.GetRemainingMoves();
+
+		Press("UI/InGameHUD/Pet1");
+		Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.GachaSelectTarget), 10));
+		List<GameTile<Transform>> shape = new List<GameTile<Transform>>();
+		for (int x = 2; x <= 4; x++)
+			for (int y = 2; y <= 4; y++) shape.Add(game.DCGameBoardProperty[x, y]);
+		List<Cube> hit = shape.Select(CubeAt).ToList();
+		Dictionary<int, int> stats = hit.Select(game.GetStatIndex).Distinct().ToDictionary(i => i, i => game.DCGameStats.GetStat(i));
+		Tap(game, game.DCGameBoardProperty[3, 3]);
+		Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.GachaExecuteAction), 10));
+		Assert.Equal(mana - view.Gachapon.GetCurrentManaCost(), game.Mana);
+		Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.BoardAnimation)));
+		Assert.Equal(shape.Count, Removed(game).Count);
+		Assert.All(shape, tile => Assert.True(Removed(game).IsInCluster(tile)));
+		Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.WaitForUserInput)));
+
+		Assert.True(game.DCGameStats.Score > score);
+		foreach (var group in hit.GroupBy(game.GetStatIndex))
+			Assert.True(game.DCGameStats.GetStat(group.Key) >= stats[group.Key] + group.Count());
+		Assert.Equal(moves, game.GetRemainingMoves());
+	}
+
+	[Fact]
+	public void APetWithoutFullManaIsNotPicked()
+	{
+		DiggyCubesGameScene game = PlayWithPets("2", "PUFFER_FISH");
+		Assert.False(Slot(1).Gachapon.IsManaRequirementMet);
+
+		Press("UI/InGameHUD/Pet1");
+		Tap(game, game.DCGameBoardProperty[3, 3]);
+
+		Assert.False(Slot(1).IsSelectingTarget);
+		Assert.True(InState(DiggyCubesFlow.GameState.WaitForUserInput));
+		Assert.Same(game.DCGameBoardProperty[3, 3], game.PickedGameTile);
+	}
+
+	[Fact]
+	public void ARandomTargetPetFiresWhenPickedWithoutAiming()
+	{
+		DiggyCubesGameScene game = PlayWithPets("2", "BUBBLE_FISH");
+		DCGachapon pet = Slot(1).Gachapon;
+		FillWithMana(game, pet);
+
+		Press("UI/InGameHUD/Pet1");
+		List<DiggyCubesFlow.GameState> states = new List<DiggyCubesFlow.GameState>();
+		Assert.True(Sdk.Until(() => { states.Add((DiggyCubesFlow.GameState)game.GetCurrentDiggyCubesFlowState()); return InState(DiggyCubesFlow.GameState.BoardAnimation); }), "targets " + pet.targets.Count + " done " + Slot(1).IsAnimationDone + " " + string.Join(",", pet.targets.Select(t => t.X + ":" + t.Y)));
+
+		Assert.DoesNotContain(DiggyCubesFlow.GameState.GachaSelectTarget, states);
+		Assert.Contains(DiggyCubesFlow.GameState.GachaExecuteAction, states);
+		Assert.Equal(pet.GetCurrentNumberOfTargets(), Removed(game).Count);
+		Assert.NotNull(CubeAt(Removed(game).GetTileAt(0)));
+	}
+
+	[Fact]
+	public void ManaBoughtWithGoldLetsAPetFireAtOnce()
+	{
+		DiggyCubesGameScene game = PlayWithPets("2", "SHURI_KEN", "GEIKO");
+		PlayerProfile.GetInstance().DebugGiveGold(5);
+		Assert.False(Slot(2).Gachapon.IsManaRequirementMet);
+
+		Press("UI/InGameHUD/Mana");
+		Assert.True(game.UGuiHUD.isManaFillPopUpDisplayed);
+		Press("UI/InGameHUD/ManaFill/Buy");
+		Assert.Equal(0, PlayerProfile.GetInstance().GetGold());
+		Assert.Equal(PlayerProfile.GetInstance().GetMaxMana(), game.Mana);
+
+		ClusterMatch<Transform> column = PickAndAim(game, 2, 5, 3);
+		Assert.Equal(game.BoardHeight, column.Count);
+		Assert.All(Enumerable.Range(0, game.BoardHeight), y => Assert.True(column.IsInCluster(5, (uint)y)));
+	}
+}
