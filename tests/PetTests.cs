@@ -48,12 +48,12 @@ public class PetTests
 	{
 		for (int swaps = 0; !pet.IsManaRequirementMet; swaps++)
 		{
-			Assert.True(swaps < 15, "mana " + game.Mana + " after " + swaps + " swaps");
+			Assert.True(swaps < 15, "mana " + game.Mana);
 			var move = game.DCGameBoardProperty.GetPossibleMoves(t => CubeAt(t).Type, t => CubeAt(t) != null).First();
 			Tap(game, move.From);
 			Tap(game, move.To);
 			Assert.True(Sdk.Until(() => !InState(DiggyCubesFlow.GameState.WaitForUserInput), 10));
-			Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.WaitForUserInput)), "state " + (DiggyCubesFlow.GameState)game.GetCurrentDiggyCubesFlowState() + " swaps " + swaps + " mana " + game.Mana);
+			Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.WaitForUserInput)));
 		}
 	}
 
@@ -91,6 +91,7 @@ public class PetTests
 		Assert.Equal("PUFFER_FISH", view.Gachapon.GachaponId);
 		Assert.False(Slot(2).gameObject.activeSelf);
 		FillWithMana(game, view.Gachapon);
+		Assert.Equal(1f, GameObject.Find("UI/InGameHUD/Pet1/Charge").GetComponent<Image>().fillAmount);
 		int mana = game.Mana, score = game.DCGameStats.Score, moves = game.GetRemainingMoves();
 
 		Press("UI/InGameHUD/Pet1");
@@ -137,7 +138,7 @@ public class PetTests
 
 		Press("UI/InGameHUD/Pet1");
 		List<DiggyCubesFlow.GameState> states = new List<DiggyCubesFlow.GameState>();
-		Assert.True(Sdk.Until(() => { states.Add((DiggyCubesFlow.GameState)game.GetCurrentDiggyCubesFlowState()); return InState(DiggyCubesFlow.GameState.BoardAnimation); }), "targets " + pet.targets.Count + " done " + Slot(1).IsAnimationDone + " " + string.Join(",", pet.targets.Select(t => t.X + ":" + t.Y)));
+		Assert.True(Sdk.Until(() => { states.Add((DiggyCubesFlow.GameState)game.GetCurrentDiggyCubesFlowState()); return InState(DiggyCubesFlow.GameState.BoardAnimation); }));
 
 		Assert.DoesNotContain(DiggyCubesFlow.GameState.GachaSelectTarget, states);
 		Assert.Contains(DiggyCubesFlow.GameState.GachaExecuteAction, states);
@@ -146,14 +147,22 @@ public class PetTests
 	}
 
 	[Fact]
-	public void ManaBoughtWithGoldLetsAPetFireAtOnce()
+	public void ManaIsBoughtWithGoldOnlyWhenThePlayerHasEnough()
 	{
 		DiggyCubesGameScene game = PlayWithPets("2", "SHURI_KEN", "GEIKO");
-		PlayerProfile.GetInstance().DebugGiveGold(5);
-		Assert.False(Slot(2).Gachapon.IsManaRequirementMet);
-
+		PlayerProfile.GetInstance().DebugGiveGold(4);
 		Press("UI/InGameHUD/Mana");
 		Assert.True(game.UGuiHUD.isManaFillPopUpDisplayed);
+		Press("UI/InGameHUD/ManaFill/Buy");
+		Assert.True(Sdk.Until(() => uGUIScreenManager.GetInstance().GetActiveScreen("GetGold") != null, 100));
+		Assert.Equal(4, PlayerProfile.GetInstance().GetGold());
+		Assert.Equal(0, game.Mana);
+		Assert.False(game.UGuiHUD.isManaFillPopUpDisplayed);
+		Press("UI/GetGold/CloseButton");
+		Assert.True(Sdk.Until(() => game.UGuiHUD.gameObject.activeSelf, 100));
+
+		PlayerProfile.GetInstance().DebugGiveGold(1);
+		Press("UI/InGameHUD/Mana");
 		Press("UI/InGameHUD/ManaFill/Buy");
 		Assert.Equal(0, PlayerProfile.GetInstance().GetGold());
 		Assert.Equal(PlayerProfile.GetInstance().GetMaxMana(), game.Mana);
