@@ -153,7 +153,7 @@ public class PetTests
 		PlayerProfile.GetInstance().DebugGiveGold(4);
 		Press("UI/InGameHUD/Mana");
 		Assert.True(game.UGuiHUD.isManaFillPopUpDisplayed);
-		Press("UI/InGameHUD/ManaFill/Buy");
+		Press("UI/InGameHUD/Mana/Fill/Buy");
 		Assert.True(Sdk.Until(() => uGUIScreenManager.GetInstance().GetActiveScreen("GetGold") != null, 100));
 		Assert.Equal(4, PlayerProfile.GetInstance().GetGold());
 		Assert.Equal(0, game.Mana);
@@ -163,7 +163,7 @@ public class PetTests
 
 		PlayerProfile.GetInstance().DebugGiveGold(1);
 		Press("UI/InGameHUD/Mana");
-		Press("UI/InGameHUD/ManaFill/Buy");
+		Press("UI/InGameHUD/Mana/Fill/Buy");
 		Assert.Equal(0, PlayerProfile.GetInstance().GetGold());
 		Assert.Equal(PlayerProfile.GetInstance().GetMaxMana(), game.Mana);
 
