@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Pets in a level from the start: equipped through the profile, filled with mana as cubes clear, picked on the HUD,
+// Pets in a level from the start (its tutorial done): equipped through the profile, filled with mana as cubes clear, picked on the HUD,
 // aimed on the board and fired.
 public class PetTests
 {
@@ -15,6 +15,7 @@ public class PetTests
 		EngineHost.LoadScene("OpeningScene");
 		UIPopupList list = null;
 		Assert.True(Sdk.Until(() => GameObject.Find("Map/LevelList") != null && (list = GameObject.Find("Map/LevelList").GetComponent<UIPopupList>()).items.Count > 0));
+		PlayerProfile.GetInstance().SetTutorialComplete("Level_" + level);
 		foreach (string pet in pets) PlayerProfile.GetInstance().AddPUBToInventory(pet);
 		PlayerProfile.GetInstance().SetEquippedGachapon(pets);
 		list.value = level;
@@ -31,11 +32,7 @@ public class PetTests
 
 	static void Tap(DiggyCubesGameScene game, GameTile<Transform> tile)
 	{
-		Vector2 screen = Camera.main.WorldToScreenPoint(tile.UserData.position);
-		UnityEngine.Input.SetTouch(0, screen, TouchPhase.Began);
-		EngineHost.Frame();
-		UnityEngine.Input.SetTouch(0, screen, TouchPhase.Ended);
-		EngineHost.Frame();
+		StartTests.Tap(game, (int)tile.X, (int)tile.Y);
 	}
 
 	static Cube CubeAt(GameTile<Transform> tile)
@@ -107,7 +104,7 @@ public class PetTests
 		Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.BoardAnimation)));
 		Assert.Equal(shape.Count, Removed(game).Count);
 		Assert.All(shape, tile => Assert.True(Removed(game).IsInCluster(tile)));
-		Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.WaitForUserInput)));
+		Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.SpawnCubes)));
 
 		Assert.True(game.DCGameStats.Score > score);
 		foreach (var group in hit.GroupBy(game.GetStatIndex))
