@@ -6,14 +6,15 @@
 //   MEMBER = VALUE    a value of the component above; before any component, of the object's transform, or the
 //                     object's own active, tag or layer
 //   # ...             a comment
-// MEMBER is a serialized field or a settable property. VALUE is read by the member's type: a number, true or false, an
-// enum member, text ("quotes" keep outer spaces, \n is a new line), a struct's fields in order apart by spaces
-// (Vector3, Color), [A, B, ...] for an array or list, an object of the file by name or path (Parent/Child: the game
-// object, or its component of the member's type), none for no object (a prefab's reference to a scene object, which
-// the code then finds), @PATH for what Resources.Load gives, OBJECT.METHOD for a call (a
-// UnityEvent's persistent call, or a type built from a target and a method name, as NGUI's EventDelegate), or a name
-// for blank art (a Sprite, Material, ... of that name).
-// As Unity deserializes, a game script's serialized string, array and list fields left null start empty, and its
+// MEMBER is a serialized field or a settable property (FIELD.MEMBER: a member of a field's plain class). VALUE is
+// read by the member's type: a number, true or false, an enum member, text ("quotes" keep outer spaces, \n is a new
+// line), a struct's fields in order apart by spaces (Vector3, Color), [A, B, ...] for an array or list, an object of
+// the file by name or path (Parent/Child: the game object, or its component of the member's type), none for no object
+// (a prefab's reference to a scene object, which the code then finds), @PATH for what Resources.Load gives,
+// OBJECT.METHOD for a call (a UnityEvent's persistent call, or a type built from a target and a method name, as NGUI's
+// EventDelegate), or a name for blank art (a Sprite, Material, ... of that name).
+// As Unity deserializes, a game script's serialized string, array and list fields left null start empty, its
+// [Serializable] plain class fields hold an instance (whose own such fields start so too), and its
 // GameObject and component fields left empty get a blank placeholder: a child of the owner named after the field,
 // holding that type. A game script's placeholder starts inactive (its scripts wait until the code shows it) and serves
 // every field of its type in one load, which also guards against cycles.
@@ -208,10 +209,18 @@ namespace UnityEngine
 				return roots;
 			}
 
-			void Assign(Object owner, string member, string text)
+			void Assign(object owner, string member, string text)
 			{
 				GameObject go = owner as GameObject;
 				if (go != null && member != "active" && member != "tag" && member != "layer") owner = go.transform;
+				int dot = member.IndexOf('.');
+				FieldInfo plain = dot < 0 ? null : Cloner.SerializedFields(owner.GetType(), typeof(object)).FirstOrDefault(x => x.Name == member.Substring(0, dot) && Plain(x.FieldType));
+				if (plain != null)
+				{
+					if (plain.GetValue(owner) == null) plain.SetValue(owner, Activator.CreateInstance(plain.FieldType, true));
+					Assign(plain.GetValue(owner), member.Substring(dot + 1), text);
+					return;
+				}
 				FieldInfo f = Cloner.SerializedFields(owner.GetType(), typeof(object)).FirstOrDefault(x => x.Name == member);
 				PropertyInfo p = f != null ? null : owner.GetType().GetProperties().FirstOrDefault(x => x.Name == member && x.CanWrite);
 				if (f == null && p == null)
@@ -219,9 +228,9 @@ namespace UnityEngine
 					Error(owner.GetType().Name + " has no serialized field or settable property " + member);
 					return;
 				}
-				if (text == "none" && f != null)
+				if (text == "none" && f != null && owner is Object)
 				{
-					none.Add(new KeyValuePair<Object, string>(owner, member));
+					none.Add(new KeyValuePair<Object, string>((Object)owner, member));
 					return;
 				}
 				object current = f != null ? f.GetValue(owner) : p.CanRead ? p.GetValue(owner) : null;
@@ -362,12 +371,40 @@ namespace UnityEngine
 				{
 					Type t = f.FieldType;
 					object value = f.GetValue(c);
-					if (IsStandIn(f.DeclaringType) || (value != null && !(value is Object && !(Object)value)) || none.Contains(new KeyValuePair<Object, string>(c, f.Name))) continue;
-					if (t == typeof(string)) f.SetValue(c, "");
-					else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
-					else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
+					if (IsStandIn(f.DeclaringType) || none.Contains(new KeyValuePair<Object, string>(c, f.Name))) continue;
+					if (Plain(t)) f.SetValue(c, FillPlain(value ?? Activator.CreateInstance(t, true), 1));
+					else if (value != null && !(value is Object && !(Object)value)) continue;
 					else if (t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract)) f.SetValue(c, Placeholder(c, f.Name, t));
+					else f.SetValue(c, Empty(t) ?? value);
 				}
+			}
+
+			// A [Serializable] plain class of the game's, which Unity creates for each serialized field of its type.
+			static bool Plain(Type t)
+			{
+				return t.IsClass && !t.IsAbstract && !t.IsArray && !t.IsGenericType && !IsStandIn(t) && t.Assembly != typeof(object).Assembly
+					&& t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t);
+			}
+
+			// A string, array or list starts empty.
+			static object Empty(Type t)
+			{
+				if (t == typeof(string)) return "";
+				if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+				if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+				return null;
+			}
+
+			// A plain class's own null strings, arrays, lists and plain classes start empty, as Unity deserializes them.
+			static object FillPlain(object o, int depth)
+			{
+				foreach (FieldInfo f in Cloner.SerializedFields(o.GetType(), typeof(object)))
+				{
+					object value = f.GetValue(o);
+					if (Plain(f.FieldType) && depth < 7) f.SetValue(o, FillPlain(value ?? Activator.CreateInstance(f.FieldType, true), depth + 1));
+					else if (value == null && Empty(f.FieldType) != null) f.SetValue(o, Empty(f.FieldType));
+				}
+				return o;
 			}
 
 			Object Placeholder(Component owner, string name, Type type)

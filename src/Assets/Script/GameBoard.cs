@@ -38,6 +38,9 @@ public class GameBoard<T>
 	public int Width { get; private set; }
 	public int Height { get; private set; }
 
+	// The walls between tiles: two tiles with a wall between them are not neighbours.
+	public WallGrid<T> Walls { get; set; }
+
 	public GameTile<T> this[int x, int y]
 	{
 		get {
@@ -114,17 +117,34 @@ public class GameBoard<T>
 		}
 	}
 
-	// The tiles sharing a side with (x, y).
+	// The tiles sharing a side with (x, y) that no wall stands between.
 	public IEnumerable<GameTile<T>> AdjacentTiles(int x, int y)
 	{
-		if (IsInside(x, y - 1))
-			yield return tiles[x, y - 1];
-		if (IsInside(x + 1, y))
-			yield return tiles[x + 1, y];
-		if (IsInside(x, y + 1))
-			yield return tiles[x, y + 1];
-		if (IsInside(x - 1, y))
-			yield return tiles[x - 1, y];
+		foreach (Wall.Dir side in new Wall.Dir[] { Wall.Dir.Top, Wall.Dir.Right, Wall.Dir.Bottom, Wall.Dir.Left })
+		{
+			Wall.Dir facing;
+			int nx, ny;
+			Wall.GetOppositeWall(side, x, y, out facing, out nx, out ny);
+			if (IsInside(nx, ny) && (Walls == null || !Walls.HasWall(x, y, side)))
+				yield return tiles[nx, ny];
+		}
+	}
+
+	// The tiles of one type joined to target through neighbours, target included, were a cube of that type on it;
+	// vacated is left out (the tile a swapped cube comes from).
+	public List<GameTile<T>> Cluster(GameTile<T> target, int type, GameTile<T> vacated, GetCubeTypeDelegate getType, IsCubeCombinableDelegate isCubeCombinable)
+	{
+		List<GameTile<T>> cluster = new List<GameTile<T>>() { target };
+		for (int i = 0; i < cluster.Count; i++)
+		{
+			foreach (GameTile<T> next in AdjacentTiles((int)cluster[i].X, (int)cluster[i].Y))
+			{
+				if (!next.IsSameTile(vacated) && !cluster.Exists(t => t.IsSameTile(next)) && isCubeCombinable(next) && getType(next) == type)
+					cluster.Add(next);
+			}
+		}
+
+		return cluster;
 	}
 
 	// The 3x3 block around (x, y), (x, y) included, clipped to the board.
@@ -180,7 +200,7 @@ public class GameBoard<T>
 		return GetOffsetTile(tile, distance, distance);
 	}
 
-	// Every swap of two neighbouring combinable cubes that lines up MIN_MATCH of a type.
+	// Every swap of two neighbouring combinable cubes after which one of them is in a cluster of MIN_MATCH of its type.
 	public List<PossibleMove> GetPossibleMoves(GetCubeTypeDelegate getType, IsCubeCombinableDelegate isCubeCombinable)
 	{
 		List<PossibleMove> moves = new List<PossibleMove>();
@@ -251,10 +271,10 @@ public class GameBoard<T>
 			int typeFrom = getType(move.From);
 			int typeTo = getType(move.To);
 
-			if (HasLine(move.To, typeFrom, move.From, getType, isMovable) && typeFrom >= 0 && typeFrom < chances.Length)
+			if (MakesCluster(move.To, typeFrom, move.From, getType, isMovable) && typeFrom >= 0 && typeFrom < chances.Length)
 				chances[typeFrom] += 1.0f;
 
-			if (HasLine(move.From, typeTo, move.To, getType, isMovable) && typeTo >= 0 && typeTo < chances.Length)
+			if (MakesCluster(move.From, typeTo, move.To, getType, isMovable) && typeTo >= 0 && typeTo < chances.Length)
 				chances[typeTo] += 1.0f;
 		}
 
@@ -279,33 +299,13 @@ public class GameBoard<T>
 		if (typeA == typeB)
 			return false;
 
-		return HasLine(b, typeA, a, getType, isCubeCombinable) || HasLine(a, typeB, b, getType, isCubeCombinable);
+		return MakesCluster(b, typeA, a, getType, isCubeCombinable) || MakesCluster(a, typeB, b, getType, isCubeCombinable);
 	}
 
-	// Would a cube of the given type placed on target line up MIN_MATCH? vacated is the tile it comes from.
-	private bool HasLine(GameTile<T> target, int type, GameTile<T> vacated, GetCubeTypeDelegate getType, IsCubeCombinableDelegate isCubeCombinable)
+	// Would a cube of the given type placed on target be in a cluster of MIN_MATCH? vacated is the tile it comes from.
+	private bool MakesCluster(GameTile<T> target, int type, GameTile<T> vacated, GetCubeTypeDelegate getType, IsCubeCombinableDelegate isCubeCombinable)
 	{
-		if (type < 0)
-			return false;
-
-		int horizontal = 1 + CountSame(target, type, -1, 0, vacated, getType, isCubeCombinable) + CountSame(target, type, 1, 0, vacated, getType, isCubeCombinable);
-		int vertical = 1 + CountSame(target, type, 0, -1, vacated, getType, isCubeCombinable) + CountSame(target, type, 0, 1, vacated, getType, isCubeCombinable);
-
-		return horizontal >= MIN_MATCH || vertical >= MIN_MATCH;
-	}
-
-	private int CountSame(GameTile<T> start, int type, int dx, int dy, GameTile<T> vacated, GetCubeTypeDelegate getType, IsCubeCombinableDelegate isCubeCombinable)
-	{
-		int count = 0;
-		GameTile<T> tile = GetOffsetTile(start, dx, dy);
-
-		while (tile != null && !tile.IsSameTile(vacated) && isCubeCombinable(tile) && getType(tile) == type)
-		{
-			count++;
-			tile = GetOffsetTile(tile, dx, dy);
-		}
-
-		return count;
+		return type >= 0 && Cluster(target, type, vacated, getType, isCubeCombinable).Count >= MIN_MATCH;
 	}
 	#endregion
 }

@@ -192,6 +192,7 @@ public abstract class GameScene : MonoBehaviour
         this.gameBoard.Create(this.BoardWidth, this.BoardHeight, this.createTileCallback);
 
         this.wallGrid.Create(this.BoardWidth, this.BoardHeight);
+        this.gameBoard.Walls = this.wallGrid;
         if (this.levelData.boardWallsData != null)
         {
             for (int y = 0; y < this.BoardHeight && y < this.levelData.boardWallsData.Length; y++)
@@ -362,20 +363,8 @@ public abstract class GameScene : MonoBehaviour
                 continue;
             }
 
-            int type = this.getCubeType(start);
-            List<GameTile<Transform>> cluster = new List<GameTile<Transform>>() { start };
-            seen[start.X, start.Y] = true;
-            for (int i = 0; i < cluster.Count; i++)
-            {
-                foreach (GameTile<Transform> next in this.gameBoard.AdjacentTiles((int)cluster[i].X, (int)cluster[i].Y))
-                {
-                    if (!seen[next.X, next.Y] && this.holdsCombinableCube(next) && this.getCubeType(next) == type)
-                    {
-                        seen[next.X, next.Y] = true;
-                        cluster.Add(next);
-                    }
-                }
-            }
+            List<GameTile<Transform>> cluster = this.gameBoard.Cluster(start, this.getCubeType(start), null, this.getCubeType, this.holdsCombinableCube);
+            cluster.ForEach(tile => seen[tile.X, tile.Y] = true);
 
             if (cluster.Count >= 3)
             {
@@ -385,7 +374,7 @@ public abstract class GameScene : MonoBehaviour
     }
 
     /// <summary>
-    /// Checks whether swapping any two neighbouring combinable cubes makes a line of three.
+    /// Checks whether swapping any two neighbouring combinable cubes makes a cluster of three, as the game's combinations are.
     /// </summary>
     protected bool hasValidMoves()
     {

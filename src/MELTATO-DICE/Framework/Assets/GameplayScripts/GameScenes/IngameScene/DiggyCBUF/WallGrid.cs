@@ -36,6 +36,11 @@ public class WallGrid<T>
 		SetWall(oppositeX, oppositeY, oppositeWall, wallObject);
 	}
 
+	public bool HasWall(int x, int y, Wall.Dir dir)
+	{
+		return x >= 0 && x < Width && y >= 0 && y < Height && (walls[x, y].Walls & dir) != 0;
+	}
+
 	// Every wall object once, for despawning; the grid is left without walls.
 	public IEnumerable<T> AllWallObjectsForDelete()
 	{
