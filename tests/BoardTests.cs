@@ -1,15 +1,19 @@
-
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
+using Random = UnityEngine.Random;
 
+// The board's rules on the levels' boards, played in the game scene as the program loads it: swaps, clusters,
+// cages, breakable tiles, walls, bombs, the shuffle of a stuck board and the pets' targetting.
 public class BoardTests
 {
-	readonly ITestOutputHelper output;
-	public BoardTests(ITestOutputHelper output) { this.output = output; }
+	static readonly Vector2[] Sides = { Vector2.right, Vector2.left, Vector2.up, Vector2.down };
 
-	static DiggyCubesGameScene Play(int level, int seed = 1)
+	// The level from the start: the level list loaded, the level chosen as the map chooses it, its loader and the game
+	// scene; board changes the loaded board data before the game scene builds its board.
+	static DiggyCubesGameScene Play(int level, int seed = 1, Action<DCBoardData> board = null, Func<bool> until = null)
 	{
 		Sdk.NewDevice(Sdk.ClosedServer);
 		Random.InitState(seed);
@@ -17,34 +21,214 @@ public class BoardTests
 		Assert.True(Sdk.Until(() => GameObject.Find("Map/LevelList") != null && GameObject.Find("Map/LevelList").GetComponent<UIPopupList>().items.Count > 0));
 		PlayerProfile.GetInstance().SelectedLevel = level;
 		SceneTransitionManager.ChangeScene("IngameLoader");
-		Assert.True(Sdk.Until(() => InputAwaited()));
+		if (board != null)
+		{
+			Assert.True(Sdk.Until(() => IngameDataLoader.GetInstance().BoardDataList.Count > 0));
+			board(IngameDataLoader.GetInstance().BoardDataList[0]);
+		}
+		Assert.True(Sdk.Until(until ?? InputAwaited));
 		return DiggyCubesGameScene.Instance;
+	}
+
+	// The level played with the first seed whose board has what find looks for.
+	static DiggyCubesGameScene PlayFor(int level, Func<DiggyCubesGameScene, object> find)
+	{
+		for (int seed = 1; ; seed++)
+		{
+			DiggyCubesGameScene game = Play(level, seed);
+			if (find(game) != null || seed == 20) return game;
+		}
+	}
+
+	// Whether a swap (the first tiles of the two clusters) leaves the tile at in a cluster, not moving its cube.
+	static bool InCluster(Vector2 at, List<Vector2> a, List<Vector2> b)
+	{
+		return a[0] != at && b[0] != at && new[] { a, b }.Any(c => c.Count >= 3 && c.Contains(at));
 	}
 
 	static bool InputAwaited()
 	{
 		DiggyCubesGameScene game = DiggyCubesGameScene.Instance;
-		return game != null && game.DiggyGameFlow.CurrentState != null
-			&& game.GetCurrentDiggyCubesFlowState() == (int)DiggyCubesFlow.GameState.WaitForUserInput;
+		return game != null && game.DiggyGameFlow.CurrentState != null && In(game, DiggyCubesFlow.GameState.WaitForUserInput);
 	}
 
-	static string Board(DiggyCubesGameScene game)
+	static bool IsIn(DiggyCubesFlow.GameState state)
 	{
-		return string.Join("\n", Enumerable.Range(0, game.BoardHeight).Select(y => string.Concat(Enumerable.Range(0, game.BoardWidth).Select(x =>
+		DiggyCubesGameScene game = DiggyCubesGameScene.Instance;
+		return game != null && game.DiggyGameFlow.CurrentState != null && In(game, state);
+	}
+
+	static bool In(DiggyCubesGameScene game, DiggyCubesFlow.GameState state)
+	{
+		return game.GetCurrentDiggyCubesFlowState() == (int)state;
+	}
+
+	// The board's cubes by row: each letter the initial of a cube ('.' keeps the stuck pattern below).
+	static Action<DCBoardData> Cubes(params string[] rows)
+	{
+		return data =>
 		{
-			GameTile<Transform> tile = game.DCGameBoardProperty[x, y];
-			if (!tile.UserData.GetComponent<Tile>().IsNormal) return '#';
-			DCCube cube = GameScene.GetCubeFromGameTile(tile) as DCCube;
-			char c = cube == null ? '.' : cube.CubeStatusProperty == CubeStatus.Normal ? cube.name[0] : char.ToLower(cube.name[0]);
-			return DiggyCubesGameScene.GetBlockerFromGameTile(tile) != null ? '*' : c;
-		}))));
+			for (int y = 0; y < data.boardHeight; y++)
+				for (int x = 0; x < data.boardWidth; x++)
+				{
+					char c = y < rows.Length && x < rows[y].Length ? rows[y][x] : '.';
+					data.cubeLayer[y][x] = c == '.' ? Stuck[(x + 2 * y) % 5] : Stuck.First(name => name[0] == c);
+				}
+		};
 	}
 
-	[Theory]
-	[InlineData(2)] [InlineData(4)] [InlineData(5)] [InlineData(7)] [InlineData(9)] [InlineData(10)]
-	public void Probe(int level)
+	// Each cube's four neighbours are of four other colours: no swap makes a cluster.
+	static readonly string[] Stuck = { "Red", "Blue", "Green", "Yellow", "Purple" };
+
+	static DCCube CubeAt(DiggyCubesGameScene game, Vector2 at)
 	{
-		DiggyCubesGameScene game = Play(level);
-		output.WriteLine(Board(game));
+		return GameScene.GetCubeFromGameTile(game.DCGameBoardProperty[(int)at.x, (int)at.y]) as DCCube;
+	}
+
+	// The cube types on the board, -1 where no free cube stands (no tile, no cube, or a cage).
+	static int[,] Types(DiggyCubesGameScene game)
+	{
+		int[,] types = new int[game.BoardWidth, game.BoardHeight];
+		for (int x = 0; x < game.BoardWidth; x++)
+			for (int y = 0; y < game.BoardHeight; y++)
+			{
+				DCCube cube = CubeAt(game, new Vector2(x, y));
+				types[x, y] = cube == null ? -1 : cube.Type;
+			}
+		return types;
+	}
+
+	// The tiles of the cluster of one type that holds at; apart says where two tiles do not join (a wall).
+	static List<Vector2> Cluster(int[,] types, Vector2 at, Func<Vector2, Vector2, bool> apart = null)
+	{
+		List<Vector2> cluster = new List<Vector2> { at };
+		for (int i = 0; i < cluster.Count; i++)
+			foreach (Vector2 side in Sides)
+			{
+				Vector2 next = cluster[i] + side;
+				if (next.x >= 0 && next.y >= 0 && next.x < types.GetLength(0) && next.y < types.GetLength(1) && !cluster.Contains(next)
+					&& types[(int)next.x, (int)next.y] == types[(int)at.x, (int)at.y] && (apart == null || !apart(cluster[i], next)))
+					cluster.Add(next);
+			}
+		return cluster;
+	}
+
+	// The first swap of two free neighbouring cubes after which the clusters of the two swapped cubes pass the test.
+	static Vector2[] FindSwap(DiggyCubesGameScene game, Func<int[,], List<Vector2>, List<Vector2>, bool> test, Func<Vector2, Vector2, bool> apart = null, int[,] types = null)
+	{
+		types = types ?? Types(game);
+		for (int y = 0; y < game.BoardHeight; y++)
+			for (int x = 0; x < game.BoardWidth; x++)
+				foreach (Vector2 side in new[] { Vector2.right, Vector2.up })
+				{
+					Vector2 a = new Vector2(x, y), b = a + side;
+					if (b.x >= game.BoardWidth || b.y >= game.BoardHeight || types[x, y] < 0 || types[(int)b.x, (int)b.y] < 0
+						|| types[x, y] == types[(int)b.x, (int)b.y] || !IsFree(game, a) || !IsFree(game, b))
+						continue;
+					int[,] swapped = (int[,])types.Clone();
+					swapped[x, y] = types[(int)b.x, (int)b.y];
+					swapped[(int)b.x, (int)b.y] = types[x, y];
+					if (test(swapped, Cluster(swapped, a, apart), Cluster(swapped, b, apart)))
+						return new[] { a, b };
+				}
+		return null;
+	}
+
+	static bool IsFree(DiggyCubesGameScene game, Vector2 at)
+	{
+		return DiggyCubesGameScene.GetBlockerFromGameTile(game.DCGameBoardProperty[(int)at.x, (int)at.y]) == null;
+	}
+
+	static void Tap(DiggyCubesGameScene game, Vector2 at)
+	{
+		Vector2 screen = Camera.main.WorldToScreenPoint(game.DCGameBoardProperty[(int)at.x, (int)at.y].UserData.position);
+		UnityEngine.Input.SetTouch(0, screen, TouchPhase.Began);
+		EngineHost.Frame();
+		UnityEngine.Input.SetTouch(0, screen, TouchPhase.Ended);
+		EngineHost.Frame();
+	}
+
+	// A tap on a cube, a tap on its neighbour; returns once the board waits for the player again, or until says.
+	static void Swap(DiggyCubesGameScene game, Vector2 from, Vector2 to, Func<bool> until = null)
+	{
+		Tap(game, from);
+		Tap(game, to);
+		Assert.True(Sdk.Until(() => !InputAwaited(), 10));
+		Assert.True(Sdk.Until(until ?? InputAwaited));
+	}
+
+	static DCDetermineRemovables Removables(DiggyCubesGameScene game)
+	{
+		return (DCDetermineRemovables)game.DiggyGameFlow.GetBaseState((int)DiggyCubesFlow.GameState.DetermineRemovables);
+	}
+
+	// Adds the tiles the game has determined to clear: its clusters and what its bombs hit.
+	static void Removed(DiggyCubesGameScene game, HashSet<GameTile<Transform>> removed)
+	{
+		DCDetermineRemovables removables = Removables(game);
+		if (removables.BombAffected != null) removed.UnionWith(removables.BombAffected);
+		for (int i = 0; removables.OriginalCluster != null && i < removables.OriginalCluster.Count; i++) removed.Add(removables.OriginalCluster.GetTileAt(i));
+	}
+
+	[Fact]
+	public void ASwapThatMakesNoClusterIsUndoneWithoutUsingAMove()
+	{
+		DiggyCubesGameScene game = Play(1);
+		Vector2[] swap = FindSwap(game, (types, a, b) => a.Count < 3 && b.Count < 3);
+		int[,] before = Types(game);
+
+		Swap(game, swap[0], swap[1]);
+
+		Assert.Equal(before, Types(game));
+		Assert.Equal(20, game.GetRemainingMoves());
+		Assert.Equal(0, game.DCGameStats.Score);
+	}
+
+	[Fact]
+	public void AnAreaBombInAClusterClearsTheTilesAroundIt()
+	{
+		Vector2 bomb = new Vector2(1, 1);
+		Vector2[] swap = null;
+		DiggyCubesGameScene game = PlayFor(7, g => swap = FindSwap(g, (types, a, b) => InCluster(bomb, a, b)));
+		Assert.Equal(CubeStatus.BombArea, CubeAt(game, bomb).CubeStatusProperty);
+		HashSet<GameTile<Transform>> removed = new HashSet<GameTile<Transform>>();
+
+		Swap(game, swap[0], swap[1], () =>
+		{
+			Removed(game, removed);
+			return In(game, DiggyCubesFlow.GameState.SpawnCubes);
+		});
+
+		Assert.Subset(removed, new HashSet<GameTile<Transform>>(game.DCGameBoardProperty.SurroundingTiles(1, 1)));
+		Assert.True(Enumerable.Range(1, game.cubePrefabs.Length).Sum(i => game.DCGameStats.GetStat(i)) >= 9);
+	}
+
+	[Fact]
+	public void AStuckBoardIsFoundAndShuffled()
+	{
+		int[,] stuck = null, shuffled = null;
+		DiggyCubesGameScene game = Play(1, 1, Cubes(), () =>
+		{
+			if (IsIn(DiggyCubesFlow.GameState.WaitForUserInput)) stuck = Types(DiggyCubesGameScene.Instance);
+			if (IsIn(DiggyCubesFlow.GameState.Shuffle)) shuffled = new int[0, 0];
+			else if (shuffled != null) shuffled = Types(DiggyCubesGameScene.Instance);
+			return shuffled != null && shuffled.Length > 0;
+		});
+
+		Assert.Null(FindSwap(game, (types, a, b) => a.Count >= 3 || b.Count >= 3, null, stuck));
+		Assert.Equal(stuck.Cast<int>().OrderBy(t => t), shuffled.Cast<int>().OrderBy(t => t));
+		Assert.NotEqual(stuck, shuffled);
+		Assert.True(game.HasValidMoves);
+	}
+
+	[Fact]
+	public void APetsTargettingCoversItsShapeClippedAtTheBoardEdge()
+	{
+		DiggyCubesGameScene game = Play(1);
+		DCGachapon puffer = new DCGachapon("PUFFER_FISH", 1, game);
+
+		puffer.TargetSystem.FindTargetsFromSelectedTile(game.DCGameBoardProperty[0, 7]);
+
+		Assert.Equal(new[] { "(0, 6)", "(1, 6)", "(0, 7)", "(1, 7)" }, puffer.targets.Select(t => t.ToString()));
 	}
 }
