@@ -98,8 +98,8 @@ public class BoardTests
 		return types;
 	}
 
-	// The tiles of the cluster of one type that holds at; apart says where two tiles do not join (a wall).
-	static List<Vector2> Cluster(int[,] types, Vector2 at, Func<Vector2, Vector2, bool> apart = null)
+	// The tiles of the cluster of one type that holds at.
+	static List<Vector2> Cluster(int[,] types, Vector2 at)
 	{
 		List<Vector2> cluster = new List<Vector2> { at };
 		for (int i = 0; i < cluster.Count; i++)
@@ -107,14 +107,14 @@ public class BoardTests
 			{
 				Vector2 next = cluster[i] + side;
 				if (next.x >= 0 && next.y >= 0 && next.x < types.GetLength(0) && next.y < types.GetLength(1) && !cluster.Contains(next)
-					&& types[(int)next.x, (int)next.y] == types[(int)at.x, (int)at.y] && (apart == null || !apart(cluster[i], next)))
+					&& types[(int)next.x, (int)next.y] == types[(int)at.x, (int)at.y])
 					cluster.Add(next);
 			}
 		return cluster;
 	}
 
 	// The first swap of two free neighbouring cubes after which the clusters of the two swapped cubes pass the test.
-	static Vector2[] FindSwap(DiggyCubesGameScene game, Func<int[,], List<Vector2>, List<Vector2>, bool> test, Func<Vector2, Vector2, bool> apart = null, int[,] types = null)
+	static Vector2[] FindSwap(DiggyCubesGameScene game, Func<int[,], List<Vector2>, List<Vector2>, bool> test, int[,] types = null)
 	{
 		types = types ?? Types(game);
 		for (int y = 0; y < game.BoardHeight; y++)
@@ -128,7 +128,7 @@ public class BoardTests
 					int[,] swapped = (int[,])types.Clone();
 					swapped[x, y] = types[(int)b.x, (int)b.y];
 					swapped[(int)b.x, (int)b.y] = types[x, y];
-					if (test(swapped, Cluster(swapped, a, apart), Cluster(swapped, b, apart)))
+					if (test(swapped, Cluster(swapped, a), Cluster(swapped, b)))
 						return new[] { a, b };
 				}
 		return null;
@@ -162,45 +162,127 @@ public class BoardTests
 		return (DCDetermineRemovables)game.DiggyGameFlow.GetBaseState((int)DiggyCubesFlow.GameState.DetermineRemovables);
 	}
 
-	// Adds the tiles the game has determined to clear: its clusters and what its bombs hit.
-	static void Removed(DiggyCubesGameScene game, HashSet<GameTile<Transform>> removed)
+	// Swaps two cubes and returns the tiles the game has determined to clear (its clusters and what its bombs hit)
+	// by the time it refills the board.
+	static HashSet<GameTile<Transform>> SwapAndCleared(DiggyCubesGameScene game, Vector2 from, Vector2 to)
 	{
-		DCDetermineRemovables removables = Removables(game);
-		if (removables.BombAffected != null) removed.UnionWith(removables.BombAffected);
-		for (int i = 0; removables.OriginalCluster != null && i < removables.OriginalCluster.Count; i++) removed.Add(removables.OriginalCluster.GetTileAt(i));
+		HashSet<GameTile<Transform>> removed = new HashSet<GameTile<Transform>>();
+		Swap(game, from, to, () =>
+		{
+			DCDetermineRemovables removables = Removables(game);
+			if (removables.BombAffected != null) removed.UnionWith(removables.BombAffected);
+			for (int i = 0; removables.OriginalCluster != null && i < removables.OriginalCluster.Count; i++) removed.Add(removables.OriginalCluster.GetTileAt(i));
+			return In(game, DiggyCubesFlow.GameState.SpawnCubes);
+		});
+		return removed;
 	}
 
-	[Fact]
-	public void ASwapThatMakesNoClusterIsUndoneWithoutUsingAMove()
+	// The same swap on a board with no cluster to make, and on one where it lines up four across level 5's wall.
+	[Theory]
+	[InlineData(1, "", "")]
+	[InlineData(5, "..YY", "....Y")]
+	public void ASwapThatMakesNoClusterIsUndoneWithoutUsingAMove(int level, string row3, string row4)
 	{
-		DiggyCubesGameScene game = Play(1);
-		Vector2[] swap = FindSwap(game, (types, a, b) => a.Count < 3 && b.Count < 3);
+		DiggyCubesGameScene game = Play(level, 1, Cubes("", "", "", row3, row4, "", "", "RR.R"));
 		int[,] before = Types(game);
+		int moves = game.GetRemainingMoves();
 
-		Swap(game, swap[0], swap[1]);
+		Swap(game, new Vector2(4, 4), new Vector2(4, 3));
 
 		Assert.Equal(before, Types(game));
-		Assert.Equal(20, game.GetRemainingMoves());
+		Assert.Equal(moves, game.GetRemainingMoves());
 		Assert.Equal(0, game.DCGameStats.Score);
 	}
 
-	[Fact]
-	public void AnAreaBombInAClusterClearsTheTilesAroundIt()
+	// The bombs of the level boards (7 and 9), each in a cluster a swap makes, clear the tiles their kind covers.
+	[Theory]
+	[InlineData(7, 1, 1, CubeStatus.BombArea)]
+	[InlineData(7, 6, 1, CubeStatus.BombLineHorizontal)]
+	[InlineData(7, 3, 6, CubeStatus.BombLineVertical)]
+	[InlineData(9, 4, 1, CubeStatus.BombCross)]
+	public void ABombInAClusterClearsTheTilesItsKindCovers(int level, int x, int y, CubeStatus kind)
 	{
-		Vector2 bomb = new Vector2(1, 1);
+		Vector2 bomb = new Vector2(x, y);
 		Vector2[] swap = null;
-		DiggyCubesGameScene game = PlayFor(7, g => swap = FindSwap(g, (types, a, b) => InCluster(bomb, a, b)));
-		Assert.Equal(CubeStatus.BombArea, CubeAt(game, bomb).CubeStatusProperty);
-		HashSet<GameTile<Transform>> removed = new HashSet<GameTile<Transform>>();
+		DiggyCubesGameScene game = PlayFor(level, g => swap = FindSwap(g, (types, a, b) => InCluster(bomb, a, b)));
+		Assert.Equal(kind, CubeAt(game, bomb).CubeStatusProperty);
+		DCGameBoard<Transform> board = game.DCGameBoardProperty;
+		List<GameTile<Transform>> covered = (kind == CubeStatus.BombArea ? board.SurroundingTiles(x, y)
+			: kind == CubeStatus.BombLineHorizontal ? board.TilesInRow(y)
+			: kind == CubeStatus.BombLineVertical ? board.TilesInColumn(x)
+			: board.TilesInRow(y).Concat(board.TilesInColumn(x))).Distinct().ToList();
 
-		Swap(game, swap[0], swap[1], () =>
-		{
-			Removed(game, removed);
-			return In(game, DiggyCubesFlow.GameState.SpawnCubes);
-		});
+		HashSet<GameTile<Transform>> removed = SwapAndCleared(game, swap[0], swap[1]);
 
-		Assert.Subset(removed, new HashSet<GameTile<Transform>>(game.DCGameBoardProperty.SurroundingTiles(1, 1)));
-		Assert.True(Enumerable.Range(1, game.cubePrefabs.Length).Sum(i => game.DCGameStats.GetStat(i)) >= 9);
+		Assert.Subset(removed, new HashSet<GameTile<Transform>>(covered));
+		Assert.True(Enumerable.Range(1, game.cubePrefabs.Length).Sum(i => game.DCGameStats.GetStat(i)) >= covered.Count);
+	}
+
+	// A colour bomb at (0, 0) of level 1's board data, swapped with its neighbour, clears the neighbour's colour.
+	[Fact]
+	public void AColourBombSetInTheBoardDataClearsEveryCubeOfTheColourItIsSwappedWith()
+	{
+		DiggyCubesGameScene game = Play(1, 1, data => data.bombTypes[0][0] = CubeStatus.BombColor.ToString());
+		Assert.Equal(CubeStatus.BombColor, CubeAt(game, Vector2.zero).CubeStatusProperty);
+		int colour = CubeAt(game, Vector2.right).Type;
+		HashSet<GameTile<Transform>> coloured = new HashSet<GameTile<Transform>>(game.DCGameBoardProperty.AllTilesByRow()
+			.Where(tile => CubeAt(game, new Vector2(tile.X, tile.Y)).Type == colour)) { game.DCGameBoardProperty[0, 0] };
+
+		HashSet<GameTile<Transform>> removed = SwapAndCleared(game, Vector2.zero, Vector2.right);
+
+		Assert.Subset(removed, coloured);
+	}
+
+	// The cluster a swap makes leaves a bomb by its size and shape: four in a line a line bomb (of the swap's
+	// direction), an L of five an area bomb, five in a line a colour bomb.
+	[Theory]
+	[InlineData(2, 1, new[] { "RR.R", "..RY" }, CubeStatus.BombLineVertical)]
+	[InlineData(3, 0, new[] { "RR.R", "..RB", ".GR" }, CubeStatus.BombArea)]
+	[InlineData(2, 1, new[] { "RR.RRY", "..RB" }, CubeStatus.BombColor)]
+	public void AClusterMakesTheBombOfItsShape(int x, int y, string[] rows, CubeStatus kind)
+	{
+		DiggyCubesGameScene game = Play(1, 1, Cubes(rows));
+
+		Swap(game, new Vector2(x, y), new Vector2(2, 0), () => In(game, DiggyCubesFlow.GameState.SpawnCubes));
+
+		Assert.Equal(new[] { kind }, game.DCGameBoardProperty.AllTilesByRow().Select(tile => GameScene.GetCubeFromGameTile(tile) as DCCube)
+			.Where(cube => cube != null && cube.CubeStatusProperty != CubeStatus.Normal).Select(cube => cube.CubeStatusProperty));
+	}
+
+	// Level 7's area bomb at (1, 1) starts in a cluster of three, whose last placed cube the starting board replaces.
+	[Fact]
+	public void ABombSetInTheBoardDataStaysWhenItsCubeStartsInACluster()
+	{
+		DiggyCubesGameScene game = Play(7, 1, Cubes("", "..Y", ".Y", "", "", "", "", "RR.R"));
+
+		Assert.Equal(CubeStatus.BombArea, CubeAt(game, Vector2.one).CubeStatusProperty);
+	}
+
+	// Level 9's cages: a cluster beside the cage at (1, 2) leaves it, one holding the caged cube at (6, 2) breaks it.
+	[Fact]
+	public void ACageBreaksUnderAClusterHoldingItsCubeNotBesideIt()
+	{
+		DiggyCubesGameScene game = Play(9, 1, Cubes("", "..B", "..B..R", "...BR"));
+		int red = CubeAt(game, new Vector2(6, 2)).Type;
+
+		Swap(game, new Vector2(3, 3), new Vector2(2, 3));
+		Swap(game, new Vector2(4, 3), new Vector2(4, 2));
+
+		Assert.False(IsFree(game, new Vector2(1, 2)));
+		Assert.True(IsFree(game, new Vector2(6, 2)));
+		Assert.Equal(red, CubeAt(game, new Vector2(6, 2)).Type);
+	}
+
+	// Level 9's bottom row of rocks: the reds of column 0 clear on (0, 7), then the blue falling there joins the
+	// blues of (1, 7) and (2, 7).
+	[Fact]
+	public void ARockLosesALevelUnderEachClusterAndBreaksAtTheLast()
+	{
+		DiggyCubesGameScene game = Play(9, 1, Cubes("", "", "", "Y", "B", "GR", "R", "RBB"));
+
+		Swap(game, new Vector2(1, 5), new Vector2(0, 5));
+
+		Assert.Equal(new[] { 0, 1, 1, 2 }, Enumerable.Range(0, 4).Select(x => ((DCTile)GameScene.GetTileFromObject(game.DCGameBoardProperty[x, 7].UserData)).Level));
 	}
 
 	[Fact]
@@ -215,7 +297,7 @@ public class BoardTests
 			return shuffled != null && shuffled.Length > 0;
 		});
 
-		Assert.Null(FindSwap(game, (types, a, b) => a.Count >= 3 || b.Count >= 3, null, stuck));
+		Assert.Null(FindSwap(game, (types, a, b) => a.Count >= 3 || b.Count >= 3, stuck));
 		Assert.Equal(stuck.Cast<int>().OrderBy(t => t), shuffled.Cast<int>().OrderBy(t => t));
 		Assert.NotEqual(stuck, shuffled);
 		Assert.True(game.HasValidMoves);

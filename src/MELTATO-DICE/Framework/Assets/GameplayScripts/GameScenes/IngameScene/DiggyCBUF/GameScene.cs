@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using JsonFx.Json;
 using Holoville.HOTween;
@@ -350,7 +351,9 @@ public abstract class GameScene : MonoBehaviour
 
     /// <summary>
     /// Finds every cluster of three or more neighbouring combinable cubes of one type and reports each one
-    /// by its first tile in row order and its size (a cluster has no direction: xDir and yDir are 0).
+    /// by its last tile in row order and its size (a cluster has no direction: xDir and yDir are 0).
+    /// The starting board places its cubes in row order and replaces the reported tile's cube, so the cube
+    /// replaced is the one just placed, not an earlier one that may carry the level's bomb.
     /// </summary>
     protected void checkForCombinations(CombinationCallback callback)
     {
@@ -368,7 +371,7 @@ public abstract class GameScene : MonoBehaviour
 
             if (cluster.Count >= 3)
             {
-                callback(start, cluster.Count, 0, 0);
+                callback(cluster.OrderBy(tile => tile.Y).ThenBy(tile => tile.X).Last(), cluster.Count, 0, 0);
             }
         }
     }
