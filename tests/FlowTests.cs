@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using GameState = DiggyCubesFlow.GameState;
+
+// A level's end through the game scene's flow, from the map's Play: won, lost, the offers on the way, each objective's end.
+public class FlowTests : IDisposable
+{
+	public void Dispose()
+	{
+		EngineHost.Reset();
+	}
+
+	static GameState State(DiggyCubesGameScene game)
+	{
+		return (GameState)game.GetCurrentDiggyCubesFlowState();
+	}
+
+	// Plays swaps as the player, the first the board offers each time, until the flow reaches the given state; the frames
+	// in between are those of a slow device (the level's end sets off its bombs and cascades for minutes of play).
+	static void PlayUntil(DiggyCubesGameScene game, GameState end)
+	{
+		for (int frame = 0; frame < 20000 && State(game) != end; frame++)
+		{
+			if (State(game) != GameState.WaitForUserInput)
+			{
+				EngineHost.Frame(0.25f);
+				continue;
+			}
+			var move = game.DCGameBoardProperty.GetPossibleMoves(t => GameScene.GetCubeFromGameTile(t).Type, t => GameScene.GetCubeFromGameTile(t) != null).First();
+			StartTests.Tap(game, (int)move.From.X, (int)move.From.Y);
+			StartTests.Tap(game, (int)move.To.X, (int)move.To.Y);
+			Assert.True(Sdk.Until(() => State(game) != GameState.WaitForUserInput, 10));
+		}
+		Assert.Equal(end, State(game));
+	}
+
+	static bool Displayed(string screen)
+	{
+		return uGUIScreenManager.GetInstance() != null && uGUIScreenManager.GetInstance().GetActiveScreen(screen) != null;
+	}
+
+	// The level played from the map, as its briefing's Play starts it, by a player who has reached lastLevel.
+	static DiggyCubesGameScene PlayFromTheMap(int level, int lastLevel)
+	{
+		MapTests.OpenMap(lastLevel);
+		UnityEngine.Random.InitState(1);
+		MapTests.Tap("Level" + level, "MapLevelBriefingScreen/PlayButton");
+		Assert.True(Sdk.Until(() => StartTests.InputAwaited()));
+		return DiggyCubesGameScene.Instance;
+	}
+
+	// Level 1 down to its last move (as the game's cheats take it), played without reaching the score.
+	static DiggyCubesGameScene RunOutOfMoves()
+	{
+		DiggyCubesGameScene game = PlayFromTheMap(1, 3);
+		game.CheatTakeMeDownToOne();
+		PlayUntil(game, GameState.Roulette);
+		Assert.Equal(0, game.GetRemainingMoves());
+		Assert.False(game.IsEndOfGame());
+		Assert.True(Sdk.Until(() => Displayed("Pre-Roulette Screen")));
+		return game;
+	}
+
+	[Fact]
+	public void ALevelWonConvertsItsMovesShowsItsStarsAndGoesOnToTheNextLevel()
+	{
+		// Level 1 with six moves, as the game's cheats leave them (down to one, five more): its score is reached in a few
+		// swaps, and the moves left over become bombs and score.
+		DiggyCubesGameScene game = PlayFromTheMap(1, 1);
+		game.CheatTakeMeDownToOne();
+		game.AddFiveMoves();
+		PlayUntil(game, GameState.EndGame);
+
+		Assert.True(game.IsLevelWon());
+		Assert.Equal(0, game.GetRemainingMoves());
+		Assert.True(game.DCGameStats.MoveUsed > game.movesUsedBeforeMovesComp);
+		Assert.True(Sdk.Until(() => Displayed("WinScreen")));
+		Assert.Equal(game.DCGameStats.Score.ToString(), GameObject.Find("UI/WinScreen/Score").GetComponent<Text>().text);
+		Assert.NotNull(GameObject.Find("UI/WinScreen/Star3"));
+		Assert.Equal(2, PlayerProfile.GetInstance().GetLastUnlockedLevel());
+
+		MapTests.Tap("UI/WinScreen/Next");
+		Assert.True(Sdk.Until(() => StartTests.InputAwaited() && DiggyCubesGameScene.Instance.LevelName == "2"));
+	}
+
+	[Fact]
+	public void ALevelIsLostWhenItsMovesRunOutAndTheOffersAreDeclined()
+	{
+		DiggyCubesGameScene game = RunOutOfMoves();
+
+		MapTests.Tap("UI/Pre-Roulette Screen/Close");
+		Assert.True(Sdk.Until(() => Displayed("LoseScreen")));
+		Assert.Equal(GameState.EndGame, State(game));
+		Assert.False(game.IsLevelWon());
+
+		MapTests.Tap("UI/LoseScreen/Close");
+		Assert.True(Sdk.Until(() => Application.loadedLevelName == "AdventureMap_BC2"));
+	}
+
+	[Fact]
+	public void FiveMoreMovesAreRefusedWithoutGoldAndBoughtWithIt()
+	{
+		DiggyCubesGameScene game = RunOutOfMoves();
+
+		MapTests.Tap("UI/Pre-Roulette Screen/PlusFiveMoves");
+		Assert.Equal(0, game.GetRemainingMoves());
+		Assert.True(GameObject.Find("NGUI/GetGold").GetComponent<UIPanel>().enabled);
+		Assert.Equal(GameState.Roulette, State(game));
+
+		PlayerProfile.GetInstance().DebugGiveGold(12);
+		MapTests.Tap("UI/Pre-Roulette Screen/PlusFiveMoves");
+		Assert.Equal(0, PlayerProfile.GetInstance().GetGold());
+		Assert.Equal(5, game.GetRemainingMoves());
+		MapTests.Tap("UI/Pre-Roulette Screen/Check");
+		Assert.True(Sdk.Until(() => StartTests.InputAwaited()));
+		Assert.Equal("5", GameObject.Find("UI/InGameHUD/Moves").GetComponent<Text>().text);
+	}
+
+	// Each kind of objective ends the level once its last goal is counted, as clearing the board counts it: the score,
+	// the cubes of each colour asked for, the target tiles, the cubes of a rescue, the litter (eels).
+	[Fact]
+	public void EachObjectiveTypeEndsTheLevelWithItsLastGoal()
+	{
+		var levels = new[] { ("1", DiggyCubesGameScene.LevelObjectiveType.BeatScore), ("2", DiggyCubesGameScene.LevelObjectiveType.CollectCube),
+			("3", DiggyCubesGameScene.LevelObjectiveType.CollectTarget), ("4", DiggyCubesGameScene.LevelObjectiveType.Rescue),
+			("5", DiggyCubesGameScene.LevelObjectiveType.CollectLitter) };
+		foreach ((string level, DiggyCubesGameScene.LevelObjectiveType type) in levels)
+		{
+			DiggyCubesGameScene game = StartTests.PlayFromTheStart(level);
+			DiggyCubesGameScene.DCLevelData data = game.DCLevelDataProperty;
+			Assert.Equal(type, game.GetLevelObjectiveType);
+			var goals = new List<Action>();
+			if (type == DiggyCubesGameScene.LevelObjectiveType.BeatScore)
+				goals.Add(() => game.DCGameStats.TrackScore(data.scoreObjective));
+			for (int i = 0; i < data.collectCubesObjectives.Length; i++)
+			{
+				DCCube cube = game.GetCubePrefabOfType(i + 1).GetComponent<DCCube>();
+				for (int n = 0; n < data.collectCubesObjectives[i]; n++) goals.Add(() => game.CollectibleHelper.TrackCollectionOfTileWithCube(cube));
+			}
+			foreach (KeyValuePair<string, int> goal in data.objectiveTileGoals)
+				for (int n = 0; n < goal.Value; n++) goals.Add(() => game.DCGameStats.TrackTileObjectives(goal.Key, 1));
+			Assert.NotEmpty(goals);
+			foreach (Action goal in goals)
+			{
+				Assert.False(game.IsEndOfGame(), level);
+				goal();
+			}
+			Assert.True(game.IsEndOfGame(), level);
+			Assert.True(game.IsLevelWon(), level);
+		}
+	}
+}
