@@ -21,25 +21,8 @@ public class DCGachaponCubeClusterTargetting : DCGachaponTileTargetting
 			return;
 		}
 
-		List<GameTile<Transform>> cluster = new List<GameTile<Transform>> ();
-		List<GameTile<Transform>> openList = new List<GameTile<Transform>> ();
-		cluster.Add (selectedTile);
-		openList.Add (selectedTile);
-
-		while (openList.Count > 0) {
-			GameTile<Transform> current = openList [0];
-			openList.RemoveAt (0);
-
-			foreach (GameTile<Transform> adjacent in dcGameScene.DCGameBoardProperty.AdjacentTiles ((int)current.X, (int)current.Y)) {
-				Cube cube = GameScene.GetCubeFromGameTile (adjacent);
-				if (cube == null || cube.Type != selectedCube.Type || cluster.Contains (adjacent)) {
-					continue;
-				}
-				cluster.Add (adjacent);
-				openList.Add (adjacent);
-			}
-		}
-
+		List<GameTile<Transform>> cluster = dcGameScene.DCGameBoardProperty.Cluster (selectedTile, selectedCube.Type, null,
+			tile => GameScene.GetCubeFromGameTile (tile) != null ? GameScene.GetCubeFromGameTile (tile).Type : -1, tile => true);
 		cluster.ForEach (AddTargetIfCorrectCategory);
 	}
 }
