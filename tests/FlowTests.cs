@@ -30,12 +30,18 @@ public class FlowTests : IDisposable
 				EngineHost.Frame(0.25f);
 				continue;
 			}
-			var move = game.DCGameBoardProperty.GetPossibleMoves(t => GameScene.GetCubeFromGameTile(t).Type, t => GameScene.GetCubeFromGameTile(t) != null).First();
-			StartTests.Tap(game, (int)move.From.X, (int)move.From.Y);
-			StartTests.Tap(game, (int)move.To.X, (int)move.To.Y);
+			Swap(game);
 			Assert.True(Sdk.Until(() => State(game) != GameState.WaitForUserInput, 10));
 		}
 		Assert.Equal(end, State(game));
+	}
+
+	// The first swap the board offers, as the player taps it.
+	static void Swap(DiggyCubesGameScene game)
+	{
+		var move = game.DCGameBoardProperty.GetPossibleMoves(t => GameScene.GetCubeFromGameTile(t).Type, t => GameScene.GetCubeFromGameTile(t) != null).First();
+		StartTests.Tap(game, (int)move.From.X, (int)move.From.Y);
+		StartTests.Tap(game, (int)move.To.X, (int)move.To.Y);
 	}
 
 	static bool Displayed(string screen)
@@ -53,10 +59,10 @@ public class FlowTests : IDisposable
 		return DiggyCubesGameScene.Instance;
 	}
 
-	// Level 1 down to its last move (as the game's cheats take it), played without reaching the score.
+	// Level 3 down to its last move (as the game's cheats take it), played without collecting its treasures.
 	static DiggyCubesGameScene RunOutOfMoves()
 	{
-		DiggyCubesGameScene game = PlayFromTheMap(1, 3);
+		DiggyCubesGameScene game = PlayFromTheMap(3, 3);
 		game.CheatTakeMeDownToOne();
 		PlayUntil(game, GameState.Roulette);
 		Assert.Equal(0, game.GetRemainingMoves());
@@ -118,6 +124,47 @@ public class FlowTests : IDisposable
 		MapTests.Tap("UI/Pre-Roulette Screen/Check");
 		Assert.True(Sdk.Until(() => StartTests.InputAwaited()));
 		Assert.Equal("5", GameObject.Find("UI/InGameHUD/Moves").GetComponent<Text>().text);
+
+		// The bought moves run out too: the offer comes again, and waits for the player.
+		game.CheatTakeMeDownToOne();
+		PlayUntil(game, GameState.Roulette);
+		Assert.True(Sdk.Until(() => Displayed("Pre-Roulette Screen")));
+		Assert.Equal(GameState.Roulette, State(game));
+	}
+
+	// A cleared cube plays its collect clip, whose animation event despawns it (DCCube.OnDestroyAnimationComplete).
+	[Fact]
+	public void ClearedCubesAreDespawnedByTheirCollectClipsEvent()
+	{
+		DiggyCubesGameScene game = StartTests.PlayFromTheStart("3");
+		Func<int> boardCubes = () => game.DCGameBoardProperty.AllTilesByRow().Count(t => GameScene.GetCubeFromGameTile(t) != null);
+
+		Swap(game);
+		Assert.True(Sdk.Until(() => StartTests.InputAwaited() && UnityEngine.Object.FindObjectsOfType<DCCube>().Length == boardCubes()));
+	}
+
+	[Fact]
+	public void ALevelPlayedFromTheStartsListIsLostToTheLoseScreen()
+	{
+		DiggyCubesGameScene game = StartTests.PlayFromTheStart("1");
+		game.CheatTakeMeDownToOne();
+		PlayUntil(game, GameState.Roulette);
+
+		MapTests.Tap("UI/Pre-Roulette Screen/Close");
+		Assert.True(Sdk.Until(() => Displayed("LoseScreen")));
+	}
+
+	[Fact]
+	public void ThePauseMenuQuitsTheLevelForTheMap()
+	{
+		DiggyCubesGameScene game = PlayFromTheMap(1, 3);
+
+		MapTests.Tap("UI/InGameHUD/Pause");
+		Assert.True(Sdk.Until(() => Displayed("OptionScreen")));
+		Assert.Equal(GameState.Pause, State(game));
+
+		MapTests.Tap("UI/OptionScreen/InGameButtons/Quit");
+		Assert.True(Sdk.Until(() => Application.loadedLevelName == "AdventureMap_BC2"));
 	}
 
 	// Each kind of objective ends the level once its last goal is counted, as clearing the board counts it: the score,

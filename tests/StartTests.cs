@@ -81,7 +81,7 @@ public class StartTests
 	[Fact]
 	public void ASwapMakingAClusterClearsItAndCountsScoreAndAMove()
 	{
-		DiggyCubesGameScene game = PlayFromTheStart("1");
+		DiggyCubesGameScene game = PlayFromTheStart("2");
 		int width = game.BoardWidth, height = game.BoardHeight;
 		int[,] types = new int[width, height];
 		for (int x = 0; x < width; x++)

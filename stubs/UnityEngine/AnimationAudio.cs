@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's Animator, Animation, AudioSource and ParticleSystem: state only, timed by the frame loop.
+// Stand-in for the Unity engine's Animator, Animation, AudioSource and ParticleSystem: state timed by the frame loop, and
+// the animation events of an Animator's described clips.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,16 +35,21 @@ namespace UnityEngine
 
 	// No animator controller asset: each state lasts stateLength seconds (normalizedTime goes from 0 up past 1), and
 	// a trigger enters the state that `transitions` names for it ("Trigger>State"), or else a state of its own name.
+	// `clips` describe states' clips as "State Seconds Method@Time ...": the state's length, and the animation events
+	// that Unity sends the animator's object (SendMessage) when the clip, played while the object is active, passes them.
 	public class Animator : Behaviour
 	{
 		static readonly Dictionary<int, string> names = new Dictionary<int, string>();
+		static readonly HashSet<Animator> playingEvents = new HashSet<Animator>();
 		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
 		readonly HashSet<int> triggers = new HashSet<int>();
+		readonly List<KeyValuePair<float, string>> events = new List<KeyValuePair<float, string>>();
 		string state;
 		float enteredAt;
 		public string defaultState = "Idle";
 		public float stateLength = 1;
 		public List<string> transitions = new List<string>();
+		public List<string> clips = new List<string>();
 		public float speed = 1;
 		public bool logWarnings = true;
 		public bool applyRootMotion;
@@ -61,18 +67,54 @@ namespace UnityEngine
 
 		public string currentStateName { get { return state ?? defaultState; } }
 
+		string[] Clip(string stateName)
+		{
+			return clips.Select(c => c.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).FirstOrDefault(c => c.Length > 1 && c[0] == stateName);
+		}
+
+		float Length(string stateName)
+		{
+			string[] clip = Clip(stateName);
+			return clip == null ? stateLength : float.Parse(clip[1], System.Globalization.CultureInfo.InvariantCulture);
+		}
+
 		void Enter(string stateName)
 		{
 			state = stateName.StartsWith("Base Layer.") ? stateName.Substring(11) : stateName;
 			enteredAt = Time.time;
+			events.Clear();
+			string[] clip = Clip(state);
+			foreach (string e in clip == null ? new string[0] : clip.Skip(2))
+				events.Add(new KeyValuePair<float, string>(float.Parse(e.Substring(e.IndexOf('@') + 1), System.Globalization.CultureInfo.InvariantCulture), e.Substring(0, e.IndexOf('@'))));
+			events.Sort((a, b) => a.Key.CompareTo(b.Key));
+			if (events.Count > 0) playingEvents.Add(this);
 		}
+
+		// Each frame, after the scripts' Update and coroutines: the events the playing clips have passed.
+		internal static void SendEvents()
+		{
+			foreach (Animator a in playingEvents.ToArray())
+			{
+				if (!a || !a.isActiveAndEnabled) a.events.Clear();
+				while (a.events.Count > 0 && a.events[0].Key <= (Time.time - a.enteredAt) * a.speed)
+				{
+					string method = a.events[0].Value;
+					a.events.RemoveAt(0);
+					a.gameObject.SendMessage(method);
+				}
+				if (a.events.Count == 0) playingEvents.Remove(a);
+			}
+		}
+
+		internal static void Reset() { playingEvents.Clear(); }
 
 		public void Play(string stateName) { Play(stateName, -1, 0); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0); }
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
 			Enter(stateName);
-			enteredAt -= normalizedTime * stateLength / Math.Max(speed, 1e-4f);
+			enteredAt -= normalizedTime * Length(state) / Math.Max(speed, 1e-4f);
+			events.RemoveAll(e => e.Key < normalizedTime * Length(state));
 		}
 		public void Play(int stateNameHash) { Play(NameOf(stateNameHash)); }
 		public void Play(int stateNameHash, int layer) { Play(NameOf(stateNameHash)); }
@@ -107,19 +149,20 @@ namespace UnityEngine
 		public float GetFloat(int id) { return Get<float>(id); }
 
 		public bool IsInTransition(int layerIndex) { return false; }
-		public void Rebind() { state = null; enteredAt = Time.time; triggers.Clear(); }
+		public void Rebind() { state = null; enteredAt = Time.time; triggers.Clear(); events.Clear(); }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			string s = currentStateName;
+			float length = Length(s);
 			return new AnimatorStateInfo
 			{
 				name = s,
 				fullPathHash = StringToHash("Base Layer." + s),
 				shortNameHash = StringToHash(s),
-				length = stateLength,
+				length = length,
 				speed = speed,
-				normalizedTime = stateLength <= 0 ? 1 : (Time.time - enteredAt) * speed / stateLength
+				normalizedTime = length <= 0 ? 1 : (Time.time - enteredAt) * speed / length
 			};
 		}
 	}

@@ -151,6 +151,7 @@ namespace UnityEngine
 					Call(b, i.methodName);
 				}
 			}
+			Animator.SendEvents();
 			foreach (MonoBehaviour b in snapshot) if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate");
 			foreach (KeyValuePair<Object, float> d in pendingDestroys.ToArray())
 			{
@@ -184,6 +185,7 @@ namespace UnityEngine
 			behaviours.Clear();
 			all.Clear();
 			SceneFiles.Reset();
+			Animator.Reset();
 			Resources.Reset();
 			Time.Reset();
 		}

@@ -72,6 +72,7 @@ public class TempAdventureMapController : MonoBehaviour
         string chosenLevelName = levelPopupList.value;
         int chosenLevelNumericalId = levelPopupList.items.IndexOf(chosenLevelName) + 1;
         PlayerProfile.GetInstance().SelectedLevel = chosenLevelNumericalId;
+        AnalyticsManager.GetInstance().GetAnalytics().DCPlayLevel();
 
         SceneTransitionManager.ChangeScene("IngameLoader");
     }

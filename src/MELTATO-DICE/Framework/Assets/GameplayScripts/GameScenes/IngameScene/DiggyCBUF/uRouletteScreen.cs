@@ -16,12 +16,20 @@ public class uRouletteScreen : uGUIScreen
         DCRouletteScreen.RouletteReward.PlusFiveMoves
     };
 
-    public bool isRouletteScreenComplete;
+    private bool complete;
 
-    public override void Show()
+    /// <summary>
+    /// True once the player has left the roulette (DCRouletteState reads it each frame, and goes on when it is); the
+    /// reading takes it, so the next time the moves run out the roulette waits for the player again.
+    /// </summary>
+    public bool isRouletteScreenComplete
     {
-        this.isRouletteScreenComplete = false;
-        base.Show();
+        get
+        {
+            bool wasComplete = this.complete;
+            this.complete = false;
+            return wasComplete;
+        }
     }
 
     public void FreeSpinAction()
@@ -58,7 +66,7 @@ public class uRouletteScreen : uGUIScreen
     /// </summary>
     public void EndButtonAction()
     {
-        this.isRouletteScreenComplete = true;
+        this.complete = true;
         uGUIScreenManager.GetInstance().Show("InGameHUD");
     }
 
