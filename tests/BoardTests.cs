@@ -218,6 +218,22 @@ public class BoardTests
 		Assert.True(Enumerable.Range(1, game.cubePrefabs.Length).Sum(i => game.DCGameStats.GetStat(i)) >= covered.Count);
 	}
 
+	// Level 1's board data: an area bomb at (1, 0) in the three reds a swap lines up, a row bomb at (0, 1) in its blast.
+	[Fact]
+	public void ABombCaughtInAnotherBombsBlastGoesOffToo()
+	{
+		DiggyCubesGameScene game = Play(1, 1, data =>
+		{
+			Cubes("RR", "..R")(data);
+			data.bombTypes[0][1] = CubeStatus.BombArea.ToString();
+			data.bombTypes[1][0] = CubeStatus.BombLineHorizontal.ToString();
+		});
+
+		HashSet<GameTile<Transform>> removed = SwapAndCleared(game, new Vector2(2, 1), new Vector2(2, 0));
+
+		Assert.Subset(removed, new HashSet<GameTile<Transform>>(game.DCGameBoardProperty.TilesInRow(1)));
+	}
+
 	// A colour bomb at (0, 0) of level 1's board data, swapped with its neighbour, clears the neighbour's colour.
 	[Fact]
 	public void AColourBombSetInTheBoardDataClearsEveryCubeOfTheColourItIsSwappedWith()
