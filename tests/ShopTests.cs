@@ -51,4 +51,16 @@ public class ShopTests : IDisposable
 		Assert.False(MapTests.Find("NGUI/ShopScreenConfirm").GetComponent<UIPanel>().enabled);
 		Assert.Equal(5, PlayerProfile.GetInstance().GetGold());
 	}
+
+	[Fact]
+	public void ANewPlayerClosesTheShopAndGoesFromItToTheGoldPacks()
+	{
+		MapTests.OpenMap(3);
+		MapTests.Tap("UI/Menu/ShopButton", "NGUI/ShopScreen/CloseButton");
+		Assert.False(MapTests.Find("NGUI/ShopScreen").GetComponent<UIPanel>().enabled);
+
+		MapTests.Tap("UI/Menu/ShopButton", "NGUI/ShopScreen/GoldButton");
+		Assert.False(MapTests.Find("NGUI/ShopScreen").GetComponent<UIPanel>().enabled);
+		Assert.True(MapTests.Find("NGUI/GetGold").GetComponent<UIPanel>().enabled);
+	}
 }

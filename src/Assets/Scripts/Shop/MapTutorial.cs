@@ -15,13 +15,12 @@ public class MapTutorial : MonoBehaviour
 
 	public bool IsInTutorial
 	{
-		get { return EggHatchingScreenCommunicator.GetInstance().isInTutorial; }
+		get { return TutorialSystem.Instance != null && TutorialSystem.Instance.IsInTutorial && !PlayerProfile.GetInstance().IsMapTutorialComplete(); }
 	}
 
 	private void Awake()
 	{
 		instance = this;
-		EggHatchingScreenCommunicator.GetInstance().isInTutorial = !PlayerProfile.GetInstance().IsMapTutorialComplete();
 	}
 
 	private void OnDestroy()
@@ -53,7 +52,6 @@ public class MapTutorial : MonoBehaviour
 		communicator.ProgressMapTutorial();
 		if (communicator.MapTriggerProgress >= Enum.GetValues(typeof(TriggerPoints)).Length)
 		{
-			communicator.isInTutorial = false;
 			PlayerProfile.GetInstance().SetMapTutorialComplete(true);
 		}
 	}

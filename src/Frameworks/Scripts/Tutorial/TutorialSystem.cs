@@ -30,7 +30,6 @@ public class TutorialSystem : MonoBehaviour
 	private Action			onTutorialEnd;
 
 	private bool			isInTimeOut;
-	private bool			actionSkipped;
 	private TapButtonData	currentTapButton;
 	private TutorialMapDisable mapDisable = new TutorialMapDisable();
 
@@ -174,7 +173,6 @@ public class TutorialSystem : MonoBehaviour
 		{
 			currentFlow		= flow;
 			tutorialTarget	= target;
-			actionSkipped	= false;
 		}
 	}
 
@@ -235,7 +233,6 @@ public class TutorialSystem : MonoBehaviour
 
 	public void ActionSkipped()
 	{
-		actionSkipped = true;
 		Debug.Log("TutorialSystem: an action of " + tutorialTarget + " was skipped, its match was not on the board");
 	}
 
