@@ -108,13 +108,14 @@ public class FrameworkTests : System.IDisposable
 	}
 
 	[Fact]
-	public void TheMapTutorialHighlightsTheChestWaitsForATapAndEndsDone()
+	public void TheMapTutorialOfANewStructureHighlightsItEndsDoneOnATapAndIsNotShownAfterARestart()
 	{
-		MapTests.OpenMap(6);
+		MapTests.OpenMap(5, tutorialsLeft: new[] { "MapEvent_SHELL_GARDEN" });
 		EngineHost.Run(4);
 		Assert.True(TutorialSystem.Instance.IsInTutorial);
-		Assert.Equal("IntroduceChest", TutorialSystem.Instance.TutorialTarget);
-		Assert.NotNull(GameObject.Find("MYSTERY_BOX_1/UIHighlight"));
+		Assert.Equal("MapEvent_SHELL_GARDEN", TutorialSystem.Instance.TutorialTarget);
+		Assert.Equal("The Shell Garden can be built now!", GameObject.Find("Tutorial/messageText").GetComponent<DCTextCtrl>().Text);
+		Assert.NotNull(GameObject.Find("SHELL_GARDEN_BuildView/UIHighlight"));
 		Assert.False(GameObject.Find("MapCamera").GetComponent<DCMapCameraPan>().enabled);
 
 		UnityEngine.Input.SetMouseButton(0, true);
@@ -122,8 +123,14 @@ public class FrameworkTests : System.IDisposable
 		UnityEngine.Input.SetMouseButton(0, false);
 		EngineHost.Frame();
 		Assert.False(TutorialSystem.Instance.IsInTutorial);
-		Assert.True(PlayerProfile.GetInstance().IsTutorialComplete("IntroduceChest"));
-		Assert.Null(GameObject.Find("MYSTERY_BOX_1/UIHighlight"));
+		Assert.True(PlayerProfile.GetInstance().IsTutorialComplete("MapEvent_SHELL_GARDEN"));
+		Assert.Null(GameObject.Find("SHELL_GARDEN_BuildView/UIHighlight"));
 		Assert.True(GameObject.Find("MapCamera").GetComponent<DCMapCameraPan>().enabled);
+
+		MapTests.RunToMap();
+		EngineHost.Run(4);
+		Assert.Equal(5, PlayerProfile.GetInstance().GetLastUnlockedLevel());
+		Assert.False(TutorialSystem.Instance.HasActiveTutorial);
+		Assert.Null(GameObject.Find("SHELL_GARDEN_BuildView/UIHighlight"));
 	}
 }

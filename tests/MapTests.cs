@@ -14,10 +14,23 @@ public class MapTests : IDisposable
 		EngineHost.Reset();
 	}
 
-	// A new run of the game whose player has played up to lastLevel, on the map, signed in by signIn if given.
-	internal static void OpenMap(int lastLevel, string server = Sdk.ClosedServer, Action signIn = null)
+	// A new run of the game whose player has played up to lastLevel, on the map, signed in by signIn if given, with the
+	// map tutorials done but those in tutorialsLeft.
+	internal static void OpenMap(int lastLevel, string server = Sdk.ClosedServer, Action signIn = null, string[] tutorialsLeft = null)
 	{
 		Sdk.NewDevice(server);
+		RunToMap(() =>
+		{
+			if (signIn != null) signIn();
+			PlayerProfile.GetInstance().SetLastUnlockedLevel(lastLevel);
+			TutorialPool.Instance.ForEachMapTutorial(map => { if (tutorialsLeft == null || !tutorialsLeft.Contains(map.id)) PlayerProfile.GetInstance().SetTutorialComplete(map.id); });
+		});
+	}
+
+	// The program run again on this device, its SDK started, setUp done, then on the map.
+	internal static void RunToMap(Action setUp = null)
+	{
+		Sdk.Restart();
 		foreach (Type type in new[] { typeof(PlayerProfile), typeof(AdventureMapLoader), typeof(UIDataManager), typeof(DCStructureDataManager),
 			typeof(DCMysteryBoxDataManager), typeof(DCGachaponDataManager), typeof(DCQuestManager), typeof(DCSoundManager) })
 			foreach (FieldInfo single in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType == type))
@@ -26,8 +39,7 @@ public class MapTests : IDisposable
 		AdventureMapController.enteredMap = false;
 		AdventureMapController.IS_FIRST_LOAD = true;
 		Assert.True(Sdk.Init());
-		if (signIn != null) signIn();
-		PlayerProfile.GetInstance().SetLastUnlockedLevel(lastLevel);
+		if (setUp != null) setUp();
 		EngineHost.LoadScene("AdventureMap_BC2");
 		EngineHost.Run(8);
 	}
