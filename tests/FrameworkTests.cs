@@ -114,8 +114,8 @@ public class FrameworkTests : System.IDisposable
 		EngineHost.Run(4);
 		Assert.True(TutorialSystem.Instance.IsInTutorial);
 		Assert.Equal("MapEvent_SHELL_GARDEN", TutorialSystem.Instance.TutorialTarget);
-		Assert.Equal("The Shell Garden can be built now!", GameObject.Find("Tutorial/messageText").GetComponent<DCTextCtrl>().Text);
-		Assert.NotNull(GameObject.Find("SHELL_GARDEN_BuildView/UIHighlight"));
+		Assert.Equal("A new place is on the map: the Shell Garden.", GameObject.Find("Tutorial/messageText").GetComponent<DCTextCtrl>().Text);
+		Assert.NotNull(GameObject.Find("SHELL_GARDEN/UIHighlight"));
 		Assert.False(GameObject.Find("MapCamera").GetComponent<DCMapCameraPan>().enabled);
 
 		UnityEngine.Input.SetMouseButton(0, true);
@@ -124,13 +124,13 @@ public class FrameworkTests : System.IDisposable
 		EngineHost.Frame();
 		Assert.False(TutorialSystem.Instance.IsInTutorial);
 		Assert.True(PlayerProfile.GetInstance().IsTutorialComplete("MapEvent_SHELL_GARDEN"));
-		Assert.Null(GameObject.Find("SHELL_GARDEN_BuildView/UIHighlight"));
+		Assert.Null(GameObject.Find("SHELL_GARDEN/UIHighlight"));
 		Assert.True(GameObject.Find("MapCamera").GetComponent<DCMapCameraPan>().enabled);
 
 		MapTests.RunToMap();
 		EngineHost.Run(4);
 		Assert.Equal(5, PlayerProfile.GetInstance().GetLastUnlockedLevel());
 		Assert.False(TutorialSystem.Instance.HasActiveTutorial);
-		Assert.Null(GameObject.Find("SHELL_GARDEN_BuildView/UIHighlight"));
+		Assert.Null(GameObject.Find("SHELL_GARDEN/UIHighlight"));
 	}
 }
