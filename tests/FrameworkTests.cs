@@ -127,7 +127,7 @@ public class FrameworkTests : System.IDisposable
 		Assert.Null(GameObject.Find("SHELL_GARDEN/UIHighlight"));
 		Assert.True(GameObject.Find("MapCamera").GetComponent<DCMapCameraPan>().enabled);
 
-		MapTests.RunToMap();
+		MapTests.ReopenMap();
 		EngineHost.Run(4);
 		Assert.Equal(5, PlayerProfile.GetInstance().GetLastUnlockedLevel());
 		Assert.False(TutorialSystem.Instance.HasActiveTutorial);

@@ -19,7 +19,7 @@ public class MapTests : IDisposable
 	internal static void OpenMap(int lastLevel, string server = Sdk.ClosedServer, Action signIn = null, string[] tutorialsLeft = null)
 	{
 		Sdk.NewDevice(server);
-		RunToMap(() =>
+		ReopenMap(() =>
 		{
 			if (signIn != null) signIn();
 			PlayerProfile.GetInstance().SetLastUnlockedLevel(lastLevel);
@@ -27,8 +27,18 @@ public class MapTests : IDisposable
 		});
 	}
 
-	// The program run again on this device, its SDK started, setUp done, then on the map.
-	internal static void RunToMap(Action setUp = null)
+	// A new run of the game on the device as it is, on the map; first is done once the SDK has started.
+	internal static void ReopenMap(Action first = null)
+	{
+		NewRun();
+		Assert.True(Sdk.Init());
+		if (first != null) first();
+		EngineHost.LoadScene("AdventureMap_BC2");
+		EngineHost.Run(8);
+	}
+
+	// The game's singletons and the map's statics as a new run of the program finds them.
+	internal static void NewRun()
 	{
 		Sdk.Restart();
 		foreach (Type type in new[] { typeof(PlayerProfile), typeof(AdventureMapLoader), typeof(UIDataManager), typeof(DCStructureDataManager),
@@ -38,10 +48,6 @@ public class MapTests : IDisposable
 		AdventureMapController.CACHED_LAST_LEVEL = -1;
 		AdventureMapController.enteredMap = false;
 		AdventureMapController.IS_FIRST_LOAD = true;
-		Assert.True(Sdk.Init());
-		if (setUp != null) setUp();
-		EngineHost.LoadScene("AdventureMap_BC2");
-		EngineHost.Run(8);
 	}
 
 	// The test run against a game server stand-in of its own.
