@@ -22,7 +22,7 @@ public class FrameworkTests : System.IDisposable
 		EngineHost.Run(2);
 		Assert.True(GameObject.Find("MapLevelBriefingScreen").activeSelf);
 		Assert.NotNull(screens.GetActiveScreen("MapLevelBriefingScreen"));
-		Assert.Null(GameObject.Find("MapHUD"));
+		Assert.Null(GameObject.Find("UI/MapHUD"));
 
 		screens.AnimationSafeShow("MapHUD");
 		EngineHost.Run(2);

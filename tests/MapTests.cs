@@ -303,7 +303,7 @@ public class MapTests : IDisposable
 			Tap("MapHUD/Options/FacebookButton");
 			FB.SignInForTest("player-a", "fb-token-player-a");
 			Tap("FBLoginLogoutScreen/LoginButton");
-			Assert.True(Sdk.Until(() => PPLSDK.IsLoggedIn && Find("MapHUD") != null));
+			Assert.True(Sdk.Until(() => PPLSDK.IsLoggedIn && Find("UI/MapHUD") != null));
 
 			GameObject map = Find("AdventureMap");
 			Press("MapHUD/Options/FacebookButton");
@@ -318,6 +318,32 @@ public class MapTests : IDisposable
 	{
 		OpenMap(10);
 		Tap("RateGameScreen/RateButton", "RateGameScreen/CloseButton");
-		Assert.NotNull(Find("MapHUD"));
+		Assert.NotNull(Find("UI/MapHUD"));
+	}
+	[Fact]
+	public void AfterTheGateTheChapterSelectScreenGoesToChapterTwoAndItsLevelSix()
+	{
+		OpenMap(10001);
+		PlayerProfile.GetInstance().DebugGiveGold(10);
+		Tap("Gate10001", "NGUI/ChapterGateScreen/GoldButton");
+		Tap("UI/Menu/ChapterButton", "UI/ChapterSelectScreen/Chapter2", "UI/ChapterSelectScreen/ConfirmButton");
+		Assert.True(Sdk.Until(() => Find("Level6") != null));
+		EngineHost.Run(8);
+		Assert.Null(Find("Level5"));
+		Assert.Equal("Chapter 2", Find("MapHUD/Chapter").GetComponent<Text>().text);
+		Tap("Level6");
+		Assert.NotNull(uGUIScreenManager.GetInstance().GetActiveScreen("MapLevelBriefingScreen"));
+	}
+
+	[Fact]
+	public void TheMapStillPansAfterTheGateScreenCloses()
+	{
+		OpenMap(10001);
+		DCMapCameraPan pan = Find("MapCamera").GetComponent<DCMapCameraPan>();
+		Tap("Gate10001");
+		Assert.False(pan.enabled);
+		Tap("NGUI/ChapterGateScreen/CloseButton");
+		Assert.True(pan.enabled);
+		Assert.False(Find("NGUI/ChapterGateScreen").GetComponent<UIPanel>().enabled);
 	}
 }

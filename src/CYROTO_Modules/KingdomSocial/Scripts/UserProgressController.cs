@@ -9,7 +9,6 @@ using JsonFx.Json;
 /// </summary>
 public class UserProgressController
 {
-    private const int MapPiecesToPassGate = 3;
     private const string LottoKey = "LottoResult:";
 
     private UserProgress userProgress = new UserProgress();
@@ -66,14 +65,18 @@ public class UserProgressController
         return levelData.scoreTarget.Count(target => score >= target);
     }
 
+    // The unlocked node furthest along the map's order: a gate reached and not yet passed is the last one
     public UserNode GetLastUnlockedNode(bool includeGates)
     {
-        UserNode lastNode = userProgress.UserLevelList
-            .Where(l => l.Unlocked)
-            .Cast<UserNode>()
-            .Concat(includeGates ? userProgress.UserGateList.Where(g => g.Unlocked).Cast<UserNode>() : Enumerable.Empty<UserNode>())
-            .OrderByDescending(n => n.NodeId)
-            .FirstOrDefault();
+        UserNode lastNode = null;
+        int nodeId = adventureData[0].FirstLevelId;
+        for (int previous = -1; nodeId != previous; previous = nodeId, nodeId = GetNextLevelId(nodeId))
+        {
+            if (IsNodeUnlocked(nodeId))
+            {
+                lastNode = findNode(nodeId);
+            }
+        }
         return lastNode ?? new UserLevel(1, true);
     }
 
@@ -156,7 +159,7 @@ public class UserProgressController
 
     public int GetMapPieceNeededToPass(int gateId)
     {
-        return MapPiecesToPassGate;
+        return adventureData.Find(c => c.GateId == gateId).NumberOfPassportRequired;
     }
 
     public int GetNumberOfMapPiecesAcquiredForGate(int gateId)

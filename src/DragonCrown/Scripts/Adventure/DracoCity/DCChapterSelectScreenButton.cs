@@ -30,7 +30,7 @@ public class DCChapterSelectScreenButton : MonoBehaviour
 	[SerializeField]
 	private int chapterNumber;
 
-	[field: SerializeField]
+	[SerializeField]
 	public int ChapterNumber
 	{
 		get
