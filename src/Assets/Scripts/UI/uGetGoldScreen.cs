@@ -47,9 +47,7 @@ public class uGetGoldScreen : uGUIScreen
 
 	public void BuyGoldPack(int packIndex)
 	{
-		VirtualCurrencyPack pack = StoreInfo.CurrencyPacks[packIndex];
-		AnalyticsManager.GetInstance().GetAnalytics().GetGold(pack.CurrencyAmount, AnalyticsManager.GetInstance().GetAnalytics().lastScreenType);
-		StoreInventory.BuyItem(pack.ItemId);
+		GetGold.BuyPack(packIndex);
 	}
 
 	public void OnCloseClicked()
