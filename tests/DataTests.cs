@@ -79,7 +79,7 @@ public class DataTests
 		List<string> boxes = new List<string>();
 		DCMysteryBoxDataManager.GetInstance().ForEach((id, data) => { boxes.Add(data.boxId); return false; });
 		Assert.Equal(List("MysteryBoxData/MysteryBoxList.json"), boxes);
-		Assert.Equal("BUBBLE_FISH", DCMysteryBoxDataManager.GetInstance().GetMysteryBoxData("MYSTERY_BOX_3").gachaponReward);
+		Assert.Equal("BUBBLE_FISH", DCMysteryBoxDataManager.GetInstance().GetMysteryBoxData("BOX_3").gachaponReward);
 	}
 
 	[Fact]

@@ -114,7 +114,7 @@ public class FrameworkTests : System.IDisposable
 		EngineHost.Run(4);
 		Assert.True(TutorialSystem.Instance.IsInTutorial);
 		Assert.Equal("IntroduceChest", TutorialSystem.Instance.TutorialTarget);
-		Assert.NotNull(GameObject.Find("MYSTERY_BOX_1/UIHighlight"));
+		Assert.NotNull(GameObject.Find("BOX_1/UIHighlight"));
 		Assert.False(GameObject.Find("MapCamera").GetComponent<DCMapCameraPan>().enabled);
 
 		UnityEngine.Input.SetMouseButton(0, true);
@@ -123,7 +123,7 @@ public class FrameworkTests : System.IDisposable
 		EngineHost.Frame();
 		Assert.False(TutorialSystem.Instance.IsInTutorial);
 		Assert.True(PlayerProfile.GetInstance().IsTutorialComplete("IntroduceChest"));
-		Assert.Null(GameObject.Find("MYSTERY_BOX_1/UIHighlight"));
+		Assert.Null(GameObject.Find("BOX_1/UIHighlight"));
 		Assert.True(GameObject.Find("MapCamera").GetComponent<DCMapCameraPan>().enabled);
 	}
 }

@@ -197,14 +197,14 @@ public class MapTests : IDisposable
 	public void AMysteryBoxOpensOnceAndGivesItsReward()
 	{
 		OpenMap(3);
-		Press("MYSTERY_BOX_1/Collect");
+		Press("BOX_1/Collect");
 		EngineHost.Run(8);
-		Assert.True(PlayerProfile.GetInstance().IsMysteryBoxRedeemed("MYSTERY_BOX_1"));
+		Assert.True(PlayerProfile.GetInstance().IsMysteryBoxRedeemed("BOX_1"));
 		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
 		Assert.Equal(5, PlayerProfile.GetInstance().GetGold());
 		Assert.Equal("10", Find("MapHUD/Status/Pearls").GetComponent<Text>().text);
 		Assert.Equal("5", Find("MapHUD/Status/Gold").GetComponent<Text>().text);
-		Assert.Null(GameObject.Find("MYSTERY_BOX_1/Collect"));
+		Assert.Null(GameObject.Find("BOX_1/Collect"));
 	}
 
 	[Fact]
@@ -226,7 +226,7 @@ public class MapTests : IDisposable
 		Assert.Null(Find("QuestScreen/Main/ClaimButton"));
 
 		Tap("QuestScreen/Main/CloseButton");
-		Press("MYSTERY_BOX_1/Collect");
+		Press("BOX_1/Collect");
 		EngineHost.Run(8);
 		Tap("UI/Menu/QuestsButton", "QuestScreen/Main/ClaimButton");
 		Assert.Equal(30, PlayerProfile.GetInstance().Pearls);
