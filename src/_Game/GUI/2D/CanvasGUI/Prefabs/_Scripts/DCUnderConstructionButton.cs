@@ -112,6 +112,7 @@ public class DCUnderConstructionButton : MonoBehaviour {
 		// 4A
 		this.mapStructButt.Structure.SetIsAlreadyBuilt();
 		Hide();
+		this.mapStructButt.SetButtonModeToCollector();
 		PlayerProfile.GetInstance().Save();
         	
 		// 5A
