@@ -44,4 +44,12 @@ public class uMapNotifications : MonoBehaviour
         sequence.Play();
         OnGoToCallback = onGoToCallback;
     }
+
+    public void OnGoToClicked()
+    {
+        if (OnGoToCallback != null)
+        {
+            OnGoToCallback();
+        }
+    }
 }
