@@ -42,7 +42,7 @@ public class CheatsWindow : uGUIScreen
 	public void OnGoldAdd()
 	{
 		int goldAmount = PlayerProfile.GetInstance().GetGold();
-		PlayerProfile.GetInstance().DebugGiveGold(goldAmount + 100);
+		PlayerProfile.GetInstance().DebugGiveGold(100);
 		
 		if(hud != null)
         {
@@ -54,7 +54,7 @@ public class CheatsWindow : uGUIScreen
 	{
 		int goldAmount = PlayerProfile.GetInstance().GetGold();
 		goldAmount = Mathf.Clamp(goldAmount - 100, 0, goldAmount);
-		PlayerProfile.GetInstance().SpendGold(goldAmount);
+		PlayerProfile.GetInstance().SpendGold(PlayerProfile.GetInstance().GetGold() - goldAmount);
 
 		if (hud != null)
         {

@@ -40,6 +40,11 @@ public class uMapHUDView : uGUIScreen
 		uGUIScreenManager.GetInstance().AnimationSafeShow(screenToOpen);
 	}
 
+	public void OpenScreen(string screenName)
+	{
+		uGUIScreenManager.GetInstance().AnimationSafeShow(screenName);
+	}
+
 	public void UpdateGoldCount()
 	{
 		UIDataManager.Instance.ChangeValue("gold", PlayerProfile.GetInstance().GetGold().ToString());
