@@ -215,14 +215,14 @@ public class MapTests : IDisposable
 	public void AMysteryBoxOpensOnceAndGivesItsReward()
 	{
 		OpenMap(3);
-		Press("MYSTERY_BOX_1/Collect");
+		Press("BOX_1/Collect");
 		EngineHost.Run(8);
-		Assert.True(PlayerProfile.GetInstance().IsMysteryBoxRedeemed("MYSTERY_BOX_1"));
+		Assert.True(PlayerProfile.GetInstance().IsMysteryBoxRedeemed("BOX_1"));
 		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
 		Assert.Equal(5, PlayerProfile.GetInstance().GetGold());
 		Assert.Equal("10", Find("MapHUD/Status/Pearls").GetComponent<Text>().text);
 		Assert.Equal("5", Find("MapHUD/Status/Gold").GetComponent<Text>().text);
-		Assert.Null(GameObject.Find("MYSTERY_BOX_1/Collect"));
+		Assert.Null(GameObject.Find("BOX_1/Collect"));
 	}
 
 	[Fact]
@@ -244,7 +244,7 @@ public class MapTests : IDisposable
 		Assert.Null(Find("QuestScreen/Main/ClaimButton"));
 
 		Tap("QuestScreen/Main/CloseButton");
-		Press("MYSTERY_BOX_1/Collect");
+		Press("BOX_1/Collect");
 		EngineHost.Run(8);
 		Tap("UI/Menu/QuestsButton", "QuestScreen/Main/ClaimButton");
 		Assert.Equal(30, PlayerProfile.GetInstance().Pearls);
@@ -321,7 +321,7 @@ public class MapTests : IDisposable
 			Tap("MapHUD/Options/FacebookButton");
 			FB.SignInForTest("player-a", "fb-token-player-a");
 			Tap("FBLoginLogoutScreen/LoginButton");
-			Assert.True(Sdk.Until(() => PPLSDK.IsLoggedIn && Find("MapHUD") != null));
+			Assert.True(Sdk.Until(() => PPLSDK.IsLoggedIn && Find("UI/MapHUD") != null));
 
 			GameObject map = Find("AdventureMap");
 			Press("MapHUD/Options/FacebookButton");
@@ -336,6 +336,45 @@ public class MapTests : IDisposable
 	{
 		OpenMap(10);
 		Tap("RateGameScreen/RateButton", "RateGameScreen/CloseButton");
-		Assert.NotNull(Find("MapHUD"));
+		Assert.NotNull(Find("UI/MapHUD"));
+	}
+	[Fact]
+	public void AfterTheGateTheChapterSelectScreenGoesToChapterTwoAndItsLevelSix()
+	{
+		OpenMap(10001);
+		PlayerProfile.GetInstance().DebugGiveGold(10);
+		Tap("Gate10001", "NGUI/ChapterGateScreen/GoldButton");
+		Tap("UI/Menu/ChapterButton", "UI/ChapterSelectScreen/Chapter2", "UI/ChapterSelectScreen/ConfirmButton");
+		Assert.True(Sdk.Until(() => Find("Level6") != null));
+		EngineHost.Run(8);
+		Assert.Null(Find("Level5"));
+		Assert.Equal("Chapter 2", Find("MapHUD/Chapter").GetComponent<Text>().text);
+		Tap("Level6");
+		Assert.NotNull(uGUIScreenManager.GetInstance().GetActiveScreen("MapLevelBriefingScreen"));
+	}
+
+	[Fact]
+	public void TheMapStillPansAfterTheGateScreenCloses()
+	{
+		OpenMap(10001);
+		DCMapCameraPan pan = Find("MapCamera").GetComponent<DCMapCameraPan>();
+		Tap("Gate10001");
+		Assert.False(pan.enabled);
+		Tap("NGUI/ChapterGateScreen/CloseButton");
+		Assert.True(pan.enabled);
+		Assert.False(Find("NGUI/ChapterGateScreen").GetComponent<UIPanel>().enabled);
+	}
+	[Fact]
+	public void TheCheatsWindowFromTheOptionsMenuAddsAndSubtractsGoldAndLevels()
+	{
+		OpenMap(3);
+		PlayerProfile.GetInstance().DebugGiveGold(30);
+		Tap("MapHUD/Options/MenuButton", "MapHUD/Options/Menu/CheatButton", "UI/CheatsWindow/GoldAdd", "UI/CheatsWindow/GoldAdd", "UI/CheatsWindow/GoldSubtract");
+		Assert.Equal(130, PlayerProfile.GetInstance().GetGold());
+		Tap("UI/CheatsWindow/LevelAdd", "UI/CheatsWindow/LevelAdd", "UI/CheatsWindow/LevelSubtract");
+		Assert.Equal(4, PlayerProfile.GetInstance().GetLastUnlockedLevel());
+		Tap("UI/CheatsWindow/CloseButton");
+		Assert.Equal("130", Find("MapHUD/Status/Gold").GetComponent<Text>().text);
+		Assert.True(UnityEngine.Object.FindObjectsOfType<MapCube>().First(m => m.LevelNumber == 4).IsUnlocked);
 	}
 }
