@@ -7,15 +7,13 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum WrapMode { Default = 0, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum PlayMode { }
 
 	public class AnimationClip : Object
 	{
 		[SerializeField] float m_Length = 1;
 		public WrapMode wrapMode;
-		public float frameRate = 60;
-		public bool legacy = true;
 		public AnimationClip() { name = ""; }
 		public float length { get { return m_Length; } set { m_Length = value; } }
 	}
@@ -29,8 +27,6 @@ namespace UnityEngine
 		public float normalizedTime { get; internal set; }
 		public float length { get; internal set; }
 		public float speed { get; internal set; }
-		public bool loop { get { return false; } }
-		public bool IsName(string n) { return n == name || n == "Base Layer." + name; }
 	}
 
 	// No animator controller asset: each state lasts stateLength seconds (normalizedTime goes from 0 up past 1), and
@@ -52,7 +48,6 @@ namespace UnityEngine
 		public List<string> clips = new List<string>();
 		public float speed = 1;
 		public bool logWarnings = true;
-		public bool applyRootMotion;
 
 		// A stable hash (FNV-1a); Unity's own numbers differ, but only equality matters to callers.
 		public static int StringToHash(string name)
@@ -118,8 +113,6 @@ namespace UnityEngine
 		}
 		public void Play(int stateNameHash) { Play(NameOf(stateNameHash)); }
 		public void Play(int stateNameHash, int layer) { Play(NameOf(stateNameHash)); }
-		public void CrossFade(string stateName, float transitionDuration) { Enter(stateName); }
-		public void CrossFade(string stateName, float transitionDuration, int layer) { Enter(stateName); }
 		public void CrossFade(int stateNameHash, float transitionDuration) { Enter(NameOf(stateNameHash)); }
 
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
@@ -131,25 +124,10 @@ namespace UnityEngine
 			else if (rule == null) Enter(trigger);
 			triggers.Add(id);
 		}
-		public void ResetTrigger(string name) { triggers.Remove(StringToHash(name)); }
-		public void ResetTrigger(int id) { triggers.Remove(id); }
 
 		T Get<T>(int id) { object v; return parameters.TryGetValue(id, out v) ? (T)v : default(T); }
 		public void SetBool(string name, bool value) { parameters[StringToHash(name)] = value; }
-		public void SetBool(int id, bool value) { parameters[id] = value; }
-		public bool GetBool(string name) { return Get<bool>(StringToHash(name)) || triggers.Contains(StringToHash(name)); }
-		public bool GetBool(int id) { return Get<bool>(id) || triggers.Contains(id); }
-		public void SetInteger(string name, int value) { parameters[StringToHash(name)] = value; }
-		public void SetInteger(int id, int value) { parameters[id] = value; }
-		public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
-		public int GetInteger(int id) { return Get<int>(id); }
-		public void SetFloat(string name, float value) { parameters[StringToHash(name)] = value; }
-		public void SetFloat(int id, float value) { parameters[id] = value; }
-		public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
-		public float GetFloat(int id) { return Get<float>(id); }
 
-		public bool IsInTransition(int layerIndex) { return false; }
-		public void Rebind() { state = null; enteredAt = Time.time; triggers.Clear(); events.Clear(); }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
@@ -185,7 +163,6 @@ namespace UnityEngine
 			set { startTime = Time.time - value / (speed == 0 ? 1 : speed); }
 		}
 
-		public float normalizedTime { get { return length > 0 ? time / length : 1; } set { time = value * length; } }
 
 		WrapMode Mode { get { return wrapMode != WrapMode.Default ? wrapMode : clip != null && clip.wrapMode != WrapMode.Default ? clip.wrapMode : ownerWrapMode; } }
 		internal bool Playing { get { return enabled && (Mode == WrapMode.Loop || Mode == WrapMode.PingPong || Mode == WrapMode.ClampForever || time < length); } }
@@ -198,7 +175,6 @@ namespace UnityEngine
 		[SerializeField] List<AnimationClip> m_Animations = new List<AnimationClip>();
 		[SerializeField] List<string> m_Names = new List<string>();
 		readonly List<AnimationState> states = new List<AnimationState>();
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 
 		public AnimationClip clip { get { return m_Animation; } set { m_Animation = value; } }
@@ -228,7 +204,6 @@ namespace UnityEngine
 
 		public AnimationState this[string name] { get { return States.FirstOrDefault(s => s.name == name); } }
 		public IEnumerator GetEnumerator() { return States.ToList().GetEnumerator(); }
-		public int GetClipCount() { return States.Count; }
 		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s == null ? null : s.clip; }
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -248,7 +223,6 @@ namespace UnityEngine
 		}
 
 		public bool isPlaying { get { return States.Any(s => s.Playing); } }
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.Playing; }
 
 		public bool Play() { return m_Animation != null && Play(States.First(s => s.clip == m_Animation).name); }
 		public bool Play(PlayMode mode) { return Play(); }
@@ -264,21 +238,15 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 		public void Stop() { foreach (AnimationState s in States) s.enabled = false; }
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.enabled = false; }
-		public void Rewind() { foreach (AnimationState s in States) s.time = 0; }
-		public void Sample() { }
 	}
 
 	public class AudioClip : Object
 	{
 		[SerializeField] float m_Length = 1;
-		public int frequency = 44100, channels = 2;
+		public int frequency = 44100;
 		public AudioClip() { name = ""; }
 		public float length { get { return m_Length; } set { m_Length = value; } }
-		public int samples { get { return (int)(m_Length * frequency); } }
 	}
 
 	public static class AudioListener
@@ -293,8 +261,7 @@ namespace UnityEngine
 		[SerializeField] AudioClip m_audioClip;
 		float startTime = -1, pausedAt = -1;
 		public float volume = 1, pitch = 1;
-		public bool loop, mute, playOnAwake = true, ignoreListenerVolume, ignoreListenerPause;
-		public int priority = 128;
+		public bool loop, playOnAwake = true, ignoreListenerVolume;
 		public AudioClip lastPlayedOneShot;
 
 		public AudioClip clip { get { return m_audioClip; } set { m_audioClip = value; } }
@@ -313,28 +280,22 @@ namespace UnityEngine
 		public void Play() { PlayDelayed(0); }
 		public void Play(ulong delay) { PlayDelayed(delay / 44100f); }
 		public void PlayDelayed(float delay) { startTime = Time.time + delay; pausedAt = -1; }
-		public void PlayOneShot(AudioClip clip) { lastPlayedOneShot = clip; }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { lastPlayedOneShot = clip; }
 		public void Stop() { startTime = pausedAt = -1; }
 		public void Pause() { if (isPlaying) pausedAt = Time.time; }
-		public void UnPause() { if (pausedAt >= 0) { startTime += Time.time - pausedAt; pausedAt = -1; } }
 	}
 
-	public enum ParticleSystemSimulationSpace { Local, World }
+	public enum ParticleSystemSimulationSpace { World }
 
 	// Emits nothing: playing from Play until Stop, or until duration + startLifetime have passed when it does not loop.
 	public class ParticleSystem : Component
 	{
 		float startTime = -1;
-		public float duration = 5, startLifetime = 5, startSpeed = 5, startSize = 1, startDelay, playbackSpeed = 1;
-		public float emissionRate = 10;
-		public bool loop = true, playOnAwake = true, enableEmission = true;
-		public Color startColor = Color.white;
+		public float duration = 5, startLifetime = 5;
+		public bool loop = true, enableEmission = true;
 		public ParticleSystemSimulationSpace simulationSpace;
 		public int particleCount { get; private set; }
 
 		public bool isPlaying { get { return startTime >= 0 && (loop || Time.time - startTime < duration + startLifetime); } }
-		public bool isStopped { get { return !isPlaying; } }
 
 		IEnumerable<ParticleSystem> Tree(bool withChildren)
 		{
@@ -346,9 +307,7 @@ namespace UnityEngine
 		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) { foreach (ParticleSystem p in Tree(withChildren)) p.startTime = -1; }
 		public void Pause() { }
-		public void Clear() { Clear(true); }
 		public void Clear(bool withChildren) { foreach (ParticleSystem p in Tree(withChildren)) p.particleCount = 0; }
 		public void Emit(int count) { particleCount += count; }
-		public void Simulate(float t) { }
 	}
 }

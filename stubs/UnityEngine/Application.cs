@@ -10,11 +10,11 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+		 IPhonePlayer = 8, Android = 11,
+		
 	}
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -69,17 +69,11 @@ namespace UnityEngine
 			}
 		}
 
-		public static string temporaryCachePath { get { return persistentDataPath; } }
 		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static bool isEditor { get { return false; } }
 		public static bool isWebPlayer { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
 		public static string version = "1.0.0";
-		public static string unityVersion { get { return "4.6.9f1"; } }
 		public static int targetFrameRate = -1;
-		public static bool runInBackground;
-		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static event Action quitting;
 
 		public static bool HasProLicense() { return false; }
@@ -133,7 +127,6 @@ namespace UnityEngine
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { string v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v); }
-		public static float GetFloat(string key) { return GetFloat(key, 0); }
 		public static float GetFloat(string key, float defaultValue)
 		{
 			string v = Get(key, 'f');
@@ -142,7 +135,6 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key, 's') ?? defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, 'i', value.ToString()); }
-		public static void SetFloat(string key, float value) { Set(key, 'f', value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, 's', value ?? ""); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
@@ -157,13 +149,11 @@ namespace UnityEngine
 		public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(string name, byte[] bytes) { this.name = name; data = bytes; }
 		public string text { get { return new StreamReader(new MemoryStream(data), true).ReadToEnd(); } }
-		public byte[] bytes { get { return data; } }
 		public override string ToString() { return text; }
 	}
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			ScriptableObject o = (ScriptableObject)Activator.CreateInstance(type, true);
@@ -180,9 +170,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction, IDoneChecker
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1 : 0; } }
-		public bool allowSceneActivation = true;
-		public int priority;
 		internal override bool KeepWaiting() { return !isDone; }
 	}
 
@@ -245,26 +232,16 @@ namespace UnityEngine
 
 		public static Object LoadAssetAtPath(string assetPath, Type type) { return null; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
+	public enum ScreenOrientation { Portrait, LandscapeLeft }
 
 	public static class Screen
 	{
 		public static int width { get; private set; } = 1080;
 		public static int height { get; private set; } = 1920;
-		public static float dpi = 320;
 		public static bool fullScreen = true;
-		public static ScreenOrientation orientation = ScreenOrientation.Portrait;
-		public static int sleepTimeout;
 
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			Screen.width = width;
-			Screen.height = height;
-			fullScreen = fullscreen;
-		}
 	}
 
 	public static class SystemInfo
@@ -281,9 +258,7 @@ namespace UnityEngine
 		}
 
 		public static string deviceModel { get { return "StandIn Device"; } }
-		public static string deviceName { get { return "StandIn"; } }
 		public static string operatingSystem { get { return "Android OS 9 / API-28 (stand-in)"; } }
-		public static int systemMemorySize { get { return 4096; } }
 	}
 
 	public static class Security

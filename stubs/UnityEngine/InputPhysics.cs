@@ -11,7 +11,6 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 rawPosition { get { return position; } }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
 		public int tapCount { get; set; }
@@ -20,11 +19,11 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		LeftShift = 304, LeftControl = 306, Mouse0 = 323, Mouse1, Mouse2
+		 Escape = 27,
+		
+		
+		
+		
 	}
 
 	// The host (play/, tests) feeds the state for the next frame with SetMousePosition/SetMouseButton, SetTouch and
@@ -38,9 +37,7 @@ namespace UnityEngine
 		static Vector2 mouseDelta;
 
 		public static bool simulateMouseWithTouches = true;
-		public static bool multiTouchEnabled = true;
 		public static bool mousePresent = true;
-		public static bool touchSupported { get { return true; } }
 
 		static Input() { EngineHost.FrameEnded += EndFrame; }
 
@@ -51,10 +48,8 @@ namespace UnityEngine
 		public static int touchCount { get { return touchList.Count; } }
 		public static Touch[] touches { get { return touchList.ToArray(); } }
 		public static Touch GetTouch(int index) { return touchList[index]; }
-		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-		public static bool anyKey { get { return keys.Count > 0 || buttons.Any(b => b); } }
 		public static bool anyKeyDown { get { return keysDown.Count > 0 || buttonsDown.Any(b => b); } }
 
 		// "Mouse X"/"Mouse Y": the mouse's movement in the last frame (times Unity's default sensitivity, 0.1).
@@ -65,7 +60,6 @@ namespace UnityEngine
 			return 0;
 		}
 
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
 		// --- host API ---
 
@@ -100,11 +94,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void SetKey(KeyCode key, bool pressed)
-		{
-			if (pressed ? !keys.Add(key) : !keys.Remove(key)) return;
-			(pressed ? keysDown : keysUp).Add(key);
-		}
 
 		public static void Reset()
 		{
@@ -145,7 +134,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 		public Vector3 point { get; internal set; }
 		public Vector3 normal { get; internal set; }
 		public float distance { get; internal set; }
@@ -155,10 +143,8 @@ namespace UnityEngine
 	{
 		public Vector3 center, extents;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-		public Vector3 size { get { return extents * 2; } set { extents = value * 0.5f; } }
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
-		public bool Contains(Vector3 p) { return p == Vector3.Max(min, Vector3.Min(max, p)); }
 		public Vector3 ClosestPoint(Vector3 p) { return Vector3.Max(min, Vector3.Min(max, p)); }
 		public void Encapsulate(Vector3 p) { Vector3 lo = Vector3.Min(min, p), hi = Vector3.Max(max, p); center = (lo + hi) * 0.5f; extents = (hi - lo) * 0.5f; }
 	}
@@ -167,8 +153,6 @@ namespace UnityEngine
 	{
 		static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 		public int value;
-		public static implicit operator int(LayerMask mask) { return mask.value; }
-		public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
 
 		// Unity's built-in layers; any other name gets the next free user layer (8 and up), as a project would define it.
 		public static int NameToLayer(string layerName)
@@ -181,14 +165,11 @@ namespace UnityEngine
 			return names.Count - 1;
 		}
 
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Count ? names[layer] : ""; }
-		public static int GetMask(params string[] layerNames) { return layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | (1 << l)); }
 	}
 
 	public class Collider : Component
 	{
 		[SerializeField] bool m_Enabled = true;
-		public bool isTrigger;
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
@@ -248,9 +229,7 @@ namespace UnityEngine
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
 
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return RaycastAll(ray, maxDistance, DefaultRaycastLayers); }
 
 		// Hits of the active, enabled colliders in layerMask, nearest first; a collider the ray starts inside is not hit.
@@ -268,7 +247,6 @@ namespace UnityEngine
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
 
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
@@ -276,10 +254,9 @@ namespace UnityEngine
 			hitInfo = hits.FirstOrDefault();
 			return hits.Length > 0;
 		}
-		public static bool Raycast(Ray ray, float maxDistance) { RaycastHit hit; return Raycast(ray, out hit, maxDistance); }
 	}
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1 }
 
 	// Orthographic by default; it looks along its transform's forward axis. Screen z is the distance from the camera.
 	public class Camera : Behaviour
@@ -289,11 +266,6 @@ namespace UnityEngine
 		[SerializeField] Rect m_Rect = new Rect(0, 0, 1, 1);
 		public float fieldOfView = 60;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000;
-		public float depth;
-		public int cullingMask = -1;
-		public Color backgroundColor = Color.black;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 
 		public static Camera main
 		{
@@ -305,17 +277,14 @@ namespace UnityEngine
 		}
 
 		public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>(); } }
-		public static int allCamerasCount { get { return allCameras.Length; } }
 
 		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 		public bool isOrthoGraphic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-		public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
 		public Rect pixelRect
 		{
 			get { return new Rect(m_Rect.x * Screen.width, m_Rect.y * Screen.height, m_Rect.width * Screen.width, m_Rect.height * Screen.height); }
 		}
-		public int pixelWidth { get { return (int)pixelRect.width; } }
 		public int pixelHeight { get { return (int)pixelRect.height; } }
 		public float aspect { get { return pixelRect.height == 0 ? 1 : pixelRect.width / pixelRect.height; } }
 

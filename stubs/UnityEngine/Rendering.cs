@@ -4,16 +4,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum FilterMode { Bilinear }
+	public enum TextureWrapMode { }
+	public enum TextureFormat { RGBA32 = 4 }
 
 	public class Texture : Object
 	{
 		[SerializeField] protected int m_Width = 2, m_Height = 2;
 		public int anisoLevel = 1;
-		public FilterMode filterMode = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode;
 		public virtual int width { get { return m_Width; } set { m_Width = value; } }
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
 	}
@@ -23,7 +21,6 @@ namespace UnityEngine
 		public TextureFormat format = TextureFormat.RGBA32;
 		Texture2D() { }
 		public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
 
 		// Takes the image's size from its header (PNG, JPEG or GIF); false, leaving an 8x8 texture, for anything else.
 		public bool LoadImage(byte[] data)
@@ -47,8 +44,6 @@ namespace UnityEngine
 		}
 		public byte[] EncodeToJPG() { return EncodeToPNG(); }
 
-		public void Apply() { }
-		public void Resize(int width, int height) { m_Width = width; m_Height = height; }
 
 		internal static bool ImageSize(byte[] d, out int w, out int h)
 		{
@@ -91,12 +86,7 @@ namespace UnityEngine
 		public float pixelsPerUnit { get; private set; }
 		public Sprite() { rect = new Rect(0, 0, 100, 100); pivot = new Vector2(50, 50); pixelsPerUnit = 100; }
 
-		public Bounds bounds
-		{
-			get { return new Bounds(new Vector3(rect.width / 2 - pivot.x, rect.height / 2 - pivot.y, 0) / pixelsPerUnit, new Vector3(rect.width, rect.height, 0) / pixelsPerUnit); }
-		}
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
 			Sprite s = new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
@@ -107,7 +97,6 @@ namespace UnityEngine
 
 	public class Shader : Object
 	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 
 	public class Material : Object
@@ -125,17 +114,12 @@ namespace UnityEngine
 		}
 
 		T Get<T>(string name) { object v; return properties.TryGetValue(name, out v) && v is T ? (T)v : default(T); }
-		public bool HasProperty(string name) { return properties.ContainsKey(name); }
 		public float GetFloat(string name) { return Get<float>(name); }
 		public void SetFloat(string name, float value) { properties[name] = value; }
-		public int GetInt(string name) { return (int)Get<float>(name); }
-		public void SetInt(string name, int value) { properties[name] = (float)value; }
 		public Color GetColor(string name) { return properties.ContainsKey(name) ? Get<Color>(name) : Color.white; }
 		public void SetColor(string name, Color value) { properties[name] = value; }
 		public Texture GetTexture(string name) { return Get<Texture>(name); }
 		public void SetTexture(string name, Texture value) { properties[name] = value; }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 	}
 
 	public class Renderer : Component
@@ -144,11 +128,8 @@ namespace UnityEngine
 		[SerializeField] Material m_Material;
 		bool materialInstanced;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
-		public int sortingLayerID;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
 		public Material sharedMaterial { get { return m_Material; } set { m_Material = value; materialInstanced = false; } }
 
 		// As in Unity, the first use of .material gives this renderer its own copy of the shared material.
@@ -166,18 +147,14 @@ namespace UnityEngine
 			set { m_Material = value; materialInstanced = true; }
 		}
 
-		public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-		public Material[] sharedMaterials { get { return new[] { m_Material }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		[SerializeField] Sprite m_Sprite;
 		[SerializeField] Color m_Color = Color.white;
-		public bool flipX, flipY;
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 		public Color color { get { return m_Color; } set { m_Color = value; } }
 	}
 
-	public class MeshRenderer : Renderer { }
 }

@@ -37,7 +37,6 @@ namespace UnityEngine.SceneManagement
 
 	public static class SceneManager
 	{
-		public static void LoadScene(string sceneName) { SceneFiles.Request(sceneName); }
 		public static Scene GetActiveScene() { return new Scene { name = SceneFiles.activeScene }; }
 	}
 }

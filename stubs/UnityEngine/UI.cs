@@ -8,33 +8,25 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum RenderMode { }
+	public enum TextAnchor { UpperLeft, MiddleCenter }
+	public enum FontStyle { Bold }
 
 	public class Font : Object { }
 
 	public class Canvas : Behaviour
 	{
-		public RenderMode renderMode;
 		public Camera worldCamera;
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
-		public bool overrideSorting, pixelPerfect;
-		public float planeDistance = 100, scaleFactor = 1, referencePixelsPerUnit = 100;
-		public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
 	}
 
 	public class CanvasGroup : Behaviour
 	{
-		public float alpha = 1;
 		public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
 	}
 
 	public class GUIStyleState
 	{
 		public Color textColor = Color.black;
-		public Texture2D background;
 	}
 
 	public class GUIStyle
@@ -42,8 +34,6 @@ namespace UnityEngine
 		public TextAnchor alignment;
 		public int fontSize;
 		public FontStyle fontStyle;
-		public bool wordWrap, richText = true;
-		public Font font;
 		public GUIStyleState normal = new GUIStyleState();
 	}
 
@@ -53,7 +43,6 @@ namespace UnityEngine
 	public static class GUILayout
 	{
 		public static void Box(string text, params GUILayoutOption[] options) { }
-		public static void Label(string text, params GUILayoutOption[] options) { }
 		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
 	}
 }
@@ -80,9 +69,6 @@ namespace UnityEngine.Events
 		[SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 		readonly List<Delegate> listeners = new List<Delegate>();
 
-		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
-		public Object GetPersistentTarget(int index) { return m_PersistentCalls[index].target; }
-		public string GetPersistentMethodName(int index) { return m_PersistentCalls[index].methodName; }
 
 		// The stand-in's own way to wire a persistent call (Unity does it in its editor); the scene loader uses it.
 		public void AddPersistentListener(Object target, string methodName, object argument)
@@ -90,11 +76,9 @@ namespace UnityEngine.Events
 			m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
 		}
 
-		public void AddPersistentListener(Object target, string methodName) { AddPersistentListener(target, methodName, null); }
 
 		protected void AddDelegate(Delegate d) { if (d != null) listeners.Add(d); }
 		protected void RemoveDelegate(Delegate d) { listeners.Remove(d); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 
 		// Persistent calls first, then the listeners added at run time, as in Unity.
 		protected void InvokeAll(object[] args)
@@ -163,25 +147,18 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
-		public void AddListener(UnityAction call) { AddDelegate(call); }
-		public void RemoveListener(UnityAction call) { RemoveDelegate(call); }
 		public void Invoke() { InvokeAll(new object[0]); }
 	}
 
 	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
-		public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
 		public void Invoke(T0 arg0) { InvokeAll(new object[] { arg0 }); }
 	}
 
 	[Serializable]
 	public class UnityEvent<T0, T1> : UnityEventBase
 	{
-		public void AddListener(UnityAction<T0, T1> call) { AddDelegate(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { RemoveDelegate(call); }
-		public void Invoke(T0 arg0, T1 arg1) { InvokeAll(new object[] { arg0, arg1 }); }
 	}
 }
 
@@ -202,32 +179,23 @@ namespace UnityEngine.EventSystems
 
 	public class EventSystem : UIBehaviour
 	{
-		public static EventSystem current { get { return FindObjectOfType<EventSystem>(); } }
 	}
 
 	public abstract class AbstractEventData
 	{
 		public bool used { get; private set; }
-		public void Use() { used = true; }
-		public void Reset() { used = false; }
 	}
 
 	public class BaseEventData : AbstractEventData
 	{
 		public BaseEventData(EventSystem eventSystem) { }
-		public GameObject selectedObject;
 	}
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+		public enum InputButton { Left = 0 }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public InputButton button;
-		public Vector2 position, delta, pressPosition;
-		public int pointerId, clickCount = 1;
-		public float clickTime;
-		public bool eligibleForClick = true;
-		public GameObject pointerPress, pointerEnter;
 	}
 
 	// Sends an event to the handlers on one object, as Unity's input module does; the host presses buttons with it.
@@ -235,12 +203,6 @@ namespace UnityEngine.EventSystems
 	{
 		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-		public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, e) => h.OnPointerDown((PointerEventData)e);
-		public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, e) => h.OnPointerUp((PointerEventData)e);
-		public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, e) => h.OnPointerClick((PointerEventData)e);
-		public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, e) => h.OnPointerEnter((PointerEventData)e);
-		public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, e) => h.OnPointerExit((PointerEventData)e);
-		public static readonly EventFunction<ISubmitHandler> submitHandler = (h, e) => h.OnSubmit(e);
 
 		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
 		{
@@ -250,12 +212,6 @@ namespace UnityEngine.EventSystems
 			return handlers.Length > 0;
 		}
 
-		public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
-		{
-			for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
-				if (Execute(t.gameObject, eventData, callbackFunction)) return t.gameObject;
-			return null;
-		}
 	}
 }
 
@@ -265,57 +221,37 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] Color m_Color = Color.white;
 		[SerializeField] Material m_Material;
-		public bool raycastTarget = true;
 
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-		public virtual Material material { get { return m_Material; } set { m_Material = value; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
-		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
 		public virtual Texture mainTexture { get { return null; } }
 
-		// No fading over time: the target colour or alpha is taken at once.
-		public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { color = useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, color.a); }
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { Color c = color; c.a = alpha; color = c; }
-		public virtual void SetAllDirty() { }
 		public virtual void SetNativeSize() { }
 	}
 
 	public class MaskableGraphic : Graphic
 	{
-		public bool maskable = true;
 	}
 
 	public class Text : MaskableGraphic
 	{
 		[SerializeField] string m_Text = "";
-		public Font font;
 		public int fontSize = 14;
-		public FontStyle fontStyle;
-		public TextAnchor alignment;
-		public bool supportRichText = true, resizeTextForBestFit;
 		public float lineSpacing = 1;
 
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-		// Rough measures: half a font size per character, one font size per line.
-		public float preferredWidth { get { return m_Text.Split('\n').Max(l => l.Length) * fontSize * 0.5f; } }
-		public float preferredHeight { get { return m_Text.Split('\n').Length * fontSize * lineSpacing; } }
 	}
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-		public enum OriginHorizontal { Left, Right }
-		public enum OriginVertical { Bottom, Top }
-		public enum Origin360 { Bottom, Right, Top, Left }
+		public enum Type { }
+		public enum FillMethod { Radial360 }
 
 		[SerializeField] Sprite m_Sprite;
 		[SerializeField] float m_FillAmount = 1;
 		Sprite overrideSprite_;
-		public Type type;
 		public FillMethod fillMethod = FillMethod.Radial360;
-		public bool fillClockwise = true, fillCenter = true, preserveAspect;
-		public int fillOrigin;
+		public bool fillClockwise = true;
 
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 		public Sprite overrideSprite { get { return overrideSprite_ ?? m_Sprite; } set { overrideSprite_ = value; } }
@@ -346,9 +282,7 @@ namespace UnityEngine.UI
 		[SerializeField] bool m_Interactable = true;
 		[SerializeField] Graphic m_TargetGraphic;
 
-		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 		public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
-		public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
 
 		// Interactable, and not shut off by a CanvasGroup above it.
 		public virtual bool IsInteractable()
@@ -396,7 +330,6 @@ namespace UnityEngine.UI
 
 		[SerializeField] bool m_IsOn;
 		[SerializeField] ToggleGroup m_Group;
-		public Graphic graphic;
 		public ToggleEvent onValueChanged = new ToggleEvent();
 
 		public ToggleGroup group
@@ -439,29 +372,21 @@ namespace UnityEngine.UI
 
 		Toggle[] Members() { return FindObjectsOfType<Toggle>().Where(t => t.group == this).ToArray(); }
 		internal bool AnyOtherOn(Toggle toggle) { return Members().Any(t => t != toggle && t.isOn); }
-		public bool AnyTogglesOn() { return Members().Any(t => t.isOn); }
-		public IEnumerable<Toggle> ActiveToggles() { return Members().Where(t => t.isOn); }
-		public void SetAllTogglesOff() { bool old = allowSwitchOff; allowSwitchOff = true; foreach (Toggle t in Members()) t.isOn = false; allowSwitchOff = old; }
 		public void NotifyToggleOn(Toggle toggle) { foreach (Toggle t in Members()) if (t != toggle) t.isOn = false; }
 	}
 
 	public abstract class LayoutGroup : UIBehaviour
 	{
-		public TextAnchor childAlignment;
 	}
 
 	// Holds its settings; children are not laid out.
 	public class GridLayoutGroup : LayoutGroup
 	{
-		public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
-		public enum Axis { Horizontal, Vertical }
-		public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+		public enum Corner { }
+		public enum Axis { }
+		public enum Constraint { }
 
 		public Vector2 cellSize = new Vector2(100, 100);
 		public Vector2 spacing;
-		public Corner startCorner;
-		public Axis startAxis;
-		public Constraint constraint;
-		public int constraintCount = 2;
 	}
 }

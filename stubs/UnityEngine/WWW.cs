@@ -22,10 +22,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 
 		public WWW(string url) : this(url, null, (Dictionary<string, string>)null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, (Dictionary<string, string>)null) { }
-		public WWW(string url, byte[] postData, Hashtable headers)
-			: this(url, postData, headers == null ? null : headers.Cast<DictionaryEntry>().ToDictionary(e => e.Key.ToString(), e => e.Value == null ? "" : e.Value.ToString())) { }
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
@@ -101,11 +97,8 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1 : 0; } }
-		public float uploadProgress { get { return done ? 1 : 0; } }
 		public string error { get { return done ? errorText : null; } }
 		public byte[] bytes { get { return done ? data : new byte[0]; } }
-		public int size { get { return bytes.Length; } }
 		public string text { get { return done ? new StreamReader(new MemoryStream(data), Encoding.UTF8, true).ReadToEnd() : ""; } }
 		public Dictionary<string, string> responseHeaders { get { return done ? headersReceived : new Dictionary<string, string>(); } }
 
@@ -119,12 +112,9 @@ namespace UnityEngine
 			}
 		}
 
-		public Texture2D textureNonReadable { get { return texture; } }
-		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
 	}
 
 	public class WWWForm
@@ -132,7 +122,6 @@ namespace UnityEngine
 		readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 
 		public Dictionary<string, string> headers
 		{

@@ -37,13 +37,6 @@ namespace Holoville.HOTween
 
 		public void Pause() { isPaused = true; }
 
-		// Back to the start values, then playing from the beginning.
-		public void Restart()
-		{
-			if (killed) return;
-			Rewind();
-			isPaused = false;
-		}
 
 		public void Kill()
 		{

@@ -31,13 +31,5 @@ public static class EtceteraAndroid
 		Debug.Log("[EtceteraAndroid] cancelNotification " + notificationId + (removed > 0 ? "" : " (none scheduled)"));
 	}
 
-	// Test-only: the notifications scheduled and not cancelled, oldest first.
-	public static List<ScheduledNotification> ScheduledNotificationsForTest() { return new List<ScheduledNotification>(scheduled); }
 
-	// Test-only: forgets every scheduled notification.
-	public static void ResetForTest()
-	{
-		scheduled.Clear();
-		nextId = 1;
-	}
 }
