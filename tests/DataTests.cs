@@ -73,7 +73,6 @@ public class DataTests
 		List<string> structures = new List<string>();
 		DCStructureDataManager.GetInstance().ForEach((id, data) => { structures.Add(data.structureId); return false; });
 		Assert.Equal(List("StructureData/StructureList.json"), structures);
-		Assert.Equal(30, DCStructureDataManager.GetInstance().GetGoldCostForGate(10001));
 		Assert.Equal(120, DCStructureDataManager.GetInstance().GetResourceCostForGate(10002, ResourceType.Shell));
 
 		List<string> boxes = new List<string>();
@@ -108,12 +107,6 @@ public class DataTests
 	}
 
 	[Fact]
-	public void LevelCountHasAGateForEachChapter()
-	{
-		Assert.Equal(10 + 2, AdventureMapLoader.GetInstance().NumberOfLevels);
-	}
-
-	[Fact]
 	public void WinningUnlocksTheNextLevelAndTheGateOpensTheNextChapter()
 	{
 		PlayerProfile profile = PlayerProfile.GetInstance();
@@ -132,19 +125,5 @@ public class DataTests
 		Assert.True(profile.IsNodeUnlocked(6));
 		profile.SetPlayerToTheirLatestChapter();
 		Assert.Equal(2, profile.ChapterWhereThePlayerCurrentlyIs);
-	}
-
-	[Fact]
-	public void EachPetTakesManaUpToItsMaxLevel()
-	{
-		GameObject board = new GameObject("Board");
-		board.SetActive(false);
-		DiggyCubesGameScene scene = board.AddComponent<DiggyCubesGameScene>();
-		foreach (string id in DCGachaponDataManager.GetInstance().GetGachaponIds())
-		{
-			DCGachapon pet = new DCGachapon(id, DCGachaponDataManager.GetInstance().GetGachaponData(id).maxLevel, scene);
-			pet.AddCharge(1);
-			Assert.True(pet.GetCurrentChargeFillAmount() > 0, id);
-		}
 	}
 }

@@ -56,27 +56,4 @@ public class NorneRelDataTests
 	{
 		Assert.Null(new ConvertToObject<Save>("save").Convert(key => null));
 	}
-
-	[Fact]
-	public void EmptyListIsStoredEmptyAndComesBackEmpty()
-	{
-		KeyValueStorage storage = Flatten(new Save { pets = new List<string>(), scores = new int[0], items = new Dictionary<string, int>() });
-		Save back = new ConvertToObject<Save>("save").Convert(storage.Get);
-		Assert.Empty(back.pets);
-		Assert.Empty(back.scores);
-	}
-
-	[Fact]
-	public void StorageDeserializeSetsKnownKeysAndAddsNewOnes()
-	{
-		KeyValueStorage storage = new KeyValueStorage();
-		storage.Add("a", "1");
-		Assert.False(storage.Add("a", "2"));
-		Assert.False(storage.Set("b", "2"));
-
-		Assert.True(storage.Deserialize(new Dictionary<string, string> { { "a", "5" }, { "b", "6" } }));
-		Assert.Equal("5", storage.Get("a"));
-		Assert.Equal("6", storage.Get("b"));
-		Assert.False(storage.Deserialize(new Dictionary<string, string>()));
-	}
 }

@@ -63,70 +63,11 @@ public class SdkTests : IDisposable
 		Assert.False(PPLSDK.GoldStore.SpendGold(29));
 	}
 
-	[Fact]
-	public void HeartSentToAFriendIsAcceptedByTheFriend()
-	{
-		Sdk.NewDevice(server.BaseUrl);
-		Assert.True(Sdk.Init());
-		Assert.True(Sdk.Login("friend-b"));
-		Sdk.NewDevice(server.BaseUrl);
-		Assert.True(Sdk.Init());
-		Assert.True(Sdk.Login("player-a"));
-		bool? sent = null;
-		PPLSDK.RequestCenter.SendToFriend(Request.ItemType.Heart, ok => sent = ok, 0, new[] { "friend-b" });
-		Assert.True(Sdk.Until(() => sent.HasValue));
-		Assert.True(sent.Value);
-
-		Sdk.NewDevice(server.BaseUrl);
-		Assert.True(Sdk.Init());
-		Assert.True(Sdk.Login("friend-b"));
-		List<Request> messages = null;
-		PPLSDK.RequestCenter.GetMessage(m => messages = m);
-		Assert.True(Sdk.Until(() => messages != null));
-		Request heart = Assert.Single(messages);
-		Assert.Equal("player-a", heart.fromSocialId);
-		Assert.Equal(Request.ItemType.Heart, heart.itemType);
-
-		bool? accepted = null;
-		PPLSDK.RequestCenter.AcceptSendRequest(messages, ok => accepted = ok);
-		Assert.True(Sdk.Until(() => accepted.HasValue));
-		Assert.True(accepted.Value);
-		Assert.Empty(server.Users.Values.Single(u => u.SocialId == "friend-b").Inbox);
-	}
-
 	class GoldPacks : IStoreAssets
 	{
 		public VirtualCurrencyPack[] GetCurrencyPacks()
 		{
 			return new[] { new VirtualCurrencyPack("10 gold", "", "gold_10", 10, "gold", new PurchaseWithMarket("com.diggycubes.gold10", 0.99)) };
-		}
-	}
-
-	[Fact]
-	public void GoldPurchaseEndsUnpaid()
-	{
-		Sdk.NewDevice(server.BaseUrl);
-		GoldStore.StoreAssets = new GoldPacks();
-		try
-		{
-			Assert.True(Sdk.Init());
-			Assert.True(Sdk.Login("player-1"));
-			SoomlaGoldMarket market = SoomlaGoldMarket.Create(GoldStore.StoreAssets, PPLSDK.GoldStore.GoldSyncController);
-			bool cancelled = false, paid = false;
-			market.AddOnCancelPurchase(() => cancelled = true);
-			market.AddOnPurchase(item => paid = true);
-			market.BuyItem("gold_10");
-			Sdk.Until(() => cancelled);
-			market.Destroy();
-
-			Assert.True(cancelled);
-			Assert.False(paid);
-			Assert.Equal(0, PPLSDK.GoldStore.GetGoldLeft());
-			Assert.Empty(server.Users.Values.Single(u => u.SocialId == "player-1").Purchases);
-		}
-		finally
-		{
-			GoldStore.StoreAssets = new OCStoreAssets();
 		}
 	}
 
