@@ -7,13 +7,6 @@ public class M3InputManager : MonoBehaviour
 {
 	protected Camera inputCamera;
 
-	public Camera InputCamera
-	{
-		get {
-			return inputCamera;
-		}
-	}
-
 	public void Init(Camera camera)
 	{
 		inputCamera = camera;

@@ -3,6 +3,5 @@
 /// </summary>
 public static class GachaponBehavior
 {
-	public const PassiveGachaponBehavior NONE = PassiveGachaponBehavior.NONE;
 	public const PassiveGachaponBehavior BRING_BONUS = PassiveGachaponBehavior.BRING_BONUS;
 }

@@ -1,25 +1,18 @@
-using System;
-using System.Collections.Generic;
+using UnityEngine;
 
 /**
- * Tells whether another application is installed on the device. The installed applications are
- * the platform's: here the ids listed, separated by ';', in the UNITY_INSTALLED_APPS setting.
+ * Tells whether another application is installed on the device: the device's package manager has a launch
+ * intent for it.
  */
 public class AppDetection
 {
     private static AppDetection instance;
-    private readonly HashSet<string> installedApplications = new HashSet<string>();
+    private readonly AndroidJavaObject packageManager;
 
     private AppDetection()
     {
-        string installed = Environment.GetEnvironmentVariable("UNITY_INSTALLED_APPS") ?? string.Empty;
-        foreach (string appId in installed.Split(';'))
-        {
-            if (appId.Trim().Length > 0)
-            {
-                installedApplications.Add(appId.Trim());
-            }
-        }
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        packageManager = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity").Call<AndroidJavaObject>("getPackageManager");
     }
 
     public static AppDetection GetInstance()
@@ -33,6 +26,6 @@ public class AppDetection
 
     public bool HasApplication(string applicationId)
     {
-        return installedApplications.Contains(applicationId);
+        return packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", applicationId) != null;
     }
 }

@@ -24,11 +24,6 @@ public class uGUIScreen : MonoBehaviour
 		get { return isAnimating; }
 	}
 
-	public string ScreenName
-	{
-		get { return gameObject.name; }
-	}
-
 	public void SetScreenToOpen(string screenName)
 	{
 		screenToOpen = screenName;

@@ -33,11 +33,6 @@ namespace NorneRel.Data
             get { return storage; }
         }
 
-        public bool IsOnline
-        {
-            get { return backendHandler != null; }
-        }
-
         public void Pull(Action<Dictionary<string, string>> onPulled)
         {
             if (backendHandler == null)

@@ -15,11 +15,6 @@ public class uWinResultUI : uGUIScreen
 
     private int starCount;
 
-    public int StarCount
-    {
-        get { return this.starCount; }
-    }
-
     /// <summary>
     /// Saves the level's high score and unlocks the next level.
     /// </summary>
