@@ -9,8 +9,6 @@ using Random = UnityEngine.Random;
 // cages, breakable tiles, walls, bombs, the shuffle of a stuck board and the pets' targetting.
 public class BoardTests
 {
-	static readonly Vector2[] Sides = { Vector2.right, Vector2.left, Vector2.up, Vector2.down };
-
 	// The level from the start: the level list loaded, the level chosen as the map chooses it, its loader and the game
 	// scene; board changes the loaded board data before the game scene builds its board.
 	static DiggyCubesGameScene Play(int level, int seed = 1, Action<DCBoardData> board = null, Func<bool> until = null)
@@ -43,7 +41,7 @@ public class BoardTests
 	// Whether a swap (the first tiles of the two clusters) leaves the tile at in a cluster, not moving its cube.
 	static bool InCluster(Vector2 at, List<Vector2> a, List<Vector2> b)
 	{
-		return a[0] != at && b[0] != at && new[] { a, b }.Any(c => c.Count >= 3 && c.Contains(at));
+		return !(a[0] == at || b[0] == at) && new[] { a, b }.Any(c => c.Count >= 3 && c.Contains(at));
 	}
 
 	static bool InputAwaited()
@@ -98,37 +96,22 @@ public class BoardTests
 		return types;
 	}
 
-	// The tiles of the cluster of one type that holds at.
-	static List<Vector2> Cluster(int[,] types, Vector2 at)
-	{
-		List<Vector2> cluster = new List<Vector2> { at };
-		for (int i = 0; i < cluster.Count; i++)
-			foreach (Vector2 side in Sides)
-			{
-				Vector2 next = cluster[i] + side;
-				if (next.x >= 0 && next.y >= 0 && next.x < types.GetLength(0) && next.y < types.GetLength(1) && !cluster.Contains(next)
-					&& types[(int)next.x, (int)next.y] == types[(int)at.x, (int)at.y])
-					cluster.Add(next);
-			}
-		return cluster;
-	}
-
 	// The first swap of two free neighbouring cubes after which the clusters of the two swapped cubes pass the test.
 	static Vector2[] FindSwap(DiggyCubesGameScene game, Func<int[,], List<Vector2>, List<Vector2>, bool> test, int[,] types = null)
 	{
 		types = types ?? Types(game);
 		for (int y = 0; y < game.BoardHeight; y++)
 			for (int x = 0; x < game.BoardWidth; x++)
-				foreach (Vector2 side in new[] { Vector2.right, Vector2.up })
+				foreach (Vector2 side in new[] { new Vector2(1, 0), new Vector2(0, 1) })
 				{
-					Vector2 a = new Vector2(x, y), b = a + side;
+					Vector2 a = new Vector2(x, y), b = new Vector2(x + side.x, y + side.y);
 					if (b.x >= game.BoardWidth || b.y >= game.BoardHeight || types[x, y] < 0 || types[(int)b.x, (int)b.y] < 0
 						|| types[x, y] == types[(int)b.x, (int)b.y] || !IsFree(game, a) || !IsFree(game, b))
 						continue;
 					int[,] swapped = (int[,])types.Clone();
 					swapped[x, y] = types[(int)b.x, (int)b.y];
 					swapped[(int)b.x, (int)b.y] = types[x, y];
-					if (test(swapped, Cluster(swapped, a), Cluster(swapped, b)))
+					if (test(swapped, StartTests.Cluster(swapped, x, y), StartTests.Cluster(swapped, (int)b.x, (int)b.y)))
 						return new[] { a, b };
 				}
 		return null;
@@ -240,11 +223,11 @@ public class BoardTests
 	{
 		DiggyCubesGameScene game = Play(1, 1, data => data.bombTypes[0][0] = CubeStatus.BombColor.ToString());
 		Assert.Equal(CubeStatus.BombColor, CubeAt(game, Vector2.zero).CubeStatusProperty);
-		int colour = CubeAt(game, Vector2.right).Type;
+		int colour = CubeAt(game, new Vector2(1, 0)).Type;
 		HashSet<GameTile<Transform>> coloured = new HashSet<GameTile<Transform>>(game.DCGameBoardProperty.AllTilesByRow()
 			.Where(tile => CubeAt(game, new Vector2(tile.X, tile.Y)).Type == colour)) { game.DCGameBoardProperty[0, 0] };
 
-		HashSet<GameTile<Transform>> removed = SwapAndCleared(game, Vector2.zero, Vector2.right);
+		HashSet<GameTile<Transform>> removed = SwapAndCleared(game, Vector2.zero, new Vector2(1, 0));
 
 		Assert.Subset(removed, coloured);
 	}

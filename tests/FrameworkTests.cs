@@ -61,10 +61,10 @@ public class FrameworkTests : System.IDisposable
 	[Fact]
 	public void PlayingALevelFromTheMapSendsItsLevelStartToTheAnalytics()
 	{
-		List<string> logged = new List<string>();
-		System.Action<string, LogType> log = (text, type) => logged.Add(text);
+		System.IO.TextWriter console = System.Console.Out;
+		System.IO.StringWriter output = new System.IO.StringWriter();
 		Debug.isDebugBuild = false;
-		Debug.Logged += log;
+		System.Console.SetOut(output);
 		try
 		{
 			MapTests.OpenMap(3);
@@ -72,9 +72,10 @@ public class FrameworkTests : System.IDisposable
 		}
 		finally
 		{
-			Debug.Logged -= log;
+			System.Console.SetOut(console);
 			Debug.isDebugBuild = true;
 		}
+		string[] logged = output.ToString().Split(System.Environment.NewLine);
 
 		string flurry = logged.Single(l => l.StartsWith("[Flurry] logEvent 001_PlayLevel "));
 		Assert.Contains("LevelNumber=003", flurry);
@@ -117,9 +118,9 @@ public class FrameworkTests : System.IDisposable
 		Assert.NotNull(GameObject.Find("MYSTERY_BOX_1/UIHighlight"));
 		Assert.False(GameObject.Find("MapCamera").GetComponent<DCMapCameraPan>().enabled);
 
-		UnityEngine.Input.SetMouseButton(0, true);
+		UnityEngine.Input.SetTouch(0, Vector2.zero, TouchPhase.Began);
 		EngineHost.Frame();
-		UnityEngine.Input.SetMouseButton(0, false);
+		UnityEngine.Input.SetTouch(0, Vector2.zero, TouchPhase.Ended);
 		EngineHost.Frame();
 		Assert.False(TutorialSystem.Instance.IsInTutorial);
 		Assert.True(PlayerProfile.GetInstance().IsTutorialComplete("IntroduceChest"));

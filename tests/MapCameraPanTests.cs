@@ -10,8 +10,8 @@ public class MapCameraPanTests
 		Input.Reset();
 		BoxCollider bounds = new GameObject("MapBounds").AddComponent<BoxCollider>();
 		bounds.size = new Vector3(20, 40, 100);
-		GameObject camera = new GameObject("MapCamera", typeof(Camera));
-		camera.GetComponent<Camera>().orthographicSize = Screen.height / 200f;
+		GameObject camera = new GameObject("MapCamera");
+		camera.AddComponent<Camera>().orthographicSize = Screen.height / 200f;
 		camera.transform.position = new Vector3(0, 0, -10);
 		camera.AddComponent<DCMapCameraPan>().boundingBox = bounds;
 

@@ -68,7 +68,7 @@ public class MapTests : IDisposable
 		GameObject button = GameObject.Find(path);
 		Assert.NotNull(button);
 		if (button.GetComponent<Button>() != null) button.GetComponent<Button>().onClick.Invoke();
-		else button.SendMessage("OnClick");
+		else button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 	}
 
 	[Fact]

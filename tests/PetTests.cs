@@ -19,7 +19,7 @@ public class PetTests
 		foreach (string pet in pets) PlayerProfile.GetInstance().AddPUBToInventory(pet);
 		PlayerProfile.GetInstance().SetEquippedGachapon(pets);
 		list.value = level;
-		GameObject.Find("Map/Play").SendMessage("OnClick");
+		MapTests.Press("Map/Play");
 		Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.WaitForUserInput)));
 		return DiggyCubesGameScene.Instance;
 	}

@@ -16,7 +16,7 @@ public class StartTests
 		Assert.True(Sdk.Until(() => (list = Component<UIPopupList>("Map/LevelList")) != null && list.items.Count > 0));
 		Assert.Equal(new[] { "1", "2", "3", "4", "5" }, list.items);
 		list.value = level;
-		GameObject.Find("Map/Play").SendMessage("OnClick");
+		MapTests.Press("Map/Play");
 		Assert.True(Sdk.Until(() => InputAwaited()));
 		return DiggyCubesGameScene.Instance;
 	}
@@ -40,13 +40,13 @@ public class StartTests
 	}
 
 	// The tiles of the cluster of one type that holds (x, y), with the types given.
-	static List<Vector2> Cluster(int[,] types, int x, int y)
+	internal static List<Vector2> Cluster(int[,] types, int x, int y)
 	{
 		List<Vector2> cluster = new List<Vector2> { new Vector2(x, y) };
 		for (int i = 0; i < cluster.Count; i++)
-			foreach (Vector2 step in new[] { Vector2.right, Vector2.left, Vector2.up, Vector2.down })
+			foreach (Vector2 step in new[] { new Vector2(1, 0), new Vector2(-1, 0), new Vector2(0, 1), new Vector2(0, -1) })
 			{
-				Vector2 next = cluster[i] + step;
+				Vector2 next = new Vector2(cluster[i].x + step.x, cluster[i].y + step.y);
 				if (next.x >= 0 && next.y >= 0 && next.x < types.GetLength(0) && next.y < types.GetLength(1) && !cluster.Contains(next)
 					&& types[(int)next.x, (int)next.y] == types[x, y])
 					cluster.Add(next);

@@ -8,7 +8,6 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum WrapMode { Default = 0, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum PlayMode { }
 
 	public class AnimationClip : Object
 	{
@@ -104,15 +103,12 @@ namespace UnityEngine
 		internal static void Reset() { playingEvents.Clear(); }
 
 		public void Play(string stateName) { Play(stateName, -1, 0); }
-		public void Play(string stateName, int layer) { Play(stateName, layer, 0); }
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
 			Enter(stateName);
 			enteredAt -= normalizedTime * Length(state) / Math.Max(speed, 1e-4f);
 			events.RemoveAll(e => e.Key < normalizedTime * Length(state));
 		}
-		public void Play(int stateNameHash) { Play(NameOf(stateNameHash)); }
-		public void Play(int stateNameHash, int layer) { Play(NameOf(stateNameHash)); }
 		public void CrossFade(int stateNameHash, float transitionDuration) { Enter(NameOf(stateNameHash)); }
 
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
@@ -125,9 +121,7 @@ namespace UnityEngine
 			triggers.Add(id);
 		}
 
-		T Get<T>(int id) { object v; return parameters.TryGetValue(id, out v) ? (T)v : default(T); }
 		public void SetBool(string name, bool value) { parameters[StringToHash(name)] = value; }
-
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
@@ -162,7 +156,6 @@ namespace UnityEngine
 			get { return enabled ? (Time.time - startTime) * speed : 0; }
 			set { startTime = Time.time - value / (speed == 0 ? 1 : speed); }
 		}
-
 
 		WrapMode Mode { get { return wrapMode != WrapMode.Default ? wrapMode : clip != null && clip.wrapMode != WrapMode.Default ? clip.wrapMode : ownerWrapMode; } }
 		internal bool Playing { get { return enabled && (Mode == WrapMode.Loop || Mode == WrapMode.PingPong || Mode == WrapMode.ClampForever || time < length); } }
@@ -225,8 +218,6 @@ namespace UnityEngine
 		public bool isPlaying { get { return States.Any(s => s.Playing); } }
 
 		public bool Play() { return m_Animation != null && Play(States.First(s => s.clip == m_Animation).name); }
-		public bool Play(PlayMode mode) { return Play(); }
-		public bool Play(string animation, PlayMode mode) { return Play(animation); }
 		public bool Play(string animation)
 		{
 			AnimationState state = this[animation];
@@ -244,7 +235,6 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		[SerializeField] float m_Length = 1;
-		public int frequency = 44100;
 		public AudioClip() { name = ""; }
 		public float length { get { return m_Length; } set { m_Length = value; } }
 	}
@@ -262,7 +252,6 @@ namespace UnityEngine
 		float startTime = -1, pausedAt = -1;
 		public float volume = 1, pitch = 1;
 		public bool loop, playOnAwake = true, ignoreListenerVolume;
-		public AudioClip lastPlayedOneShot;
 
 		public AudioClip clip { get { return m_audioClip; } set { m_audioClip = value; } }
 
@@ -278,7 +267,6 @@ namespace UnityEngine
 		}
 
 		public void Play() { PlayDelayed(0); }
-		public void Play(ulong delay) { PlayDelayed(delay / 44100f); }
 		public void PlayDelayed(float delay) { startTime = Time.time + delay; pausedAt = -1; }
 		public void Stop() { startTime = pausedAt = -1; }
 		public void Pause() { if (isPlaying) pausedAt = Time.time; }
@@ -307,7 +295,6 @@ namespace UnityEngine
 		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) { foreach (ParticleSystem p in Tree(withChildren)) p.startTime = -1; }
 		public void Pause() { }
-		public void Clear(bool withChildren) { foreach (ParticleSystem p in Tree(withChildren)) p.particleCount = 0; }
 		public void Emit(int count) { particleCount += count; }
 	}
 }

@@ -8,14 +8,6 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform
-	{
-		 IPhonePlayer = 8, Android = 11,
-		
-	}
-
-	public enum NetworkReachability { ReachableViaLocalAreaNetwork }
-
 	public static class Application
 	{
 		static string projectRoot, tempPersistent;
@@ -69,7 +61,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static bool isEditor { get { return false; } }
 		public static bool isWebPlayer { get { return false; } }
 		public static string version = "1.0.0";
@@ -127,11 +118,6 @@ namespace UnityEngine
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { string v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v); }
-		public static float GetFloat(string key, float defaultValue)
-		{
-			string v = Get(key, 'f');
-			return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
-		}
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key, 's') ?? defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, 'i', value.ToString()); }
@@ -234,14 +220,10 @@ namespace UnityEngine
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 	}
 
-	public enum ScreenOrientation { Portrait, LandscapeLeft }
-
 	public static class Screen
 	{
 		public static int width { get; private set; } = 1080;
 		public static int height { get; private set; } = 1920;
-		public static bool fullScreen = true;
-
 	}
 
 	public static class SystemInfo
@@ -284,10 +266,6 @@ namespace UnityEngine
 		class LocalUser : ILocalUser
 		{
 			public void Authenticate(Action<bool> callback) { if (callback != null) callback(false); }
-			public bool authenticated { get { return false; } }
-			public string userName { get { return ""; } }
-			public string id { get { return "0"; } }
-			public bool underage { get { return false; } }
 		}
 	}
 }
@@ -297,9 +275,5 @@ namespace UnityEngine.SocialPlatforms
 	public interface ILocalUser
 	{
 		void Authenticate(Action<bool> callback);
-		bool authenticated { get; }
-		string userName { get; }
-		string id { get; }
-		bool underage { get; }
 	}
 }

@@ -40,10 +40,6 @@ namespace UnityEngine
 		internal virtual void DestroyNow() { destroyed = true; }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return (T)Cloner.Clone(original, null, t => { t.position = position; t.rotation = rotation; });
-		}
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
@@ -72,10 +68,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] types) : this(name, true)
-		{
-			foreach (Type t in types) AddComponent(t);
-		}
 
 		// Not registered: a prefab's object, out of the scene, whose scripts don't run.
 		internal GameObject(string name, bool register)
@@ -131,7 +123,6 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
 		public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
 		public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
 
@@ -166,16 +157,8 @@ namespace UnityEngine
 		}
 
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			List<T> found = new List<T>();
-			for (Transform t = transform; t != null; t = t.parent) found.AddRange(t.gameObject.GetComponents<T>());
-			return found.ToArray();
-		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
@@ -199,7 +182,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-
 		public static GameObject Find(string name)
 		{
 			string[] path = name.TrimStart('/').Split('/');
@@ -216,12 +198,6 @@ namespace UnityEngine
 				if (match && (!name.StartsWith("/") || t.parent == null)) return go;
 			}
 			return null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return EngineHost.AllGameObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
 		}
 
 		internal override void DestroyNow()
@@ -331,7 +307,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) { invocations.Add(new EngineHost.Invocation(methodName, Time.time + time, -1)); }
 		public void CancelInvoke() { invocations.Clear(); }
 		public void CancelInvoke(string methodName) { invocations.RemoveAll(i => i.methodName == methodName); }
-
 	}
 
 	public class YieldInstruction
@@ -350,26 +325,12 @@ namespace UnityEngine
 		}
 	}
 
-
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
 		public object Current { get { return null; } }
 		public bool MoveNext() { return keepWaiting; }
 		public void Reset() { }
-	}
-
-	public class WaitUntil : CustomYieldInstruction
-	{
-		Func<bool> predicate;
-		public override bool keepWaiting { get { return !predicate(); } }
-	}
-
-	public class WaitWhile : CustomYieldInstruction
-	{
-		Func<bool> predicate;
-		public override bool keepWaiting { get { return predicate(); } }
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -387,8 +348,6 @@ namespace UnityEngine
 			this.owner = owner;
 			stack.Push(routine);
 		}
-
-		internal bool Runs(IEnumerator routine) { return stack.Contains(routine); }
 
 		internal override bool KeepWaiting() { return !finished; }
 
@@ -553,14 +512,7 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
 		public void Translate(Vector3 t) { position += rotation * t; }
-		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
 		public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-		public void LookAt(Vector3 target)
-		{
-			Vector3 d = (target - position).normalized;
-			float yaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg, pitch = -(float)Math.Asin(Mathf.Clamp(d.y, -1, 1)) * Mathf.Rad2Deg;
-			rotation = Quaternion.Euler(pitch, yaw, 0);
-		}
 	}
 
 	public class RectTransform : Transform
@@ -581,7 +533,6 @@ namespace UnityEngine
 			get { return localPosition; }
 			set { localPosition = value; }
 		}
-
 
 		public Vector2 offsetMin
 		{
@@ -604,8 +555,5 @@ namespace UnityEngine
 				anchoredPosition += Vector2.Scale(offset, pivot);
 			}
 		}
-
-
-		public enum Axis { Horizontal }
 	}
 }

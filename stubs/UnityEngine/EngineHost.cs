@@ -221,12 +221,10 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static bool isDebugBuild = true;
-		public static event Action<string, LogType> Logged;
 
 		static void Write(LogType type, object message)
 		{
 			string text = message == null ? "Null" : message.ToString();
-			if (Logged != null) Logged(text, type);
 			Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
 		}
 

@@ -19,20 +19,16 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		 Escape = 27,
-		
-		
-		
-		
+		Escape = 27
 	}
 
-	// The host (play/, tests) feeds the state for the next frame with SetMousePosition/SetMouseButton, SetTouch and
-	// SetKey; "Down"/"Up" flags and touch phases Began/Moved/Ended last for one frame (reset when the frame ends).
+	// The host (play/, tests) feeds the state for the next frame with SetMousePosition/SetMouseButton and SetTouch;
+	// "Down"/"Up" flags and touch phases Began/Moved/Ended last for one frame (reset when the frame ends).
 	public static class Input
 	{
 		static readonly List<Touch> touchList = new List<Touch>();
 		static readonly bool[] buttons = new bool[3], buttonsDown = new bool[3], buttonsUp = new bool[3];
-		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 		static Vector3 mouse, lastFrameMouse;
 		static Vector2 mouseDelta;
 
@@ -59,7 +55,6 @@ namespace UnityEngine
 			if (axisName == "Mouse Y") return mouseDelta.y * 0.1f;
 			return 0;
 		}
-
 
 		// --- host API ---
 
@@ -94,11 +89,9 @@ namespace UnityEngine
 			}
 		}
 
-
 		public static void Reset()
 		{
 			touchList.Clear();
-			keys.Clear();
 			for (int i = 0; i < buttons.Length; i++) buttons[i] = false;
 			mouse = lastFrameMouse = Vector3.zero;
 			EndFrame();
@@ -152,7 +145,6 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-		public int value;
 
 		// Unity's built-in layers; any other name gets the next free user layer (8 and up), as a project would define it.
 		public static int NameToLayer(string layerName)
@@ -164,7 +156,6 @@ namespace UnityEngine
 			names.Add(layerName);
 			return names.Count - 1;
 		}
-
 	}
 
 	public class Collider : Component
@@ -246,17 +237,7 @@ namespace UnityEngine
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
-		{
-			RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask);
-			hitInfo = hits.FirstOrDefault();
-			return hits.Length > 0;
-		}
 	}
-
-	public enum CameraClearFlags { Skybox = 1 }
 
 	// Orthographic by default; it looks along its transform's forward axis. Screen z is the distance from the camera.
 	public class Camera : Behaviour

@@ -4,10 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Bilinear }
-	public enum TextureWrapMode { }
-	public enum TextureFormat { RGBA32 = 4 }
-
 	public class Texture : Object
 	{
 		[SerializeField] protected int m_Width = 2, m_Height = 2;
@@ -18,7 +14,6 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		public TextureFormat format = TextureFormat.RGBA32;
 		Texture2D() { }
 		public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
 
@@ -43,7 +38,6 @@ namespace UnityEngine
 			return png;
 		}
 		public byte[] EncodeToJPG() { return EncodeToPNG(); }
-
 
 		internal static bool ImageSize(byte[] d, out int w, out int h)
 		{
@@ -86,7 +80,6 @@ namespace UnityEngine
 		public float pixelsPerUnit { get; private set; }
 		public Sprite() { rect = new Rect(0, 0, 100, 100); pivot = new Vector2(50, 50); pixelsPerUnit = 100; }
 
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
 			Sprite s = new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
@@ -116,8 +109,6 @@ namespace UnityEngine
 		T Get<T>(string name) { object v; return properties.TryGetValue(name, out v) && v is T ? (T)v : default(T); }
 		public float GetFloat(string name) { return Get<float>(name); }
 		public void SetFloat(string name, float value) { properties[name] = value; }
-		public Color GetColor(string name) { return properties.ContainsKey(name) ? Get<Color>(name) : Color.white; }
-		public void SetColor(string name, Color value) { properties[name] = value; }
 		public Texture GetTexture(string name) { return Get<Texture>(name); }
 		public void SetTexture(string name, Texture value) { properties[name] = value; }
 	}
@@ -130,7 +121,6 @@ namespace UnityEngine
 		public int sortingOrder;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public Material sharedMaterial { get { return m_Material; } set { m_Material = value; materialInstanced = false; } }
 
 		// As in Unity, the first use of .material gives this renderer its own copy of the shared material.
 		public Material material
@@ -146,7 +136,6 @@ namespace UnityEngine
 			}
 			set { m_Material = value; materialInstanced = true; }
 		}
-
 	}
 
 	public class SpriteRenderer : Renderer
@@ -156,5 +145,4 @@ namespace UnityEngine
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 		public Color color { get { return m_Color; } set { m_Color = value; } }
 	}
-
 }

@@ -8,11 +8,8 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public enum RenderMode { }
 	public enum TextAnchor { UpperLeft, MiddleCenter }
 	public enum FontStyle { Bold }
-
-	public class Font : Object { }
 
 	public class Canvas : Behaviour
 	{
@@ -43,13 +40,11 @@ namespace UnityEngine
 	public static class GUILayout
 	{
 		public static void Box(string text, params GUILayoutOption[] options) { }
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
 	}
 }
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
@@ -69,16 +64,11 @@ namespace UnityEngine.Events
 		[SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 		readonly List<Delegate> listeners = new List<Delegate>();
 
-
 		// The stand-in's own way to wire a persistent call (Unity does it in its editor); the scene loader uses it.
 		public void AddPersistentListener(Object target, string methodName, object argument)
 		{
 			m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
 		}
-
-
-		protected void AddDelegate(Delegate d) { if (d != null) listeners.Add(d); }
-		protected void RemoveDelegate(Delegate d) { listeners.Remove(d); }
 
 		// Persistent calls first, then the listeners added at run time, as in Unity.
 		protected void InvokeAll(object[] args)
@@ -155,11 +145,6 @@ namespace UnityEngine.Events
 	{
 		public void Invoke(T0 arg0) { InvokeAll(new object[] { arg0 }); }
 	}
-
-	[Serializable]
-	public class UnityEvent<T0, T1> : UnityEventBase
-	{
-	}
 }
 
 namespace UnityEngine.EventSystems
@@ -183,18 +168,15 @@ namespace UnityEngine.EventSystems
 
 	public abstract class AbstractEventData
 	{
-		public bool used { get; private set; }
 	}
 
 	public class BaseEventData : AbstractEventData
 	{
-		public BaseEventData(EventSystem eventSystem) { }
 	}
 
 	public class PointerEventData : BaseEventData
 	{
 		public enum InputButton { Left = 0 }
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public InputButton button;
 	}
 
@@ -202,16 +184,6 @@ namespace UnityEngine.EventSystems
 	public static class ExecuteEvents
 	{
 		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
-
-
-		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
-		{
-			if (target == null || !target.activeInHierarchy) return false;
-			T[] handlers = target.GetComponents<Component>().OfType<T>().Where(h => !(h is Behaviour) || ((Behaviour)(object)h).isActiveAndEnabled).ToArray();
-			foreach (T h in handlers) functor(h, eventData);
-			return handlers.Length > 0;
-		}
-
 	}
 }
 
@@ -220,11 +192,9 @@ namespace UnityEngine.UI
 	public class Graphic : UIBehaviour
 	{
 		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] Material m_Material;
 
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
-		public virtual Texture mainTexture { get { return null; } }
 
 		public virtual void SetNativeSize() { }
 	}
@@ -237,14 +207,12 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] string m_Text = "";
 		public int fontSize = 14;
-		public float lineSpacing = 1;
 
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
 	}
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { }
 		public enum FillMethod { Radial360 }
 
 		[SerializeField] Sprite m_Sprite;
@@ -256,7 +224,6 @@ namespace UnityEngine.UI
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 		public Sprite overrideSprite { get { return overrideSprite_ ?? m_Sprite; } set { overrideSprite_ = value; } }
 		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-		public override Texture mainTexture { get { return overrideSprite == null ? null : overrideSprite.texture; } }
 
 		public override void SetNativeSize()
 		{
@@ -269,15 +236,9 @@ namespace UnityEngine.UI
 		[SerializeField] Texture m_Texture;
 		public Rect uvRect = new Rect(0, 0, 1, 1);
 		public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
-		public override Texture mainTexture { get { return m_Texture; } }
-
-		public override void SetNativeSize()
-		{
-			if (m_Texture != null) rectTransform.sizeDelta = new Vector2(m_Texture.width * uvRect.width, m_Texture.height * uvRect.height);
-		}
 	}
 
-	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+	public class Selectable : UIBehaviour, IPointerUpHandler
 	{
 		[SerializeField] bool m_Interactable = true;
 		[SerializeField] Graphic m_TargetGraphic;
@@ -297,11 +258,7 @@ namespace UnityEngine.UI
 			return true;
 		}
 
-		public virtual void OnPointerDown(PointerEventData eventData) { }
 		public virtual void OnPointerUp(PointerEventData eventData) { }
-		public virtual void OnPointerEnter(PointerEventData eventData) { }
-		public virtual void OnPointerExit(PointerEventData eventData) { }
-		public virtual void Select() { }
 	}
 
 	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
@@ -324,7 +281,7 @@ namespace UnityEngine.UI
 		public virtual void OnSubmit(BaseEventData eventData) { Press(); }
 	}
 
-	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Toggle : Selectable
 	{
 		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
@@ -357,13 +314,6 @@ namespace UnityEngine.UI
 		}
 
 		void Press() { if (IsActive() && IsInteractable()) isOn = !isOn; }
-
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (eventData.button == PointerEventData.InputButton.Left) Press();
-		}
-
-		public virtual void OnSubmit(BaseEventData eventData) { Press(); }
 	}
 
 	public class ToggleGroup : UIBehaviour
@@ -382,10 +332,6 @@ namespace UnityEngine.UI
 	// Holds its settings; children are not laid out.
 	public class GridLayoutGroup : LayoutGroup
 	{
-		public enum Corner { }
-		public enum Axis { }
-		public enum Constraint { }
-
 		public Vector2 cellSize = new Vector2(100, 100);
 		public Vector2 spacing;
 	}

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's WWW and WWWForm: real HTTP requests through HttpClient, file urls read from disk.
+// Stand-in for the Unity engine's WWW: real HTTP requests through HttpClient, file urls read from disk.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : IDisposable, IDoneChecker
+	public class WWW : IDoneChecker
 	{
 		static readonly HttpClient client = new HttpClient();
 		volatile bool done;
@@ -110,27 +110,6 @@ namespace UnityEngine
 				t.LoadImage(bytes);
 				return t;
 			}
-		}
-
-		public void Dispose() { }
-
-		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-	}
-
-	public class WWWForm
-	{
-		readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-
-		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-
-		public Dictionary<string, string> headers
-		{
-			get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
-		}
-
-		public byte[] data
-		{
-			get { return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(f.Value)))); }
 		}
 	}
 }

@@ -37,7 +37,6 @@ namespace Holoville.HOTween
 
 		public void Pause() { isPaused = true; }
 
-
 		public void Kill()
 		{
 			if (killed) return;

@@ -17,7 +17,6 @@ namespace JsonFx.Json
 	[AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
 	public class JsonNameAttribute : Attribute
 	{
-		public JsonNameAttribute() { }
 		public JsonNameAttribute(string jsonName) { Name = jsonName; }
 		public string Name { get; set; }
 	}

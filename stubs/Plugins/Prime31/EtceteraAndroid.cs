@@ -30,6 +30,4 @@ public static class EtceteraAndroid
 		int removed = scheduled.RemoveAll(n => n.Id == notificationId);
 		Debug.Log("[EtceteraAndroid] cancelNotification " + notificationId + (removed > 0 ? "" : " (none scheduled)"));
 	}
-
-
 }
