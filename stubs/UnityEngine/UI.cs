@@ -150,20 +150,13 @@ namespace UnityEngine.Events
 namespace UnityEngine.EventSystems
 {
 	public interface IEventSystemHandler { }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
 
 	public class UIBehaviour : MonoBehaviour
 	{
 		public virtual bool IsActive() { return isActiveAndEnabled; }
-	}
-
-	public class EventSystem : UIBehaviour
-	{
 	}
 
 	public abstract class AbstractEventData
@@ -234,7 +227,6 @@ namespace UnityEngine.UI
 	public class RawImage : MaskableGraphic
 	{
 		[SerializeField] Texture m_Texture;
-		public Rect uvRect = new Rect(0, 0, 1, 1);
 		public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
 	}
 
@@ -312,8 +304,6 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(value);
 			}
 		}
-
-		void Press() { if (IsActive() && IsInteractable()) isOn = !isOn; }
 	}
 
 	public class ToggleGroup : UIBehaviour
