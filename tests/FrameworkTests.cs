@@ -63,7 +63,6 @@ public class FrameworkTests : System.IDisposable
 	{
 		List<string> logged = new List<string>();
 		System.Action<string, LogType> log = (text, type) => logged.Add(text);
-		Debug.isDebugBuild = false;
 		Debug.Logged += log;
 		try
 		{
@@ -73,7 +72,6 @@ public class FrameworkTests : System.IDisposable
 		finally
 		{
 			Debug.Logged -= log;
-			Debug.isDebugBuild = true;
 		}
 
 		string flurry = logged.Single(l => l.StartsWith("[Flurry] logEvent 001_PlayLevel "));

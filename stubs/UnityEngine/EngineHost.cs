@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop: the registry of live objects, the lifecycle messages, the frame loop
-// (Start, Update, coroutines, Invoke, LateUpdate, destruction), Time, Debug and Instantiate's copy of an object tree.
+// (Start, Update, coroutines, Invoke, LateUpdate, destruction), Time, Debug (isDebugBuild from the UNITY_DEVELOPMENT_BUILD setting) and Instantiate's copy of an object tree.
 // EngineHost is the stand-in's own entry point for the host program (play/) and the tests.
 using System;
 using System.Collections;
@@ -224,7 +224,7 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild = true;
+		public static bool isDebugBuild = Environment.GetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD") == "1";
 		public static event Action<string, LogType> Logged;
 
 		static void Write(LogType type, object message)
