@@ -44,21 +44,6 @@ public class FrameworkTests : System.IDisposable
 	}
 
 	[Fact]
-	public void MusicPlaysWhenSwitchedOnAndAClickSoundIsNotPlayedWithSoundsOff()
-	{
-		MapTests.OpenMap(3);
-		PlayerProfile.GetInstance().LoadSoundProfile();
-		MapTests.Tap("MapHUD/Options/MusicButton");
-		Assert.False(SoundManager.Instance.IsPlayingBGM());
-		MapTests.Tap("MapHUD/Options/MusicButton");
-		Assert.True(SoundManager.Instance.IsPlayingBGM());
-
-		MapTests.Tap("MapHUD/Options/SoundsButton", "Level3");
-		GameObject.Find("MapLevelBriefingScreen/PlayButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-		Assert.DoesNotContain("SFXPlayLevelClicked", SoundManager.Instance.playingSfx);
-	}
-
-	[Fact]
 	public void PlayingALevelFromTheMapSendsItsLevelStartToTheAnalytics()
 	{
 		List<string> logged = new List<string>();

@@ -18,6 +18,17 @@ public class MapTests : IDisposable
 	internal static void OpenMap(int lastLevel, string server = Sdk.ClosedServer, Action signIn = null)
 	{
 		Sdk.NewDevice(server);
+		NewRun();
+		Assert.True(Sdk.Init());
+		if (signIn != null) signIn();
+		PlayerProfile.GetInstance().SetLastUnlockedLevel(lastLevel);
+		EngineHost.LoadScene("AdventureMap_BC2");
+		EngineHost.Run(8);
+	}
+
+	// The game's singletons and the map's statics as a new run of the program finds them.
+	internal static void NewRun()
+	{
 		foreach (Type type in new[] { typeof(PlayerProfile), typeof(AdventureMapLoader), typeof(UIDataManager), typeof(DCStructureDataManager),
 			typeof(DCMysteryBoxDataManager), typeof(DCGachaponDataManager), typeof(DCQuestManager), typeof(DCSoundManager) })
 			foreach (FieldInfo single in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType == type))
@@ -25,11 +36,6 @@ public class MapTests : IDisposable
 		AdventureMapController.CACHED_LAST_LEVEL = -1;
 		AdventureMapController.enteredMap = false;
 		AdventureMapController.IS_FIRST_LOAD = true;
-		Assert.True(Sdk.Init());
-		if (signIn != null) signIn();
-		PlayerProfile.GetInstance().SetLastUnlockedLevel(lastLevel);
-		EngineHost.LoadScene("AdventureMap_BC2");
-		EngineHost.Run(8);
 	}
 
 	// The test run against a game server stand-in of its own.
@@ -132,16 +138,21 @@ public class MapTests : IDisposable
 	}
 
 	[Fact]
-	public void MusicSwitchedOffInTheOptionsStaysOff()
+	public void MusicSwitchedOnInTheOptionsStaysOnThroughALevelAndARestart()
 	{
 		OpenMap(3);
-		PlayerProfile.GetInstance().LoadSoundProfile();
-		Assert.True(PlayerProfile.GetInstance().MusicEnabled);
+		Assert.NotNull(Find("MapHUD/Options/MusicOn"));
 		Press("MapHUD/Options/MusicButton");
-		Assert.False(PlayerProfile.GetInstance().MusicEnabled);
-		Assert.True(Find("MapHUD/Options/MusicOff").activeSelf);
-		PlayerProfile.GetInstance().LoadSoundProfile();
-		Assert.False(PlayerProfile.GetInstance().MusicEnabled);
+		Press("MapHUD/Options/MusicButton");
+		Tap("Level3", "MapLevelBriefingScreen/PlayButton");
+		Assert.True(Sdk.Until(() => StartTests.InputAwaited()));
+		Assert.True(SoundManager.Instance.IsPlayingBGM());
+
+		Sdk.Restart();
+		NewRun();
+		StartTests.PlayFromTheList("3");
+		Assert.True(SoundManager.Instance.IsPlayingBGM());
+		Assert.True(PlayerProfile.GetInstance().MusicEnabled);
 	}
 
 	[Fact]

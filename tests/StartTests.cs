@@ -10,6 +10,12 @@ public class StartTests
 	internal static DiggyCubesGameScene PlayFromTheStart(string level)
 	{
 		Sdk.NewDevice(Sdk.ClosedServer);
+		return PlayFromTheList(level);
+	}
+
+	// The program started on the device as it is, the level played from the start's list.
+	internal static DiggyCubesGameScene PlayFromTheList(string level)
+	{
 		Random.InitState(1);
 		EngineHost.LoadScene("OpeningScene");
 		UIPopupList list = null;

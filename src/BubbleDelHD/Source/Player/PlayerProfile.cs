@@ -46,6 +46,7 @@ public class PlayerProfile
         storage = DataCenter.Inst;
 		//Get SaveDataModule as well
 		saveDataModule = new PlayerSaveDataModule(storage);
+		LoadSoundProfile();
     }
     
     private static PlayerProfile SINGLE_INSTANCE = null;

@@ -3,14 +3,6 @@ using UnityEngine;
 public class uOptionScreen : uGUIScreen
 {
 	[SerializeField]
-	private GameObject bgmOn;
-	[SerializeField]
-	private GameObject bgmOff;
-	[SerializeField]
-	private GameObject sfxOn;
-	[SerializeField]
-	private GameObject sfxOff;
-	[SerializeField]
 	private GameObject inGameButtons;
 
 	private bool isInGame;
@@ -32,52 +24,6 @@ public class uOptionScreen : uGUIScreen
 
 		isRetryingLevel = false;
 		inGameButtons.SetActive(isInGame);
-		UpdateSoundButtons();
-	}
-
-	private void UpdateSoundButtons()
-	{
-		bool music = PlayerProfile.GetInstance().MusicEnabled;
-		bgmOn.SetActive(music);
-		bgmOff.SetActive(!music);
-
-		bool sfx = PlayerProfile.GetInstance().SFXEnabled;
-		sfxOn.SetActive(sfx);
-		sfxOff.SetActive(!sfx);
-	}
-
-	public void ToggleBGM()
-	{
-		bool flag = !PlayerProfile.GetInstance().MusicEnabled;
-		PlayerProfile.GetInstance().MusicEnabled = flag;
-		PlayerProfile.GetInstance().Save();
-
-		if (flag)
-		{
-			if (isInGame)
-				DCSoundManager.GetInstance().PlayInGameBGM();
-			else
-				DCSoundManager.GetInstance().PlayAdventureMapBgm();
-		}
-		else
-		{
-			DCSoundManager.GetInstance().StopOceanCubesBGM();
-		}
-
-		UpdateSoundButtons();
-	}
-
-	public void ToggleSFX()
-	{
-		PlayerProfile.GetInstance().SFXEnabled = !PlayerProfile.GetInstance().SFXEnabled;
-		PlayerProfile.GetInstance().Save();
-
-		UpdateSoundButtons();
-	}
-
-	public void OnRateUsClicked()
-	{
-		uGUIScreenManager.GetInstance().AnimationSafeShow("RateGameScreen");
 	}
 
 	public void OnRetryClicked()
