@@ -18,10 +18,19 @@ public class MapTests : IDisposable
 	internal static void OpenMap(int lastLevel, string server = Sdk.ClosedServer, Action signIn = null)
 	{
 		Sdk.NewDevice(server);
+		ReopenMap(() =>
+		{
+			if (signIn != null) signIn();
+			PlayerProfile.GetInstance().SetLastUnlockedLevel(lastLevel);
+		});
+	}
+
+	// A new run of the game on the device as it is, on the map; first is done once the SDK has started.
+	internal static void ReopenMap(Action first = null)
+	{
 		NewRun();
 		Assert.True(Sdk.Init());
-		if (signIn != null) signIn();
-		PlayerProfile.GetInstance().SetLastUnlockedLevel(lastLevel);
+		if (first != null) first();
 		EngineHost.LoadScene("AdventureMap_BC2");
 		EngineHost.Run(8);
 	}
@@ -29,6 +38,7 @@ public class MapTests : IDisposable
 	// The game's singletons and the map's statics as a new run of the program finds them.
 	internal static void NewRun()
 	{
+		Sdk.Restart();
 		foreach (Type type in new[] { typeof(PlayerProfile), typeof(AdventureMapLoader), typeof(UIDataManager), typeof(DCStructureDataManager),
 			typeof(DCMysteryBoxDataManager), typeof(DCGachaponDataManager), typeof(DCQuestManager), typeof(DCSoundManager) })
 			foreach (FieldInfo single in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType == type))
@@ -148,7 +158,6 @@ public class MapTests : IDisposable
 		Assert.True(Sdk.Until(() => StartTests.InputAwaited()));
 		Assert.True(SoundManager.Instance.IsPlayingBGM());
 
-		Sdk.Restart();
 		NewRun();
 		StartTests.PlayFromTheList("3");
 		Assert.True(SoundManager.Instance.IsPlayingBGM());
@@ -259,7 +268,7 @@ public class MapTests : IDisposable
 			PPLSDK.RequestCenter.SendToFriend(Request.ItemType.Heart, ok => sent = ok, 0, new[] { "friend-b" });
 			Assert.True(Sdk.Until(() => sent == true));
 
-			OpenMap(3, server.BaseUrl, () => { FB.TestGraph.Friends["player-a"] = "Alice"; Assert.True(Sdk.Login("friend-b")); });
+			OpenMap(3, server.BaseUrl, () => Assert.True(Sdk.Login("friend-b;player-a:Alice")));
 			UserItemHandler.GetInstance().Controller.UseHeart(1);
 			Tap("UI/Menu/MessagesButton");
 			Assert.True(Sdk.Until(() => Find("MessagesScreen/Grid/Message(Clone)") != null));
@@ -306,15 +315,19 @@ public class MapTests : IDisposable
 	}
 
 	[Fact]
-	public void TheOptionsLogInToFacebookAndOut()
+	public void ALogInFromTheOptionsReachesTheServerAndIsKeptForTheNextRun()
 	{
 		WithServer(server =>
 		{
 			OpenMap(3, server.BaseUrl);
-			Tap("MapHUD/Options/FacebookButton");
-			FB.SignInForTest("player-a", "fb-token-player-a");
-			Tap("FBLoginLogoutScreen/LoginButton");
+			Environment.SetEnvironmentVariable("FACEBOOK_USER", "player-a:Ann");
+			Tap("MapHUD/Options/FacebookButton", "FBLoginLogoutScreen/LoginButton");
 			Assert.True(Sdk.Until(() => PPLSDK.IsLoggedIn && Find("MapHUD") != null));
+			Assert.Equal(PPLSDK.AccountId, server.Users.Values.Single(u => u.SocialId == "player-a").AccountId);
+
+			Environment.SetEnvironmentVariable("FACEBOOK_USER", null);
+			ReopenMap();
+			Assert.True(PPLSDK.IsLoggedInWithValidSession);
 
 			GameObject map = Find("AdventureMap");
 			Press("MapHUD/Options/FacebookButton");

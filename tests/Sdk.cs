@@ -16,6 +16,7 @@ public static class Sdk
 	public static void Restart()
 	{
 		EngineHost.Reset();
+		FB.ResetForTest();
 		foreach (FieldInfo field in new[] { typeof(PPLSDK), typeof(TempAdventureMapController) }.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
 			if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
 		foreach (Type type in typeof(PPLSDK).Assembly.GetTypes())
@@ -27,8 +28,8 @@ public static class Sdk
 	{
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "diggycubes-test-" + Guid.NewGuid().ToString("N")));
 		Route(server);
+		Environment.SetEnvironmentVariable("FACEBOOK_USER", null);
 		Restart();
-		FB.ResetForTest();
 		SoomlaStore.ResetForTest();
 		typeof(SoomlaGoldMarket).GetField("soomlaInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 	}
@@ -56,9 +57,10 @@ public static class Sdk
 		return result == true;
 	}
 
-	public static bool Login(string socialId)
+	// Logs in with Facebook as the FACEBOOK_USER setting names the user and friends ("ID:NAME;FRIEND_ID:FRIEND_NAME;...").
+	public static bool Login(string people)
 	{
-		FB.SignInForTest(socialId, "fb-token-" + socialId);
+		Environment.SetEnvironmentVariable("FACEBOOK_USER", people);
 		bool? result = null;
 		PPLSDK.Login(ok => result = ok);
 		Until(() => result.HasValue);

@@ -1,18 +1,21 @@
-// Stand-in for the Facebook SDK (FB): a plain stand-in; nobody is signed in unless a test signs in, payments answer cancelled.
+// Stand-in for the Facebook SDK (FB): a plain stand-in; the log in signs in the user the FACEBOOK_USER setting names (nobody
+// without it) and keeps the session on the device for the next run; payments answer cancelled.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Facebook;
 using Facebook.MiniJSON;
 using UnityEngine;
 
-// Callbacks are answered at once, inside the call. Graph requests and app requests need someone signed in
-// (FB.SignInForTest) and are answered from FB.TestGraph.
+// Callbacks are answered at once, inside the call. Graph requests and app requests need someone signed in and are
+// answered from the signed-in user and the friends the sign-in gave.
 public static class FB
 {
 	static bool isInitialized;
-	static string userId = "", accessToken = "";
+	static string userId = "", userName = "", accessToken = "";
+	static readonly Dictionary<string, string> friends = new Dictionary<string, string>(); // id -> name
 	static int nextId = 1000;
 
 	public static bool IsInitialized { get { return isInitialized; } }
@@ -24,14 +27,22 @@ public static class FB
 	{
 		Debug.Log("[Facebook] Init");
 		isInitialized = true;
+		if (File.Exists(SessionFile))
+		{
+			string[] session = File.ReadAllLines(SessionFile);
+			SignIn(session[1], session[0]);
+		}
 		if (onInitComplete != null) onInitComplete();
 	}
 
-	// Nobody signs in through the dialog: the player closes it, unless a test signed somebody in before.
+	// The player signs in through the dialog as the user the FACEBOOK_USER setting names, "ID:NAME;FRIEND_ID:FRIEND_NAME;..."
+	// (the user, then the friends); without the setting the player closes the dialog.
 	public static void Login(string scope = "", FacebookDelegate callback = null)
 	{
 		Debug.Log("[Facebook] Login scope=" + scope);
 		if (!isInitialized) { Answer(callback, Failure(1, "FB.Login() called before FB.Init()")); return; }
+		string setting = Environment.GetEnvironmentVariable("FACEBOOK_USER");
+		if (!IsLoggedIn && !string.IsNullOrEmpty(setting)) SignIn(setting, Guid.NewGuid().ToString("N"));
 		Dictionary<string, object> login = new Dictionary<string, object> { { "is_logged_in", IsLoggedIn }, { "user_id", userId }, { "access_token", accessToken } };
 		if (!IsLoggedIn) login["cancelled"] = true;
 		Answer(callback, new FBResult(Json.Serialize(login)));
@@ -40,7 +51,28 @@ public static class FB
 	public static void Logout()
 	{
 		Debug.Log("[Facebook] Logout");
-		userId = accessToken = "";
+		SignOut();
+		File.Delete(SessionFile);
+	}
+
+	// The session as the SDK keeps it on the device: the access token, then who signed in.
+	static string SessionFile { get { return Path.Combine(Application.persistentDataPath, "facebook-session"); } }
+
+	static void SignIn(string people, string token)
+	{
+		string[][] named = people.Split(';').Select(p => p.Split(new[] { ':' }, 2)).ToArray();
+		userId = named[0][0];
+		userName = named[0].Length > 1 ? named[0][1] : "";
+		foreach (string[] friend in named.Skip(1)) friends[friend[0]] = friend.Length > 1 ? friend[1] : "";
+		accessToken = token;
+		File.WriteAllLines(SessionFile, new[] { token, people });
+		Debug.Log("[Facebook] signed in: " + userId + " (" + userName + ") with " + friends.Count + " friends");
+	}
+
+	static void SignOut()
+	{
+		userId = userName = accessToken = "";
+		friends.Clear();
 	}
 
 	public static void ActivateApp() { Debug.Log("[Facebook] ActivateApp"); }
@@ -68,12 +100,12 @@ public static class FB
 		Request(message, null, null, to, excludeIds, data, title, callback);
 	}
 
-	// Recipients are the given ones, else the friends the test picks in the dialog (TestGraph.DialogRecipients); none: cancelled.
+	// Recipients are the given ones, else the friends the player ticks in the dialog: all of them; none: cancelled.
 	static void Request(string message, OGActionType? actionType, string objectId, string[] to, string[] excludeIds, string data, string title, FacebookDelegate callback)
 	{
 		Debug.Log("[Facebook] AppRequest " + actionType + " " + objectId + " to=" + (to == null ? "(dialog)" : string.Join(",", to)) + " message=" + message);
 		if (!IsLoggedIn) { Answer(callback, NotSignedIn()); return; }
-		string[] recipients = to != null && to.Length > 0 ? to : TestGraph.DialogRecipients;
+		string[] recipients = to != null && to.Length > 0 ? to : friends.Keys.ToArray();
 		if (recipients != null && excludeIds != null) recipients = recipients.Except(excludeIds).ToArray();
 		if (recipients == null || recipients.Length == 0)
 		{
@@ -103,58 +135,38 @@ public static class FB
 
 	static FBResult NotSignedIn() { return Failure(2500, "An active access token must be used to query information about the current user."); }
 
-	// Test-only: signs somebody in, as if they had logged in on the device before.
-	public static void SignInForTest(string userId, string accessToken)
-	{
-		Debug.Log("[Facebook] signed in for a test: " + userId);
-		FB.userId = userId ?? "";
-		FB.accessToken = accessToken ?? "";
-	}
-
-	// Test-only: back to the start (not initialized, nobody signed in, an empty graph).
+	// Test-only: a new run of the program (not initialized, nobody signed in until the session is read, an empty graph).
 	public static void ResetForTest()
 	{
 		isInitialized = false;
-		userId = accessToken = "";
+		SignOut();
 		TestGraph.Clear();
 	}
 
-	// Test-only: what the graph holds for the signed-in user.
+	// What the graph holds for the signed-in user besides the sign-in's user and friends.
 	public static class TestGraph
 	{
 		static readonly string[] defaultPermissions = { "public_profile", "email", "user_friends" };
-		public static string UserName = "Test User";
-		public static readonly Dictionary<string, string> Friends = new Dictionary<string, string>();          // id -> name
 		public static readonly Dictionary<string, string> InvitableFriends = new Dictionary<string, string>(); // invitation token -> name
 		public static readonly List<string> GrantedPermissions = new List<string>(defaultPermissions);
-		// The friends picked in a request dialog that names no recipients; null: the player closes the dialog.
-		public static string[] DialogRecipients;
-		// Raw JSON answers by path ("me/scores", no version prefix, no query), ahead of the built-in ones.
-		public static readonly Dictionary<string, string> Answers = new Dictionary<string, string>();
 		// Each app request sent: request, to, message, action_type, object_id, data, title.
 		public static readonly List<Dictionary<string, object>> SentRequests = new List<Dictionary<string, object>>();
 
 		internal static void Clear()
 		{
-			UserName = "Test User";
-			Friends.Clear();
 			InvitableFriends.Clear();
 			GrantedPermissions.Clear();
 			GrantedPermissions.AddRange(defaultPermissions);
-			DialogRecipients = null;
-			Answers.Clear();
 			SentRequests.Clear();
 		}
 
 		internal static FBResult Answer(string query, HttpMethod method, Dictionary<string, string> formData)
 		{
 			string path = Regex.Replace(query.Split('?')[0].Trim('/'), @"^v\d+\.\d+(/|$)", "").TrimEnd('/');
-			string answer;
-			if (Answers.TryGetValue(path, out answer)) return new FBResult(answer);
 			string[] parts = path.Split('/');
 			string node = parts[0] == "me" ? userId : parts[0];
 			string edge = parts.Length > 1 ? parts[1] : "";
-			bool known = node == userId || Friends.ContainsKey(node);
+			bool known = node == userId || friends.ContainsKey(node);
 
 			if (method == HttpMethod.DELETE && parts.Length == 1)
 			{
@@ -180,13 +192,9 @@ public static class FB
 				switch (edge)
 				{
 					case "":
-						Dictionary<string, object> currency = new Dictionary<string, object>
-						{
-							{ "user_currency", "USD" }, { "currency_offset", 100 }, { "usd_exchange", 1.0 }, { "usd_exchange_inverse", 1.0 }
-						};
-						return Ok(new Dictionary<string, object> { { "id", userId }, { "name", UserName }, { "currency", currency } });
+						return Ok(new Dictionary<string, object> { { "id", userId }, { "name", userName } });
 					case "friends":
-						return Data(Friends.Select(f => new Dictionary<string, object> { { "id", f.Key }, { "name", f.Value } }));
+						return Data(friends.Select(f => new Dictionary<string, object> { { "id", f.Key }, { "name", f.Value } }));
 					case "invitable_friends":
 						return Data(InvitableFriends.Select(f => new Dictionary<string, object>
 						{
