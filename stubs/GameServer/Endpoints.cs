@@ -22,13 +22,12 @@ namespace GameServer
 		};
 		// Gold a gachapon draw costs, by its types sorted and joined with ","; the defaults are COST_COMMON_EGG and COST_SUPER_EGG.
 		public readonly Dictionary<string, int> EggPrices = new Dictionary<string, int> { { "common,rare", 10 }, { "rare,super", 30 } };
-		// Gold a redeemed reward credits, by event id (the game's reward list is not known to the server).
+		// Gold a redeemed reward credits, by event id: the GoldAmount of each reward of the game's list (Resources/RewardDetailList.json).
 		public readonly Dictionary<string, int> RewardGold = new Dictionary<string, int>();
 		// The pets a draw can drop; filled from GachaponData when the game's StreamingAssets are found.
 		public readonly List<GachaponKind> GachaponCatalog = new List<GachaponKind>();
 		public int StartingGold;
 		public int FullTickets = 5;
-		public string SystemMessage;
 		public Random Random = new Random();
 
 		Reply Login(Request r)
@@ -36,14 +35,10 @@ namespace GameServer
 			JsonObject b = Body(r);
 			string deviceId = Str(b, "deviceId"), socialId = Str(b, "socialId"), name = Str(b, "socialName") ?? Str(b, "name");
 			if (string.IsNullOrEmpty(deviceId) && string.IsNullOrEmpty(socialId)) return Error(422, "deviceId or socialId required");
-			string key = string.IsNullOrEmpty(socialId) ? "device:" + deviceId : "social:" + socialId;
 			User user;
-			if (!logins.TryGetValue(key, out user))
-			{
-				logins[key] = user = AddUser(null, null);
-				user.DeviceId = deviceId;
-				user.SocialId = string.IsNullOrEmpty(socialId) ? null : socialId;
-			}
+			if (!string.IsNullOrEmpty(socialId)) user = SocialUser(socialId);
+			else if (!logins.TryGetValue("device:" + deviceId, out user)) logins["device:" + deviceId] = user = AddUser(null, null);
+			if (user.DeviceId == null) user.DeviceId = deviceId;
 			if (!string.IsNullOrEmpty(name)) user.SocialName = name;
 			string token = Guid.NewGuid().ToString("N");
 			tokens[token] = user;
@@ -54,6 +49,18 @@ namespace GameServer
 				["accountId"] = user.AccountId, ["userId"] = user.AccountId, ["userItemId"] = user.UserItemId,
 				["accessToken"] = token, ["socialName"] = user.SocialName, ["name"] = user.SocialName,
 			});
+		}
+
+		// The player a Facebook id names, first seen in their log in or in a request sent to them.
+		User SocialUser(string socialId)
+		{
+			User user;
+			if (!logins.TryGetValue("social:" + socialId, out user))
+			{
+				logins["social:" + socialId] = user = AddUser(null, null);
+				user.SocialId = socialId;
+			}
+			return user;
 		}
 
 		Reply Progress(Request r, User u)
@@ -101,13 +108,12 @@ namespace GameServer
 			return Ok(new JsonObject { ["deviceTokens"] = new JsonArray(u.DeviceTokens.Select(t => (JsonNode)new JsonObject { ["type"] = t.Type, ["deviceId"] = t.DeviceId }).ToArray()) });
 		}
 
-		// PlayerItems: gold, ticket, lastTicketAdded, currentTime, systemMessage; and the items bought with gold.
+		// PlayerItems: gold, ticket, lastTicketAdded, currentTime; and the items bought with gold.
 		Reply UserItems(User u)
 		{
 			return Ok(new JsonObject
 			{
 				["gold"] = u.Gold, ["ticket"] = u.Tickets, ["lastTicketAdded"] = Iso(u.LastTicketAdded), ["currentTime"] = Iso(DateTime.UtcNow),
-				["systemMessage"] = SystemMessage,
 				["items"] = new JsonArray(u.Spendings.Select(s => (JsonNode)new JsonObject { ["itemType"] = s.ItemType, ["item"] = s.Item, ["gold"] = s.Gold, ["time"] = Iso(s.Time) }).ToArray()),
 			});
 		}
@@ -320,15 +326,15 @@ namespace GameServer
 			return Ok(new JsonObject { ["verified"] = true, ["productId"] = productId, ["gold"] = gold, ["balance"] = u.Gold });
 		}
 
-		// A request recorded by its sender lands in each receiver's messages, found by social id.
+		// A request recorded by its sender lands in each receiver's messages, found by social id, kept for a receiver
+		// who has not run the game yet until their first log in.
 		Reply Messages(Request r, User u)
 		{
 			if (r.Method == "POST")
 			{
 				JsonObject b = Body(r);
 				foreach (JsonNode to in List(b, "to"))
-					foreach (User receiver in Users.Values.Where(x => x.SocialId == Text(to)))
-						receiver.Inbox.Add(new JsonObject
+					SocialUser(Text(to)).Inbox.Add(new JsonObject
 						{
 							["requestId"] = Str(b, "requestId"), ["fromSocialId"] = u.SocialId, ["itemType"] = Str(b, "itemType"),
 							["actionType"] = Str(b, "actionType"), ["levelId"] = Int(b, "levelId") ?? 0,
@@ -349,7 +355,7 @@ namespace GameServer
 		{
 			JsonArray friends = new JsonArray();
 			foreach (JsonNode id in List(Body(r), "friends"))
-				foreach (User f in Users.Values.Where(x => x.SocialId == Text(id)))
+				foreach (User f in Users.Values.Where(x => x.SocialId == Text(id) && x.LoggedIn))
 					friends.Add(new JsonObject
 					{
 						["socialId"] = f.SocialId, ["levelId"] = f.LevelScores.Count == 0 ? 1 : f.LevelScores.Keys.Max(),
@@ -378,7 +384,7 @@ namespace GameServer
 			catch (Exception) { return null; }
 		}
 
-		// Any other path: AbstractModule's modules, the SDK's user data. GET answers the data ({} before any), POST/PUT merge a transaction in.
+		// The SDK's user data. GET answers the data ({} before any), POST/PUT merge a transaction in.
 		Reply ModuleAt(Request r)
 		{
 			Module module;
@@ -405,11 +411,19 @@ namespace GameServer
 			return target;
 		}
 
-		// The game's own data, read as the client reads it: GachaponData/GachaponList.json and GachaponData/{id}.json (rarity, maxLevel).
+		// The game's own data, read as the client reads it: GachaponData/GachaponList.json and GachaponData/{id}.json (rarity,
+		// maxLevel), and the reward list in the Resources folder beside the StreamingAssets.
 		public void LoadGameData(string streamingAssetsPath)
 		{
-			string folder = streamingAssetsPath == null ? null : Path.Combine(streamingAssetsPath, "GachaponData");
-			if (folder == null || !File.Exists(Path.Combine(folder, "GachaponList.json"))) return;
+			if (streamingAssetsPath == null) return;
+			string rewards = Path.Combine(streamingAssetsPath, "..", "Resources", "RewardDetailList.json");
+			if (File.Exists(rewards))
+				lock (this)
+					foreach (KeyValuePair<string, JsonNode> list in JsonNode.Parse(File.ReadAllText(rewards)).AsObject())
+						foreach (JsonNode reward in list.Value.AsArray())
+							RewardGold[Str(reward, "RewardId")] = Int(reward, "GoldAmount") ?? 0;
+			string folder = Path.Combine(streamingAssetsPath, "GachaponData");
+			if (!File.Exists(Path.Combine(folder, "GachaponList.json"))) return;
 			string[] rarities = { "common", "rare", "super" };
 			lock (this)
 			{

@@ -22,11 +22,10 @@ namespace GameServer
 		int nextAccount = 100000, nextUserItem = 200000, nextOrder = 300000;
 		readonly Dictionary<string, User> logins = new Dictionary<string, User>();
 		readonly Dictionary<string, User> tokens = new Dictionary<string, User>();
-		readonly HashSet<string> expiredTokens = new HashSet<string>();
 
 		// Users by account id. Requests are served one at a time under lock (server); lock it too when reading during a run.
 		public readonly Dictionary<string, User> Users = new Dictionary<string, User>();
-		// Module data by path ("api/users/100001/data", "api/v2/user_items/200001/...").
+		// The SDK's user data by path ("api/users/100001/data").
 		public readonly Dictionary<string, Module> Modules = new Dictionary<string, Module>();
 		public readonly List<Order> Orders = new List<Order>();
 		public readonly List<Request> Requests = new List<Request>();
@@ -41,7 +40,7 @@ namespace GameServer
 
 		public int Port { get; private set; }
 		public string BaseUrl { get { return "http://127.0.0.1:" + Port; } }
-		public bool TokensIssued { get { return tokens.Count > 0 || expiredTokens.Count > 0; } }
+		public bool TokensIssued { get { return tokens.Count > 0; } }
 
 		public void Start()
 		{
@@ -79,20 +78,6 @@ namespace GameServer
 		}
 
 		public void Dispose() { Stop(); }
-
-		// The next request carrying any token issued so far answers 401 with X-Error-Code 4013 (expired), so the client logs in again.
-		public void ExpireTokens()
-		{
-			lock (this)
-			{
-				foreach (KeyValuePair<string, User> token in tokens)
-				{
-					expiredTokens.Add(token.Key);
-					token.Value.Tokens.Remove(token.Key);
-				}
-				tokens.Clear();
-			}
-		}
 
 		public User GetUser(string accountId)
 		{
@@ -172,7 +157,7 @@ namespace GameServer
 		Reply Route(Request r)
 		{
 			string[] s = r.Path.Split('/');
-			if (s[0] != "api") return ModuleAt(r);
+			if (s[0] != "api") return NotFound(r);
 			if (r.Path == "api/login") return Allow(r, "POST") ?? Login(r);
 
 			Reply denied = CheckToken(r);
@@ -184,7 +169,7 @@ namespace GameServer
 			int at = s.Length > 1 && Regex.IsMatch(s[1], "^v[0-9]+$") ? 2 : 1;
 			bool isAccount = s.Length > at && s[at] == "users";
 			bool isUserItem = s.Length > at && (s[at] == "useritems" || s[at] == "user_items");
-			if (!isAccount && !isUserItem) return ModuleAt(r);
+			if (!isAccount && !isUserItem) return NotFound(r);
 			if (s.Length <= at + 1 || s[at + 1].Length == 0) return Error(404, "no user id in " + r.Path);
 
 			string id = s[at + 1];
@@ -194,6 +179,7 @@ namespace GameServer
 			if (denied != null) return denied;
 
 			string rest = string.Join("/", s.Skip(at + 2));
+			if (isAccount && rest == "data") return ModuleAt(r);
 			if (isAccount && rest == "progress") return Allow(r, "GET", "POST", "PUT") ?? Progress(r, user);
 			if (isAccount && rest == "devicetokens") return Allow(r, "GET", "POST") ?? DeviceTokens(r, user);
 			if (isAccount && rest == "requests") return Allow(r, "GET", "POST") ?? Messages(r, user);
@@ -207,8 +193,10 @@ namespace GameServer
 			if (isUserItem && rest == "rewards") return Allow(r, "GET") ?? Rewards(user);
 			if (isUserItem && rest == "rewards/redeem") return Allow(r, "POST") ?? RedeemRewards(r, user);
 			if (isUserItem && rest == "advertisingtoken") return Allow(r, "GET", "POST") ?? AdvertisingToken(r, user);
-			return ModuleAt(r);
+			return NotFound(r);
 		}
+
+		static Reply NotFound(Request r) { return Error(404, "no such path: " + r.Path); }
 
 		// A user first seen by one of its ids (no login) gets the other one fresh.
 		User AddUser(string accountId, string userItemId)
@@ -234,7 +222,7 @@ namespace GameServer
 		{
 			string token = TokenOf(r);
 			if (token == null || !TokensIssued || tokens.ContainsKey(token)) return null;
-			return expiredTokens.Contains(token) ? Unauthorized(4013, "access token expired") : Unauthorized(4012, "unknown access token");
+			return Unauthorized(4012, "unknown access token");
 		}
 
 		// A user who logged in is only served with one of its own tokens.

@@ -15,7 +15,6 @@ namespace GameServer
 		public string SocialName = "";
 		public bool LoggedIn;
 		public List<string> Tokens = new List<string>();
-		public DateTime Created = DateTime.UtcNow;
 
 		// api/users/{id}/progress
 		public List<string> Charms = new List<string>();
@@ -59,7 +58,7 @@ namespace GameServer
 	public class Gift { public string GiftType; public int? LevelNumber; public int Amount; }
 	public class Gachapon { public string Id; public string Type; public int Level = 1; public int MaxLevel; }
 	public class Reward { public string EventId; public int Level; public string RedeemedAt; }
-	public class Purchase { public string Store; public string ProductId; public string Key; public string Body; public bool Verified; public int Gold; public DateTime Time = DateTime.UtcNow; }
+	public class Purchase { public string Store; public string ProductId; public string Key; public string Body; public bool Verified; public int Gold; }
 	public class Order { public string RequestId; public string UserItemId; public string ProductId; public bool Fulfilled; }
 
 	// A pet the gachapon draw can drop: type is its rarity ("common", "rare", "super").
