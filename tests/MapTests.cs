@@ -281,6 +281,24 @@ public class MapTests : IDisposable
 	}
 
 	[Fact]
+	public void AFriendsScoreOnALevelIsShownInItsBriefing()
+	{
+		WithServer(server =>
+		{
+			Sdk.NewDevice(server.BaseUrl);
+			Assert.True(Sdk.Init() && Sdk.Login("player-a:Ann"));
+			PPLSDK.PlayerProgressStore.SetLevelScore(3, 700);
+			Assert.True(Sdk.Until(() => server.Users.Values.Single(u => u.SocialId == "player-a").LevelScores.ContainsKey(3)));
+
+			OpenMap(3, server.BaseUrl, () => Assert.True(Sdk.Login("friend-b:Bea;player-a:Ann")));
+			Tap("Level3");
+			Assert.True(Sdk.Until(() => Find("MapLevelBriefingScreen/Friends/Grid/Friend(Clone)") != null));
+			Assert.Equal("Ann", Find("MapLevelBriefingScreen/Friends/Grid/Friend(Clone)/Name").GetComponent<Text>().text);
+			Assert.Equal("700", Find("MapLevelBriefingScreen/Friends/Grid/Friend(Clone)/Score").GetComponent<Text>().text);
+		});
+	}
+
+	[Fact]
 	public void ABuiltStructuresPearlsAreCollectedThenWaitForItsCooldown()
 	{
 		OpenMap(5, Sdk.ClosedServer, () => {
