@@ -105,12 +105,13 @@ public static class Program
 		return tile == null || tile.UserData == null ? new Vector2(-1, -1) : (Vector2)Camera.main.WorldToScreenPoint(tile.UserData.position);
 	}
 
-	// A UI Button calls its onClick; otherwise the object gets NGUI's OnClick (a UIButton calls what is wired to it).
+	// A UI Button calls its onClick, a UI Toggle switches; otherwise the object gets NGUI's OnClick (a UIButton calls what is wired to it).
 	static void Press(string objectName)
 	{
 		GameObject go = GameObject.Find(objectName);
 		if (go == null) Console.WriteLine("press: no active object " + objectName);
 		else if (go.GetComponent<Button>() != null) go.GetComponent<Button>().OnSubmit(null);
+		else if (go.GetComponent<Toggle>() != null) go.GetComponent<Toggle>().OnSubmit(null);
 		else go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		EngineHost.Frame();
 	}
@@ -124,7 +125,7 @@ public static class Program
 		EngineHost.Frame();
 	}
 
-	// The screen: the active objects as a tree, with the texts they show.
+	// The screen: the active objects as a tree, with the texts they show, but no NGUI panel switched off.
 	static void Print()
 	{
 		Console.WriteLine("== " + SceneManager.GetActiveScene().name + ", frame " + Time.frameCount + ", "
@@ -146,20 +147,27 @@ public static class Program
 
 	static void Print(Transform t, string indent)
 	{
-		if (!t.gameObject.activeInHierarchy || (indent.Length > 0 && !Shows(t))) return;
+		if (!Visible(t) || (indent.Length > 0 && !Shows(t))) return;
 		IEnumerable<string> shown = t.GetComponents<UILabel>().Select(l => l.text)
 			.Concat(t.GetComponents<Text>().Select(l => l.text))
 			.Select(s => " \"" + s.Replace("\n", "\\n") + "\"")
-			.Concat(t.GetComponents<UIPopupList>().Select(p => " [" + p.value + " of " + string.Join("|", p.items) + "]"));
+			.Concat(t.GetComponents<UIPopupList>().Select(p => " [" + p.value + " of " + string.Join("|", p.items) + "]"))
+			.Concat(t.GetComponents<Toggle>().Select(g => g.isOn ? " (toggle on)" : " (toggle off)"));
 		bool button = t.GetComponent<Button>() != null || t.GetComponent<UIButton>() != null;
 		Console.WriteLine(indent + t.name + string.Concat(shown) + (button ? " (button)" : ""));
 		foreach (Transform child in t) Print(child, indent + "  ");
 	}
 
-	// Whether the object or one below it shows a text, a list or a button.
+	// Whether the object or one below it shows a text, a list, a button or a toggle.
 	static bool Shows(Transform t)
 	{
-		return t.gameObject.activeInHierarchy && (t.GetComponent<UILabel>() != null || t.GetComponent<Text>() != null || t.GetComponent<UIPopupList>() != null
-			|| t.GetComponent<Button>() != null || t.GetComponent<UIButton>() != null || t.Cast<Transform>().Any(Shows));
+		return Visible(t) && (t.GetComponent<UILabel>() != null || t.GetComponent<Text>() != null || t.GetComponent<UIPopupList>() != null
+			|| t.GetComponent<Button>() != null || t.GetComponent<UIButton>() != null || t.GetComponent<Toggle>() != null || t.Cast<Transform>().Any(Shows));
+	}
+
+	static bool Visible(Transform t)
+	{
+		UIPanel panel = t.GetComponent<UIPanel>();
+		return t.gameObject.activeInHierarchy && (panel == null || panel.enabled);
 	}
 }
