@@ -64,11 +64,8 @@ public class SdkTests : IDisposable
 	}
 
 	[Fact]
-	public void HeartSentToAFriendIsAcceptedByTheFriend()
+	public void HeartSentToAFriendWhoHasNotPlayedYetIsAcceptedByTheFriend()
 	{
-		Sdk.NewDevice(server.BaseUrl);
-		Assert.True(Sdk.Init());
-		Assert.True(Sdk.Login("friend-b"));
 		Sdk.NewDevice(server.BaseUrl);
 		Assert.True(Sdk.Init());
 		Assert.True(Sdk.Login("player-a"));
@@ -131,7 +128,7 @@ public class SdkTests : IDisposable
 	}
 
 	[Fact]
-	public void RewardIsRedeemedOnceAndRefusedWithinItsCooldown()
+	public void RewardIsRedeemedOnceRefusedWithinItsCooldownAndItsGoldCreditedByTheServer()
 	{
 		Sdk.NewDevice(server.BaseUrl);
 		Assert.True(Sdk.Init());
@@ -146,7 +143,9 @@ public class SdkTests : IDisposable
 		Assert.Equal(1, rewards.RedeemReward("levelCompleteGold", 3));
 		Assert.Equal(0, rewards.RedeemReward("levelCompleteGold", 3));
 		Assert.Equal(1, rewards.RedeemReward("levelCompleteGold", 4));
-		Assert.True(Sdk.Until(() => server.Users.Values.Single(u => u.SocialId == "player-1").Rewards.Count == 4));
+		User user = server.Users.Values.Single(u => u.SocialId == "player-1");
+		Assert.True(Sdk.Until(() => user.Rewards.Count == 4));
+		Assert.Equal(13, user.Gold);
 	}
 
 	[Fact]
