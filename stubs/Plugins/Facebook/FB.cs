@@ -106,8 +106,8 @@ public static class FB
 		Debug.Log("[Facebook] AppRequest " + actionType + " " + objectId + " to=" + (to == null ? "(dialog)" : string.Join(",", to)) + " message=" + message);
 		if (!IsLoggedIn) { Answer(callback, NotSignedIn()); return; }
 		string[] recipients = to != null && to.Length > 0 ? to : friends.Keys.ToArray();
-		if (recipients != null && excludeIds != null) recipients = recipients.Except(excludeIds).ToArray();
-		if (recipients == null || recipients.Length == 0)
+		if (excludeIds != null) recipients = recipients.Except(excludeIds).ToArray();
+		if (recipients.Length == 0)
 		{
 			Answer(callback, new FBResult(Json.Serialize(new Dictionary<string, object> { { "cancelled", true } })));
 			return;
