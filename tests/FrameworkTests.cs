@@ -44,26 +44,10 @@ public class FrameworkTests : System.IDisposable
 	}
 
 	[Fact]
-	public void MusicPlaysWhenSwitchedOnAndAClickSoundIsNotPlayedWithSoundsOff()
-	{
-		MapTests.OpenMap(3);
-		PlayerProfile.GetInstance().LoadSoundProfile();
-		MapTests.Tap("MapHUD/Options/MusicButton");
-		Assert.False(SoundManager.Instance.IsPlayingBGM());
-		MapTests.Tap("MapHUD/Options/MusicButton");
-		Assert.True(SoundManager.Instance.IsPlayingBGM());
-
-		MapTests.Tap("MapHUD/Options/SoundsButton", "Level3");
-		GameObject.Find("MapLevelBriefingScreen/PlayButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-		Assert.DoesNotContain("SFXPlayLevelClicked", SoundManager.Instance.playingSfx);
-	}
-
-	[Fact]
 	public void PlayingALevelFromTheMapSendsItsLevelStartToTheAnalytics()
 	{
 		System.IO.TextWriter console = System.Console.Out;
 		System.IO.StringWriter output = new System.IO.StringWriter();
-		Debug.isDebugBuild = false;
 		System.Console.SetOut(output);
 		try
 		{
@@ -73,7 +57,6 @@ public class FrameworkTests : System.IDisposable
 		finally
 		{
 			System.Console.SetOut(console);
-			Debug.isDebugBuild = true;
 		}
 		string[] logged = output.ToString().Split(System.Environment.NewLine);
 

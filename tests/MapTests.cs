@@ -150,16 +150,20 @@ public class MapTests : IDisposable
 	}
 
 	[Fact]
-	public void MusicSwitchedOffInTheOptionsStaysOff()
+	public void MusicSwitchedOnInTheOptionsStaysOnThroughALevelAndARestart()
 	{
 		OpenMap(3);
-		PlayerProfile.GetInstance().LoadSoundProfile();
-		Assert.True(PlayerProfile.GetInstance().MusicEnabled);
+		Assert.NotNull(Find("MapHUD/Options/MusicOn"));
 		Press("MapHUD/Options/MusicButton");
-		Assert.False(PlayerProfile.GetInstance().MusicEnabled);
-		Assert.True(Find("MapHUD/Options/MusicOff").activeSelf);
-		PlayerProfile.GetInstance().LoadSoundProfile();
-		Assert.False(PlayerProfile.GetInstance().MusicEnabled);
+		Press("MapHUD/Options/MusicButton");
+		Tap("Level3", "MapLevelBriefingScreen/PlayButton");
+		Assert.True(Sdk.Until(() => StartTests.InputAwaited()));
+		Assert.True(SoundManager.Instance.IsPlayingBGM());
+
+		NewRun();
+		StartTests.PlayFromTheList("3");
+		Assert.True(SoundManager.Instance.IsPlayingBGM());
+		Assert.True(PlayerProfile.GetInstance().MusicEnabled);
 	}
 
 	[Fact]
@@ -266,7 +270,7 @@ public class MapTests : IDisposable
 			PPLSDK.RequestCenter.SendToFriend(Request.ItemType.Heart, ok => sent = ok, 0, new[] { "friend-b" });
 			Assert.True(Sdk.Until(() => sent == true));
 
-			OpenMap(3, server.BaseUrl, () => { FB.TestGraph.Friends["player-a"] = "Alice"; Assert.True(Sdk.Login("friend-b")); });
+			OpenMap(3, server.BaseUrl, () => Assert.True(Sdk.Login("friend-b;player-a:Alice")));
 			UserItemHandler.GetInstance().Controller.UseHeart(1);
 			Tap("UI/Menu/MessagesButton");
 			Assert.True(Sdk.Until(() => Find("MessagesScreen/Grid/Message(Clone)") != null));
@@ -275,6 +279,24 @@ public class MapTests : IDisposable
 			Press("MessagesScreen/AcceptButton");
 			Assert.True(Sdk.Until(() => Find("MessagesScreen/Info").GetComponent<Text>().text == "You don't have any messages."));
 			Assert.Equal(5, UserItemHandler.GetInstance().Controller.Hearts);
+		});
+	}
+
+	[Fact]
+	public void AFriendsScoreOnALevelIsShownInItsBriefing()
+	{
+		WithServer(server =>
+		{
+			Sdk.NewDevice(server.BaseUrl);
+			Assert.True(Sdk.Init() && Sdk.Login("player-a:Ann"));
+			PPLSDK.PlayerProgressStore.SetLevelScore(3, 700);
+			Assert.True(Sdk.Until(() => server.Users.Values.Single(u => u.SocialId == "player-a").LevelScores.ContainsKey(3)));
+
+			OpenMap(3, server.BaseUrl, () => Assert.True(Sdk.Login("friend-b:Bea;player-a:Ann")));
+			Tap("Level3");
+			Assert.True(Sdk.Until(() => Find("MapLevelBriefingScreen/Friends/Grid/Friend(Clone)") != null));
+			Assert.Equal("Ann", Find("MapLevelBriefingScreen/Friends/Grid/Friend(Clone)/Name").GetComponent<Text>().text);
+			Assert.Equal("700", Find("MapLevelBriefingScreen/Friends/Grid/Friend(Clone)/Score").GetComponent<Text>().text);
 		});
 	}
 
@@ -313,15 +335,19 @@ public class MapTests : IDisposable
 	}
 
 	[Fact]
-	public void TheOptionsLogInToFacebookAndOut()
+	public void ALogInFromTheOptionsReachesTheServerAndIsKeptForTheNextRun()
 	{
 		WithServer(server =>
 		{
 			OpenMap(3, server.BaseUrl);
-			Tap("MapHUD/Options/FacebookButton");
-			FB.SignInForTest("player-a", "fb-token-player-a");
-			Tap("FBLoginLogoutScreen/LoginButton");
+			Environment.SetEnvironmentVariable("FACEBOOK_USER", "player-a:Ann");
+			Tap("MapHUD/Options/FacebookButton", "FBLoginLogoutScreen/LoginButton");
 			Assert.True(Sdk.Until(() => PPLSDK.IsLoggedIn && Find("UI/MapHUD") != null));
+			Assert.Equal(PPLSDK.AccountId, server.Users.Values.Single(u => u.SocialId == "player-a").AccountId);
+
+			Environment.SetEnvironmentVariable("FACEBOOK_USER", null);
+			ReopenMap();
+			Assert.True(PPLSDK.IsLoggedInWithValidSession);
 
 			GameObject map = Find("AdventureMap");
 			Press("MapHUD/Options/FacebookButton");

@@ -63,6 +63,34 @@ public class SdkTests : IDisposable
 		Assert.False(PPLSDK.GoldStore.SpendGold(29));
 	}
 
+	[Fact]
+	public void HeartSentToAFriendWhoHasNotPlayedYetIsAcceptedByTheFriend()
+	{
+		Sdk.NewDevice(server.BaseUrl);
+		Assert.True(Sdk.Init());
+		Assert.True(Sdk.Login("player-a"));
+		bool? sent = null;
+		PPLSDK.RequestCenter.SendToFriend(Request.ItemType.Heart, ok => sent = ok, 0, new[] { "friend-b" });
+		Assert.True(Sdk.Until(() => sent.HasValue));
+		Assert.True(sent.Value);
+
+		Sdk.NewDevice(server.BaseUrl);
+		Assert.True(Sdk.Init());
+		Assert.True(Sdk.Login("friend-b"));
+		List<Request> messages = null;
+		PPLSDK.RequestCenter.GetMessage(m => messages = m);
+		Assert.True(Sdk.Until(() => messages != null));
+		Request heart = Assert.Single(messages);
+		Assert.Equal("player-a", heart.fromSocialId);
+		Assert.Equal(Request.ItemType.Heart, heart.itemType);
+
+		bool? accepted = null;
+		PPLSDK.RequestCenter.AcceptSendRequest(messages, ok => accepted = ok);
+		Assert.True(Sdk.Until(() => accepted.HasValue));
+		Assert.True(accepted.Value);
+		Assert.Empty(server.Users.Values.Single(u => u.SocialId == "friend-b").Inbox);
+	}
+
 	class GoldPacks : IStoreAssets
 	{
 		public VirtualCurrencyPack[] GetCurrencyPacks()
@@ -72,7 +100,7 @@ public class SdkTests : IDisposable
 	}
 
 	[Fact]
-	public void RewardIsRedeemedOnceAndRefusedWithinItsCooldown()
+	public void RewardIsRedeemedOnceRefusedWithinItsCooldownAndItsGoldCreditedByTheServer()
 	{
 		Sdk.NewDevice(server.BaseUrl);
 		Assert.True(Sdk.Init());
@@ -87,7 +115,9 @@ public class SdkTests : IDisposable
 		Assert.Equal(1, rewards.RedeemReward("levelCompleteGold", 3));
 		Assert.Equal(0, rewards.RedeemReward("levelCompleteGold", 3));
 		Assert.Equal(1, rewards.RedeemReward("levelCompleteGold", 4));
-		Assert.True(Sdk.Until(() => server.Users.Values.Single(u => u.SocialId == "player-1").Rewards.Count == 4));
+		User user = server.Users.Values.Single(u => u.SocialId == "player-1");
+		Assert.True(Sdk.Until(() => user.Rewards.Count == 4));
+		Assert.Equal(13, user.Gold);
 	}
 
 	[Fact]

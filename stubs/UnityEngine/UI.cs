@@ -273,7 +273,7 @@ namespace UnityEngine.UI
 		public virtual void OnSubmit(BaseEventData eventData) { Press(); }
 	}
 
-	public class Toggle : Selectable
+	public class Toggle : Selectable, ISubmitHandler
 	{
 		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
@@ -304,6 +304,8 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(value);
 			}
 		}
+
+		public virtual void OnSubmit(BaseEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
 	}
 
 	public class ToggleGroup : UIBehaviour
