@@ -390,17 +390,26 @@ public class MapTests : IDisposable
 		Assert.True(pan.enabled);
 		Assert.False(Find("NGUI/ChapterGateScreen").GetComponent<UIPanel>().enabled);
 	}
+
 	[Fact]
 	public void TheCheatsWindowFromTheOptionsMenuAddsAndSubtractsGoldAndLevels()
 	{
-		OpenMap(3);
-		PlayerProfile.GetInstance().DebugGiveGold(30);
-		Tap("MapHUD/Options/MenuButton", "MapHUD/Options/Menu/CheatButton", "UI/CheatsWindow/GoldAdd", "UI/CheatsWindow/GoldAdd", "UI/CheatsWindow/GoldSubtract");
-		Assert.Equal(130, PlayerProfile.GetInstance().GetGold());
-		Tap("UI/CheatsWindow/LevelAdd", "UI/CheatsWindow/LevelAdd", "UI/CheatsWindow/LevelSubtract");
-		Assert.Equal(4, PlayerProfile.GetInstance().GetLastUnlockedLevel());
-		Tap("UI/CheatsWindow/CloseButton");
-		Assert.Equal("130", Find("MapHUD/Status/Gold").GetComponent<Text>().text);
-		Assert.True(UnityEngine.Object.FindObjectsOfType<MapCube>().First(m => m.LevelNumber == 4).IsUnlocked);
+		Debug.isDebugBuild = true;
+		try
+		{
+			OpenMap(3);
+			PlayerProfile.GetInstance().DebugGiveGold(30);
+			Tap("MapHUD/Options/MenuButton", "MapHUD/Options/Menu/CheatButton", "UI/CheatsWindow/GoldAdd", "UI/CheatsWindow/GoldAdd", "UI/CheatsWindow/GoldSubtract");
+			Assert.Equal(130, PlayerProfile.GetInstance().GetGold());
+			Tap("UI/CheatsWindow/LevelAdd", "UI/CheatsWindow/LevelAdd", "UI/CheatsWindow/LevelSubtract");
+			Assert.Equal(4, PlayerProfile.GetInstance().GetLastUnlockedLevel());
+			Tap("UI/CheatsWindow/CloseButton");
+			Assert.Equal("130", Find("MapHUD/Status/Gold").GetComponent<Text>().text);
+			Assert.True(UnityEngine.Object.FindObjectsOfType<MapCube>().First(m => m.LevelNumber == 4).IsUnlocked);
+		}
+		finally
+		{
+			Debug.isDebugBuild = false;
+		}
 	}
 }
