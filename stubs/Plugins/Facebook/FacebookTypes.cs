@@ -5,9 +5,9 @@ namespace Facebook
 {
 	public enum HttpMethod { GET, POST, DELETE }
 
-	public enum OGActionType { Send, AskFor, Turn }
+	public enum OGActionType { Send, AskFor }
 
-	public enum IfNotExist { AddNew, ReturnNull }
+	public enum IfNotExist { AddNew }
 
 	public delegate void FacebookDelegate(FBResult result);
 
@@ -33,7 +33,7 @@ namespace Facebook
 				Object.DontDestroyOnLoad(facebookGameObject);
 			}
 			T component = facebookGameObject.GetComponent<T>();
-			if (component == null && ifNotExist == IfNotExist.AddNew) component = facebookGameObject.AddComponent<T>();
+			if (component == null) component = facebookGameObject.AddComponent<T>();
 			return component;
 		}
 	}
