@@ -112,6 +112,7 @@ public class ShopScreenConfirmUI : DCUIComponent
 				{
 					DCUIManager.Instance.Show("GachaponPurchaseFailedPopUp");
 					DCUIManager.Instance.Show("ShopScreen");
+					RefundGold();
 				}
 			}
 			break;
@@ -126,6 +127,7 @@ public class ShopScreenConfirmUI : DCUIComponent
 				else
 				{
 					DCUIManager.Instance.Show("ShopScreen");
+					RefundGold();
 				}
 			}
 			break;
