@@ -843,12 +843,15 @@ public class PlayerProfile
 		{
 			if (pubInventoryHolder[counter].pubId == pubId)
 			{
+				pubInventoryHolder[counter].pubLevel = Mathf.Min(pubInventoryHolder[counter].pubLevel + 1, DCGachaponDataManager.GetInstance().GetGachaponData(pubId).maxLevel);
+				Save();
 				return;
 			}
 		}
 		
 		pubInventoryHolder.Add(new DCPubInventorySaveData(pubId));
 		saveDataModule.Data.pubInventory = pubInventoryHolder.ToArray();
+		Save();
 	}
 	
 	public bool IsCutsceneFinished(string id)
@@ -945,6 +948,7 @@ public class PlayerProfile
 				pubInventoryHolder[counter].upgradeEndDate = buildEndTime.ToString(TimeFormat);
 				pubInventoryHolder[counter].isAvailable = true;
 				pubInventoryHolder[counter].pubLevel += 1;
+				Save();
 				return;
 			}
 		}
