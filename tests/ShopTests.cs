@@ -1,4 +1,5 @@
 using System;
+using Soomla.Store;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,34 +12,94 @@ public class ShopTests : IDisposable
 		EngineHost.Reset();
 	}
 
+	// The map of a player past level 2 with the map tutorial done, signed in by signIn if given.
+	static void OpenMap(string server = Sdk.ClosedServer, Action signIn = null)
+	{
+		MapTests.OpenMap(3, server, () =>
+		{
+			PlayerProfile.GetInstance().SetMapTutorialComplete(true);
+			if (signIn != null) signIn();
+		});
+	}
+
+	// A common egg bought from the map's shop and hatched: the pet it gave, shown.
+	static string HatchACommonEgg()
+	{
+		MapTests.Tap("UI/Menu/ShopButton", "NGUI/ShopScreen/CommonButton", "NGUI/ShopScreenConfirm/ConfirmButton");
+		Assert.True(Sdk.Until(() => Application.loadedLevelName == "EggHatching"));
+		MapTests.Tap("Hatching/BeforeTap");
+		EngineHost.Run(2);
+		return EggHatchingScreenCommunicator.GetInstance().GachaponId;
+	}
+
 	[Fact]
 	public void AGoldPackBoughtEndsUnpaidWithNoGoldGiven()
 	{
 		MapTests.OpenMap(3);
-		MapTests.Tap("MapHUD/Status/GetGoldButton", "GetGold/Gold/Pack1");
+		PurchasableVirtualItem cancelled = null;
+		Action<PurchasableVirtualItem> onCancelled = item => cancelled = item;
+		StoreEvents.OnMarketPurchaseCancelled += onCancelled;
+		try
+		{
+			MapTests.Tap("MapHUD/Status/GetGoldButton", "GetGold/Gold/Pack3");
+		}
+		finally
+		{
+			StoreEvents.OnMarketPurchaseCancelled -= onCancelled;
+		}
+		Assert.Same(StoreInfo.CurrencyPacks[2], cancelled);
 		Assert.Equal(0, PlayerProfile.GetInstance().GetGold());
 	}
 
 	[Fact]
-	public void GoldIsSpentOnAnEggThatHatchesAPetIntoTheInventory()
+	public void AnEggBoughtWithGoldHatchesAPetStillOwnedAfterARestart()
 	{
 		MapTests.WithServer(server =>
 		{
 			server.StartingGold = 25;
-			MapTests.OpenMap(3, server.BaseUrl, () => Assert.True(Sdk.Login("player-a")));
+			OpenMap(server.BaseUrl, () => Assert.True(Sdk.Login("player-a")));
 			Assert.True(Sdk.Until(() => PlayerProfile.GetInstance().GetGold() == 25));
-			MapTests.Tap("UI/Menu/ShopButton", "NGUI/ShopScreen/CommonButton", "NGUI/ShopScreenConfirm/ConfirmButton");
-			Assert.True(Sdk.Until(() => Application.loadedLevelName == "EggHatching"));
+			string pet = HatchACommonEgg();
 			Assert.Equal(15, PlayerProfile.GetInstance().GetGold());
-			string pet = EggHatchingScreenCommunicator.GetInstance().GachaponId;
-
-			MapTests.Tap("Hatching/BeforeTap");
-			EngineHost.Run(2);
 			Assert.Equal(DCGachaponDataManager.GetInstance().GetGachaponData(pet).displayName, MapTests.Find("Hatching/FishAppear/Name").GetComponent<UILabel>().text);
-			Assert.Contains(pet, PlayerProfile.GetInstance().GetListOfPubInInventory());
 			MapTests.Tap("Hatching/FishAppear/BackButton");
 			Assert.Equal("AdventureMap_BC2", Application.loadedLevelName);
+
+			Sdk.Restart();
+			Assert.True(Sdk.Init() && Sdk.Login("player-a"));
+			Assert.Contains(pet, PlayerProfile.GetInstance().GetListOfPubInInventory());
+			Assert.Equal(15, PlayerProfile.GetInstance().GetGold());
 		});
+	}
+
+	[Fact]
+	public void APetDrawnAgainLevelsUp()
+	{
+		MapTests.WithServer(server =>
+		{
+			server.StartingGold = 25;
+			server.GachaponCatalog.RemoveAll(kind => kind.Id != "SHURI_KEN");
+			OpenMap(server.BaseUrl, () => Assert.True(Sdk.Login("player-a")));
+			Assert.True(Sdk.Until(() => PlayerProfile.GetInstance().GetGold() == 25));
+			Assert.Equal("SHURI_KEN", HatchACommonEgg());
+			MapTests.Tap("Hatching/FishAppear/BackButton");
+			Assert.True(Sdk.Until(() => MapTests.Find("UI/Menu/ShopButton") != null));
+			Assert.Equal("SHURI_KEN", HatchACommonEgg());
+			Assert.Equal(2, PlayerProfile.GetInstance().GetGachaponLevel("SHURI_KEN"));
+			Assert.True(MapTests.Find("Hatching/FishAppear/LevelUpFish").activeSelf);
+			Assert.Equal("Level 2", MapTests.Find("Hatching/FishAppear/LevelUpFish/NewLevel").GetComponent<UILabel>().text);
+		});
+	}
+
+	[Fact]
+	public void AnEggWhoseDrawIsRefusedGivesItsGoldBack()
+	{
+		OpenMap();
+		PlayerProfile.GetInstance().DebugGiveGold(25);
+		MapTests.Tap("UI/Menu/ShopButton", "NGUI/ShopScreen/CommonButton", "NGUI/ShopScreenConfirm/ConfirmButton");
+		Assert.True(MapTests.Find("NGUI/GachaponPurchaseFailedPopUp").GetComponent<UIPanel>().enabled);
+		Assert.Equal(25, PlayerProfile.GetInstance().GetGold());
+		Assert.Equal("AdventureMap_BC2", Application.loadedLevelName);
 	}
 
 	[Fact]

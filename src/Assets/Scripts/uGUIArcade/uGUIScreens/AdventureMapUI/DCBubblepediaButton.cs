@@ -15,6 +15,11 @@ public class DCBubblepediaButton : MonoBehaviour
         gachaponInInv = new List<string>(PlayerProfile.GetInstance().GetListOfPubInInventory());
     }
 
+    void Start()
+    {
+        UpdateDisplay();
+    }
+
 	public void UpdateDisplay()
 	{
         int newNotifCount = 0;
