@@ -49,7 +49,7 @@ public class BubblepediaTests : IDisposable
 	}
 
 	[Fact]
-	public void AnUpgradedPetEvolvesToItsNextLevel()
+	public void AnUpgradedPetEvolvesToItsNextLevelKeptAfterARestart()
 	{
 		OpenBubblepedia(60);
 		PlayerProfile.GetInstance().DebugGiveGold(100);
@@ -64,5 +64,10 @@ public class BubblepediaTests : IDisposable
 		Assert.Equal(DCGachaponDataManager.GetInstance().GetGachaponData("SHURI_KEN").displayName + "\nLEVEL 2!", GameObject.Find("Evolution/LevelUp").GetComponent<Text>().text);
 		GameObject.Find("Evolution/BackButton").GetComponent<Button>().onClick.Invoke();
 		Assert.True(Sdk.Until(() => Application.loadedLevelName == "Bubblepedia"));
+
+		Sdk.Restart();
+		Assert.True(Sdk.Init());
+		Assert.Equal(2, PlayerProfile.GetInstance().GetGachaponLevel("SHURI_KEN"));
+		Assert.True(PlayerProfile.GetInstance().IsPubAvailable("SHURI_KEN"));
 	}
 }
