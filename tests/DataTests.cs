@@ -83,20 +83,6 @@ public class DataTests
 	}
 
 	[Fact]
-	public void MainQuestsFollowTheirFilesInOrder()
-	{
-		DCQuestManager quests = DCQuestManager.GetInstance();
-		Assert.Equal("MAIN_QUEST_1", quests.CurrentMainQuest.questId);
-		Assert.False(quests.IsMainQuestComplete());
-
-		quests.TrackCollectionOfPearlsPlease(10);
-		Assert.True(quests.IsMainQuestComplete());
-		quests.CompleteAndRewardMainQuestPlease();
-		Assert.Equal("MAIN_QUEST_2", quests.CurrentMainQuest.questId);
-		Assert.Equal(20, PlayerProfile.GetInstance().Pearls);
-	}
-
-	[Fact]
 	public void EachObjectiveTypeIsDecidedFromTheLevelsGoals()
 	{
 		AdventureMapLoader loader = AdventureMapLoader.GetInstance();

@@ -218,9 +218,9 @@ public class MapTests : IDisposable
 	}
 
 	[Fact]
-	public void AMainQuestDoneIsPaidOutFromTheQuestScreen()
+	public void MainQuestsClaimedFromTheQuestScreenStayClaimedAfterARestart()
 	{
-		OpenMap(3);
+		OpenMap(8);
 		Tap("UI/Menu/QuestsButton");
 		Assert.Equal("COLLECT 10 PEARLS!", Find("QuestScreen/Main/Description").GetComponent<Text>().text);
 		Assert.Null(Find("QuestScreen/Main/ClaimButton"));
@@ -230,8 +230,17 @@ public class MapTests : IDisposable
 		EngineHost.Run(8);
 		Tap("UI/Menu/QuestsButton", "QuestScreen/Main/ClaimButton");
 		Assert.Equal(30, PlayerProfile.GetInstance().Pearls);
-		Assert.Equal("MAIN_QUEST_2", DCQuestManager.GetInstance().CurrentMainQuest.questId);
 		Assert.Equal("BUILD THE SHIPWRECK_AREA!", Find("QuestScreen/Main/Description").GetComponent<Text>().text);
+
+		PlayerProfile.GetInstance().DebugGiveGold(100);
+		Tap("QuestScreen/Main/CloseButton", "SHIPWRECK_AREA_BuildView", "BuildScreen/BuildButton", "SHIPWRECK_AREA_ConstructionView", "BuildSpeedUpScreen/SpeedUpButton");
+		Tap("UI/Menu/QuestsButton", "QuestScreen/Main/ClaimButton");
+		Assert.Equal(40, PlayerProfile.GetInstance().Pearls);
+
+		Sdk.Restart();
+		Assert.True(Sdk.Init());
+		Assert.Equal("MAIN_QUEST_3", DCQuestManager.GetInstance().CurrentMainQuest.questId);
+		Assert.False(DCQuestManager.GetInstance().IsMainQuestComplete());
 	}
 
 	[Fact]

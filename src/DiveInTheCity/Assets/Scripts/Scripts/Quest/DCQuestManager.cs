@@ -70,7 +70,10 @@ public class DCQuestManager {
 			LocalStorage lStorage = 
 				new LocalStorage(PPLSDK.AccountId);
 			currentDailyQuest = lStorage.LoadUserData<DCQuestData>(
-				DAILY_QUEST_FILE, true);
+				DAILY_QUEST_FILE, false);
+			if(currentDailyQuest == null) {
+				GiveThePlayerADailyQuestPlease();
+			}
 		}
 		catch(Exception) {
 			GiveThePlayerADailyQuestPlease();
@@ -108,13 +111,9 @@ public class DCQuestManager {
 	/// Loads the current main quest.
 	/// </summary>
 	private void LoadCurrentMainQuestPlease() {
-		int storedQuestId = 0;
-		try {
-			storedQuestId =
-				UnityEngine.PlayerPrefs.GetInt(
-					MAIN_QUEST);
-			currentMainQuest = questDictionary[storedQuestId];
-		} catch(Exception) {
+		currentMainQuest = new LocalStorage(PPLSDK.AccountId)
+			.LoadUserData<DCQuestData>(MAIN_QUEST_FILE, false);
+		if(currentMainQuest == null) {
 			ActivateTheNextMainQuestPlease();
 		}
 	}

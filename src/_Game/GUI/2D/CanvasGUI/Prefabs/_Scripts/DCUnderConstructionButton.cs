@@ -76,12 +76,12 @@ public class DCUnderConstructionButton : MonoBehaviour {
 
 		DCStructureData structureData = this.mapStructButt.Structure.StructureData;
 		
+		// 2
+		PlayerProfile.GetInstance().SetStructureBuildStatus(structureData.structureId, true);
+		
 		// 1
 		// Check if the structure being built is a quest structure
 		DCQuestManager.GetInstance().TrackStructureConstructionPlease(structureData.structureId);
-		
-		// 2
-		PlayerProfile.GetInstance().SetStructureBuildStatus(structureData.structureId, true);
 		
 		// 3
 		if(!string.IsNullOrEmpty(structureData.unlockedPet)) {
