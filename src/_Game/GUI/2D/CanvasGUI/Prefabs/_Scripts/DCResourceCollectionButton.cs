@@ -117,6 +117,9 @@ public class DCResourceCollectionButton : MonoBehaviour {
 			case ResourceType.Pearl:
 				PlayerProfile.GetInstance().Pearls += data.pearlProdRate;
 				break;
+			case ResourceType.Shell:
+				DCQuestManager.GetInstance().TrackCollectionOfShellsPlease(data.shellProdRate);
+				break;
 			}
 			
 			DateTime timeReady = DateTime.Now;

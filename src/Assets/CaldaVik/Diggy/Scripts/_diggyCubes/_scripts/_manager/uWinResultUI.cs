@@ -30,6 +30,7 @@ public class uWinResultUI : uGUIScreen
 
         PlayerProfile.GetInstance().SetHighScoreForCurrentLevelBeingPlayed(score);
         PlayerProfile.GetInstance().UnlockNextlevel();
+        DCQuestManager.GetInstance().TrackLevelCompletionPlease(PlayerProfile.GetInstance().SelectedLevel);
 
         this.starCount = this.GetStarCount(gameScene, score);
     }
