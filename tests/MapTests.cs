@@ -218,7 +218,7 @@ public class MapTests : IDisposable
 	}
 
 	[Fact]
-	public void MainQuestsClaimedFromTheQuestScreenStayClaimedAfterARestart()
+	public void MainQuestsPaidOutFromTheQuestScreenStayPaidAfterARestart()
 	{
 		OpenMap(8);
 		Tap("UI/Menu/QuestsButton");
@@ -230,6 +230,7 @@ public class MapTests : IDisposable
 		EngineHost.Run(8);
 		Tap("UI/Menu/QuestsButton", "QuestScreen/Main/ClaimButton");
 		Assert.Equal(30, PlayerProfile.GetInstance().Pearls);
+		Assert.Equal("MAIN_QUEST_2", DCQuestManager.GetInstance().CurrentMainQuest.questId);
 		Assert.Equal("BUILD THE SHIPWRECK_AREA!", Find("QuestScreen/Main/Description").GetComponent<Text>().text);
 
 		PlayerProfile.GetInstance().DebugGiveGold(100);
