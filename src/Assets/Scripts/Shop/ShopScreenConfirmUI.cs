@@ -110,9 +110,9 @@ public class ShopScreenConfirmUI : DCUIComponent
 				}
 				else
 				{
+					RefundGold();
 					DCUIManager.Instance.Show("GachaponPurchaseFailedPopUp");
 					DCUIManager.Instance.Show("ShopScreen");
-					RefundGold();
 				}
 			}
 			break;
@@ -126,8 +126,8 @@ public class ShopScreenConfirmUI : DCUIComponent
 				}
 				else
 				{
-					DCUIManager.Instance.Show("ShopScreen");
 					RefundGold();
+					DCUIManager.Instance.Show("ShopScreen");
 				}
 			}
 			break;
