@@ -11,17 +11,23 @@ public class BubblepediaTests : IDisposable
 		EngineHost.Reset();
 	}
 
-	// A new run whose player owns SHURI_KEN at level 1 with the given pearls, in the bubblepedia.
-	static void OpenBubblepedia(int pearls)
+	// A new run whose player owns the pet at level 1 with the given pearls and max mana, in the bubblepedia.
+	static void OpenBubblepedia(int pearls, string pet = "SHURI_KEN", int maxMana = 10)
 	{
 		Sdk.NewDevice(Sdk.ClosedServer);
 		Assert.True(Sdk.Init());
-		PlayerProfile.GetInstance().AddPUBToInventory("SHURI_KEN");
-		PlayerProfile.GetInstance().GetPlayerSavedData().Data.maxMana = 10;
+		PlayerProfile.GetInstance().AddPUBToInventory(pet);
+		PlayerProfile.GetInstance().GetPlayerSavedData().Data.maxMana = maxMana;
 		PlayerProfile.GetInstance().Pearls = pearls;
 		EngineHost.LoadScene("Bubblepedia");
 		EngineHost.Run(3);
-		GameObject.Find("Pets/SHURI_KEN").GetComponent<Button>().onClick.Invoke();
+		GameObject.Find("Pets/" + pet).GetComponent<Button>().onClick.Invoke();
+	}
+
+	static void Press(string path)
+	{
+		GameObject.Find(path).GetComponent<Button>().onClick.Invoke();
+		EngineHost.Run(1);
 	}
 
 	[Fact]
@@ -69,5 +75,25 @@ public class BubblepediaTests : IDisposable
 		Assert.True(Sdk.Init());
 		Assert.Equal(2, PlayerProfile.GetInstance().GetGachaponLevel("SHURI_KEN"));
 		Assert.True(PlayerProfile.GetInstance().IsPubAvailable("SHURI_KEN"));
+	}
+
+	[Fact]
+	public void MaxManaIsBoughtFromTheWarningOrTheGoldPacksOfferedWithoutGold()
+	{
+		OpenBubblepedia(0, "RAINBOW_FISH", 4);
+		Assert.Equal("YOU NEED 2 MORE BUBBLES TO UPGRADE.", GameObject.Find("Inventory/Warning/Text").GetComponent<Text>().text);
+		PlayerProfile.GetInstance().DebugGiveGold(2);
+		Press("Inventory/Warning");
+		Assert.Equal("2", GameObject.Find("GetGold/Items/Mana/Price").GetComponent<Text>().text);
+		Press("GetGold/Items/Mana");
+		Assert.Equal(5, PlayerProfile.GetInstance().GetMaxMana());
+		Assert.Equal(0, PlayerProfile.GetInstance().GetGold());
+		Assert.Equal("YOU NEED 1 MORE BUBBLE TO UPGRADE.", GameObject.Find("Inventory/Warning/Text").GetComponent<Text>().text);
+		Assert.Equal("40", GameObject.Find("GetGold/Items/Mana/Price").GetComponent<Text>().text);
+
+		Press("GetGold/Items/Mana");
+		Assert.Equal(5, PlayerProfile.GetInstance().GetMaxMana());
+		Assert.NotNull(GameObject.Find("GetGold/Gold/Pack1"));
+		Assert.Null(GameObject.Find("GetGold/Items"));
 	}
 }
