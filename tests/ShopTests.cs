@@ -73,21 +73,25 @@ public class ShopTests : IDisposable
 	}
 
 	[Fact]
-	public void APetDrawnAgainLevelsUp()
+	public void APetDrawnAgainLevelsUpToItsMaxLevel()
 	{
 		MapTests.WithServer(server =>
 		{
-			server.StartingGold = 25;
+			server.StartingGold = 30;
 			server.GachaponCatalog.RemoveAll(kind => kind.Id != "SHURI_KEN");
 			OpenMap(server.BaseUrl, () => Assert.True(Sdk.Login("player-a")));
-			Assert.True(Sdk.Until(() => PlayerProfile.GetInstance().GetGold() == 25));
+			Assert.True(Sdk.Until(() => PlayerProfile.GetInstance().GetGold() == 30));
 			Assert.Equal("SHURI_KEN", HatchACommonEgg());
-			MapTests.Tap("Hatching/FishAppear/BackButton");
-			Assert.True(Sdk.Until(() => MapTests.Find("UI/Menu/ShopButton") != null));
-			Assert.Equal("SHURI_KEN", HatchACommonEgg());
-			Assert.Equal(2, PlayerProfile.GetInstance().GetGachaponLevel("SHURI_KEN"));
-			Assert.True(MapTests.Find("Hatching/FishAppear/LevelUpFish").activeSelf);
-			Assert.Equal("Level 2", MapTests.Find("Hatching/FishAppear/LevelUpFish/NewLevel").GetComponent<UILabel>().text);
+			for (int level = 2; level <= 3; level++)
+			{
+				MapTests.Tap("Hatching/FishAppear/BackButton");
+				Assert.True(Sdk.Until(() => MapTests.Find("UI/Menu/ShopButton") != null));
+				Assert.Equal("SHURI_KEN", HatchACommonEgg());
+				Assert.Equal(level, PlayerProfile.GetInstance().GetGachaponLevel("SHURI_KEN"));
+				Assert.True(MapTests.Find("Hatching/FishAppear/LevelUpFish").activeSelf);
+				Assert.Equal("Level " + level, MapTests.Find("Hatching/FishAppear/LevelUpFish/NewLevel").GetComponent<UILabel>().text);
+			}
+			Assert.NotNull(MapTests.Find("Hatching/FishAppear/Pet/SHURI_KEN_MAX(Clone)"));
 		});
 	}
 
