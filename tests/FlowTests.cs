@@ -88,6 +88,7 @@ public class FlowTests : IDisposable
 		Assert.Equal(game.DCGameStats.Score.ToString(), GameObject.Find("UI/WinScreen/Score").GetComponent<Text>().text);
 		Assert.NotNull(GameObject.Find("UI/WinScreen/Star3"));
 		Assert.Equal(2, PlayerProfile.GetInstance().GetLastUnlockedLevel());
+		Assert.Equal(0, DCQuestManager.GetInstance().CurrentDailyQuest.levelGoal);
 
 		MapTests.Tap("UI/WinScreen/Next");
 		Assert.True(Sdk.Until(() => StartTests.InputAwaited() && DiggyCubesGameScene.Instance.LevelName == "2"));
