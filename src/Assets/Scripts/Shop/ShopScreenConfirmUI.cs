@@ -110,6 +110,7 @@ public class ShopScreenConfirmUI : DCUIComponent
 				}
 				else
 				{
+					RefundGold();
 					DCUIManager.Instance.Show("GachaponPurchaseFailedPopUp");
 					DCUIManager.Instance.Show("ShopScreen");
 				}
@@ -125,6 +126,7 @@ public class ShopScreenConfirmUI : DCUIComponent
 				}
 				else
 				{
+					RefundGold();
 					DCUIManager.Instance.Show("ShopScreen");
 				}
 			}
