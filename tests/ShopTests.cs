@@ -121,11 +121,11 @@ public class ShopTests : IDisposable
 	public void ANewPlayerClosesTheShopAndGoesFromItToTheGoldPacks()
 	{
 		MapTests.OpenMap(3);
-		MapTests.Tap("UI/Menu/ShopButton", "NGUI/ShopScreen/CloseButton");
-		Assert.False(MapTests.Find("NGUI/ShopScreen").GetComponent<UIPanel>().enabled);
-
 		MapTests.Tap("UI/Menu/ShopButton", "NGUI/ShopScreen/GoldButton");
 		Assert.False(MapTests.Find("NGUI/ShopScreen").GetComponent<UIPanel>().enabled);
 		Assert.True(MapTests.Find("NGUI/GetGold").GetComponent<UIPanel>().enabled);
+
+		MapTests.Tap("NGUI/GetGold/CloseButton", "UI/Menu/ShopButton", "NGUI/ShopScreen/CloseButton");
+		Assert.False(MapTests.Find("NGUI/ShopScreen").GetComponent<UIPanel>().enabled);
 	}
 }
