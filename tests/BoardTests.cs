@@ -250,18 +250,19 @@ public class BoardTests
 	}
 
 	// The cluster a swap makes leaves a bomb by its size and shape: four in a line a line bomb (of the swap's
-	// direction), an L of five an area bomb, five in a line a colour bomb.
+	// direction), an L of five an area bomb, five in a line a colour bomb; three in a line and one more no bomb.
 	[Theory]
 	[InlineData(2, 1, new[] { "RR.R", "..RY" }, CubeStatus.BombLineVertical)]
 	[InlineData(3, 0, new[] { "RR.R", "..RB", ".GR" }, CubeStatus.BombArea)]
 	[InlineData(2, 1, new[] { "RR.RRY", "..RB" }, CubeStatus.BombColor)]
+	[InlineData(3, 0, new[] { "RR.R", "..RY" }, CubeStatus.Normal)]
 	public void AClusterMakesTheBombOfItsShape(int x, int y, string[] rows, CubeStatus kind)
 	{
 		DiggyCubesGameScene game = Play(1, 1, Cubes(rows));
 
 		Swap(game, new Vector2(x, y), new Vector2(2, 0), () => In(game, DiggyCubesFlow.GameState.SpawnCubes));
 
-		Assert.Equal(new[] { kind }, game.DCGameBoardProperty.AllTilesByRow().Select(tile => GameScene.GetCubeFromGameTile(tile) as DCCube)
+		Assert.Equal(new[] { kind }.Where(k => k != CubeStatus.Normal), game.DCGameBoardProperty.AllTilesByRow().Select(tile => GameScene.GetCubeFromGameTile(tile) as DCCube)
 			.Where(cube => cube != null && cube.CubeStatusProperty != CubeStatus.Normal).Select(cube => cube.CubeStatusProperty));
 	}
 
