@@ -200,23 +200,25 @@ public class GameBoard<T>
 		return GetOffsetTile(tile, distance, distance);
 	}
 
-	// Every swap of two neighbouring combinable cubes after which one of them is in a cluster of MIN_MATCH of its type.
-	public List<PossibleMove> GetPossibleMoves(GetCubeTypeDelegate getType, IsCubeCombinableDelegate isCubeCombinable)
+	// Every swap of two neighbouring movable cubes (by default, the combinable ones) after which one of them is in a
+	// cluster of MIN_MATCH of its type.
+	public List<PossibleMove> GetPossibleMoves(GetCubeTypeDelegate getType, IsCubeCombinableDelegate isCubeCombinable, IsCubeCombinableDelegate isMovable = null)
 	{
 		List<PossibleMove> moves = new List<PossibleMove>();
+		isMovable = isMovable ?? isCubeCombinable;
 
 		foreach (GameTile<T> tile in AllTilesByRow())
 		{
-			if (!isCubeCombinable(tile))
+			if (!isMovable(tile))
 				continue;
 
 			GameTile<T> right = GetRightTile(tile, 1);
 			GameTile<T> bottom = GetBottomTile(tile, 1);
 
-			if (right != null && isCubeCombinable(right) && MakesMatch(tile, right, getType, isCubeCombinable))
+			if (right != null && isMovable(right) && MakesMatch(tile, right, getType, isCubeCombinable))
 				moves.Add(new PossibleMove(tile, right));
 
-			if (bottom != null && isCubeCombinable(bottom) && MakesMatch(tile, bottom, getType, isCubeCombinable))
+			if (bottom != null && isMovable(bottom) && MakesMatch(tile, bottom, getType, isCubeCombinable))
 				moves.Add(new PossibleMove(tile, bottom));
 		}
 

@@ -381,7 +381,14 @@ public abstract class GameScene : MonoBehaviour
     /// </summary>
     protected bool hasValidMoves()
     {
-        return this.gameBoard.GetPossibleMoves(this.getCubeType, this.holdsCombinableCube).Count > 0;
+        List<GameBoard<Transform>.PossibleMove> moves = this.gameBoard.GetPossibleMoves(this.getCubeType, this.holdsCombinableCube, t => this.holdsCombinableCube(t) && this.canCubeFall(t));
+        this.hintTiles.Clear();
+        if (moves.Count > 0)
+        {
+            this.hintTiles.Add(moves[0].From);
+            this.hintTiles.Add(moves[0].To);
+        }
+        return moves.Count > 0;
     }
 
     /// <summary>
