@@ -74,11 +74,8 @@ public class FlowTests : IDisposable
 	[Fact]
 	public void ALevelWonConvertsItsMovesShowsItsStarsAndGoesOnToTheNextLevel()
 	{
-		// Level 1 with six moves, as the game's cheats leave them (down to one, five more): its score is reached in a few
-		// swaps, and the moves left over become bombs and score.
+		// Level 1's score is reached before its moves run out, and the moves left over become bombs and score.
 		DiggyCubesGameScene game = PlayFromTheMap(1, 1);
-		game.CheatTakeMeDownToOne();
-		game.AddFiveMoves();
 		PlayUntil(game, GameState.EndGame);
 
 		Assert.True(game.IsLevelWon());
