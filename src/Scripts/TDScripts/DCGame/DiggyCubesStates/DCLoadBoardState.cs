@@ -18,6 +18,7 @@ public class DCLoadBoardState : DCBaseState
 		{
 			isFromInitialization	= true;
 			gameScene.LoadLevel();
+			willGoToBriefingState = false;
 		}
 		else
 		{

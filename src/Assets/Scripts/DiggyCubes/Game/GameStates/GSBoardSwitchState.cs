@@ -49,6 +49,8 @@ public class DCBoardSwitchState : DCBaseState
 
                 return GetGameFlow().GetState(DiggyCubesFlow.GameState.EndGame);
             }
+            if (!doesBoardHaveRequiredTile)
+                return GetGameFlow().GetState(DiggyCubesFlow.GameState.LoadBoard);
         }
 
         return GetGameFlow().CurrentState;
