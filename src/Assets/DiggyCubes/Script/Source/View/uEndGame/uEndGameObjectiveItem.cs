@@ -29,7 +29,7 @@ public class uEndGameObjectiveItem : MonoBehaviour
 
 	public void UpdateCount(int achievedCount, int targetCount)
 	{
-		this.achievedCount = Mathf.Clamp(achievedCount, 0, achievedCount);
+		this.achievedCount = Mathf.Clamp(achievedCount, 0, targetCount);
 		this.targetCount = targetCount;
 
 		objectiveCount.text = this.achievedCount + "/" + this.targetCount;

@@ -24,6 +24,7 @@ public class uInGameHUD : uGUIScreen
     [SerializeField] private Transform movesDisplay;
     [SerializeField] private List<GameObject> stars = new List<GameObject>();
     [SerializeField] private InGameCheats cheats;
+    [SerializeField] private GameObject cheatsButton;
 
     public bool isManaFillPopUpDisplayed;
 
@@ -70,8 +71,21 @@ public class uInGameHUD : uGUIScreen
             this.objectiveGrid.SetupObjectiveGrid(rawData, gameScene.GetLevelObjectiveType);
         }
 
+        if (this.cheatsButton != null)
+        {
+            this.cheatsButton.SetActive(Debug.isDebugBuild);
+        }
+
         this.UpdateScore(gameScene.DCGameStats.Score);
         UIDataManager.Instance.ChangeValue("MoveConstraint", gameScene.GetRemainingMoves().ToString());
+    }
+
+    /// <summary>
+    /// Opens the in-level cheats (the development build's button).
+    /// </summary>
+    public void ShowCheats()
+    {
+        this.cheats.Show(this, DiggyCubesGameScene.Instance);
     }
 
     public override void Show()
