@@ -137,18 +137,55 @@ public class FlowTests : IDisposable
 		Func<int> boardCubes = () => game.DCGameBoardProperty.AllTilesByRow().Count(t => GameScene.GetCubeFromGameTile(t) != null);
 
 		Swap(game);
+		Assert.True(Sdk.Until(() => State(game) != GameState.WaitForUserInput, 10));
 		Assert.True(Sdk.Until(() => StartTests.InputAwaited() && UnityEngine.Object.FindObjectsOfType<DCCube>().Length == boardCubes()));
+		Assert.True(game.DCGameStats.Score > 0);
 	}
 
+	// Level 1 from the start: each swap's clusters clear and cascade, and the board waits for the next swap with a move
+	// less while the score target is still ahead.
 	[Fact]
-	public void ALevelPlayedFromTheStartsListIsLostToTheLoseScreen()
+	public void ASwapComesBackToTheBoardsInputWithAMoveLessWhileTheTargetIsUnmet()
 	{
 		DiggyCubesGameScene game = StartTests.PlayFromTheStart("1");
-		game.CheatTakeMeDownToOne();
-		PlayUntil(game, GameState.Roulette);
 
-		MapTests.Tap("UI/Pre-Roulette Screen/Close");
-		Assert.True(Sdk.Until(() => Displayed("LoseScreen")));
+		for (int moves = 19; moves >= 16; moves--)
+		{
+			Swap(game);
+			Assert.True(Sdk.Until(() => State(game) != GameState.WaitForUserInput, 10));
+			Assert.True(Sdk.Until(() => StartTests.InputAwaited()));
+			Assert.Equal(moves, game.GetRemainingMoves());
+			Assert.False(game.IsEndOfGame());
+		}
+		Assert.InRange(game.DCGameStats.Score, 1, game.DCLevelDataProperty.scoreObjective - 1);
+	}
+
+	// In a development build the HUD's button opens the in-level cheats: a win with three stars ends the level at the
+	// next quiet board on the Win screen; a loss takes the moves, and the no-more-moves screen (level 3's treasures as
+	// its objectives) closes to the Lose screen.
+	[Theory]
+	[InlineData("Win3Stars", "WinScreen")]
+	[InlineData("Lose", "LoseScreen")]
+	public void TheInLevelCheatsWinOrLoseTheLevel(string cheat, string screen)
+	{
+		DiggyCubesGameScene game = PlayFromTheMap(3, 3);
+		Debug.isDebugBuild = true;
+		game.UGuiHUD.Initialize();
+
+		MapTests.Tap("UI/InGameHUD/CheatsButton");
+		Assert.True(game.UGuiHUD.IsCheatsScreenDisplayed);
+		MapTests.Tap("UI/InGameHUD/Cheats/" + cheat);
+		if (cheat == "Lose")
+		{
+			Assert.True(Sdk.Until(() => State(game) == GameState.NoMoreMoves));
+			Assert.Equal("0/3", GameObject.Find("UI/NoMoreMoves/Objectives/Goal1").GetComponent<UILabel>().text);
+			MapTests.Tap("UI/NoMoreMoves/Close");
+		}
+		else
+			PlayUntil(game, GameState.EndGame);
+
+		Assert.True(Sdk.Until(() => Displayed(screen)));
+		Assert.Equal(cheat != "Lose", game.IsLevelWon());
 	}
 
 	[Fact]
