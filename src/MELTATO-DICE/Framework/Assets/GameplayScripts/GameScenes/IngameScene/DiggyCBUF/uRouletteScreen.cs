@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The lucky spin offered when the moves run out: a spin draws one of the wheel's prizes (nothing, a heart, five
@@ -15,6 +16,8 @@ public class uRouletteScreen : uGUIScreen
         DCRouletteScreen.RouletteReward.Heart,
         DCRouletteScreen.RouletteReward.PlusFiveMoves
     };
+
+    [SerializeField] private Text messageLabel;
 
     private bool complete;
 
@@ -36,6 +39,7 @@ public class uRouletteScreen : uGUIScreen
     {
         if (!PlayerProfile.GetInstance().IsVideoAdAvailable())
         {
+            this.messageLabel.text = "No video to watch for a free spin now";
             return;
         }
 
@@ -73,6 +77,9 @@ public class uRouletteScreen : uGUIScreen
     private void Spin(bool freeSpin)
     {
         DCRouletteScreen.RouletteReward reward = this.prizes[Random.Range(0, this.prizes.Count)];
+
+        this.messageLabel.text = reward == DCRouletteScreen.RouletteReward.Heart ? "You won a heart!"
+            : reward == DCRouletteScreen.RouletteReward.PlusFiveMoves ? "You won five more moves!" : "No prize this time";
 
         switch (reward)
         {
