@@ -310,7 +310,7 @@ public class BoardTests
 		DiggyCubesGameScene game = Play(8);
 		for (int swaps = 0; game.BoardIndex == 0; swaps++)
 		{
-			Assert.True(swaps < 12);
+			Assert.True(swaps < 9);
 			var move = game.DCGameBoardProperty.GetPossibleMoves(t => CubeAt(game, new Vector2(t.X, t.Y)).Type, t => CubeAt(game, new Vector2(t.X, t.Y)) != null,
 				t => CubeAt(game, new Vector2(t.X, t.Y)) != null && IsFree(game, new Vector2(t.X, t.Y))).OrderBy(m => -Math.Max(m.From.Y, m.To.Y)).First();
 			Swap(game, new Vector2(move.From.X, move.From.Y), new Vector2(move.To.X, move.To.Y), () => InputAwaited() || game.BoardIndex == 1);
@@ -321,7 +321,7 @@ public class BoardTests
 		Assert.Equal(2, game.DCGameStats.GetObjectiveStat("Treasure"));
 		Assert.Equal(new[] { 3, 4 }, Enumerable.Range(0, 8).Where(x => GameScene.GetTileFromObject(game.DCGameBoardProperty[x, 7].UserData) is DCTargetObjectTile));
 		Assert.All(game.DCGameBoardProperty.AllTilesByRow().Where(tile => tile.Y < 7), tile => Assert.NotNull(GameScene.GetCubeFromGameTile(tile)));
-		Assert.InRange(game.GetRemainingMoves(), 1, 11);
+		Assert.InRange(game.GetRemainingMoves(), 1, 8);
 	}
 
 	[Fact]
