@@ -72,7 +72,7 @@ public class uInGameObjectiveGrid : MonoBehaviour
                     : gameScene.DCGameStats.GetObjectiveStat(id);
             }
 
-            Text label = this.items[i].GetComponentInChildren<Text>();
+            Text label = this.items[i].GetComponentInChildren<Text>(true);
             if (label != null)
             {
                 label.text = Mathf.Max(0, this.goals[id] - collected).ToString();
