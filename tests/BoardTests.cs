@@ -324,6 +324,18 @@ public class BoardTests
 		Assert.InRange(game.GetRemainingMoves(), 1, 8);
 	}
 
+	// Two seconds at the board's input without a swap: the cubes of a move that makes a cluster play their hint.
+	[Fact]
+	public void AHintShowsTheCubesOfAMoveAfterAWhileWithoutASwap()
+	{
+		DiggyCubesGameScene game = Play(1);
+		EngineHost.Run(2.5f);
+
+		Assert.Equal(2, game.HintTiles.Count);
+		Assert.True(game.HintTiles[0].IsAdjacentTo(game.HintTiles[1]));
+		Assert.All(game.HintTiles, tile => Assert.True(CubeAt(game, new Vector2(tile.X, tile.Y)).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("FishHintTrigger")));
+	}
+
 	[Fact]
 	public void AStuckBoardIsFoundAndShuffled()
 	{
