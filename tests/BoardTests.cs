@@ -233,18 +233,19 @@ public class BoardTests
 	}
 
 	// The cluster a swap makes leaves a bomb by its size and shape: four in a line a line bomb (of the swap's
-	// direction), an L of five an area bomb, five in a line a colour bomb.
+	// direction), an L of five an area bomb, five in a line a colour bomb; three in a line and one more no bomb.
 	[Theory]
 	[InlineData(2, 1, new[] { "RR.R", "..RY" }, CubeStatus.BombLineVertical)]
 	[InlineData(3, 0, new[] { "RR.R", "..RB", ".GR" }, CubeStatus.BombArea)]
 	[InlineData(2, 1, new[] { "RR.RRY", "..RB" }, CubeStatus.BombColor)]
+	[InlineData(3, 0, new[] { "RR.R", "..RY" }, CubeStatus.Normal)]
 	public void AClusterMakesTheBombOfItsShape(int x, int y, string[] rows, CubeStatus kind)
 	{
 		DiggyCubesGameScene game = Play(1, 1, Cubes(rows));
 
 		Swap(game, new Vector2(x, y), new Vector2(2, 0), () => In(game, DiggyCubesFlow.GameState.SpawnCubes));
 
-		Assert.Equal(new[] { kind }, game.DCGameBoardProperty.AllTilesByRow().Select(tile => GameScene.GetCubeFromGameTile(tile) as DCCube)
+		Assert.Equal(new[] { kind }.Where(k => k != CubeStatus.Normal), game.DCGameBoardProperty.AllTilesByRow().Select(tile => GameScene.GetCubeFromGameTile(tile) as DCCube)
 			.Where(cube => cube != null && cube.CubeStatusProperty != CubeStatus.Normal).Select(cube => cube.CubeStatusProperty));
 	}
 
@@ -282,6 +283,40 @@ public class BoardTests
 		Swap(game, new Vector2(1, 5), new Vector2(0, 5));
 
 		Assert.Equal(new[] { 0, 1, 1, 2 }, Enumerable.Range(0, 4).Select(x => ((DCTile)GameScene.GetTileFromObject(game.DCGameBoardProperty[x, 7].UserData)).Level));
+	}
+
+	// Level 8's two boards: swaps near the bottom row collect the first board's two treasures, and the second board
+	// (its own treasures, a wall across row 5) comes in with the moves and treasures counted so far.
+	[Fact]
+	public void ALevelsSecondBoardFollowsOnceTheFirstHasNoTreasureLeft()
+	{
+		DiggyCubesGameScene game = Play(8);
+		for (int swaps = 0; game.BoardIndex == 0; swaps++)
+		{
+			Assert.True(swaps < 9);
+			var move = game.DCGameBoardProperty.GetPossibleMoves(t => CubeAt(game, new Vector2(t.X, t.Y)).Type, t => CubeAt(game, new Vector2(t.X, t.Y)) != null,
+				t => CubeAt(game, new Vector2(t.X, t.Y)) != null && IsFree(game, new Vector2(t.X, t.Y))).OrderBy(m => -Math.Max(m.From.Y, m.To.Y)).First();
+			Swap(game, new Vector2(move.From.X, move.From.Y), new Vector2(move.To.X, move.To.Y), () => InputAwaited() || game.BoardIndex == 1);
+		}
+		Assert.True(Sdk.Until(InputAwaited));
+
+		Assert.Equal("Board_08b", game.LevelBoards[game.BoardIndex]);
+		Assert.Equal(2, game.DCGameStats.GetObjectiveStat("Treasure"));
+		Assert.Equal(new[] { 3, 4 }, Enumerable.Range(0, 8).Where(x => GameScene.GetTileFromObject(game.DCGameBoardProperty[x, 7].UserData) is DCTargetObjectTile));
+		Assert.All(game.DCGameBoardProperty.AllTilesByRow().Where(tile => tile.Y < 7), tile => Assert.NotNull(GameScene.GetCubeFromGameTile(tile)));
+		Assert.InRange(game.GetRemainingMoves(), 1, 8);
+	}
+
+	// Two seconds at the board's input without a swap: the cubes of a move that makes a cluster play their hint.
+	[Fact]
+	public void AHintShowsTheCubesOfAMoveAfterAWhileWithoutASwap()
+	{
+		DiggyCubesGameScene game = Play(1);
+		EngineHost.Run(2.5f);
+
+		Assert.Equal(2, game.HintTiles.Count);
+		Assert.True(game.HintTiles[0].IsAdjacentTo(game.HintTiles[1]));
+		Assert.All(game.HintTiles, tile => Assert.True(CubeAt(game, new Vector2(tile.X, tile.Y)).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("FishHintTrigger")));
 	}
 
 	[Fact]
