@@ -169,24 +169,30 @@ public class FlowTests : IDisposable
 	[InlineData("Lose", "LoseScreen")]
 	public void TheInLevelCheatsWinOrLoseTheLevel(string cheat, string screen)
 	{
-		DiggyCubesGameScene game = PlayFromTheMap(3, 3);
 		Debug.isDebugBuild = true;
-		game.UGuiHUD.Initialize();
-
-		MapTests.Tap("UI/InGameHUD/CheatsButton");
-		Assert.True(game.UGuiHUD.IsCheatsScreenDisplayed);
-		MapTests.Tap("UI/InGameHUD/Cheats/" + cheat);
-		if (cheat == "Lose")
+		try
 		{
-			Assert.True(Sdk.Until(() => State(game) == GameState.NoMoreMoves));
-			Assert.Equal("0/3", GameObject.Find("UI/NoMoreMoves/Objectives/Goal1").GetComponent<UILabel>().text);
-			MapTests.Tap("UI/NoMoreMoves/Close");
-		}
-		else
-			PlayUntil(game, GameState.EndGame);
+			DiggyCubesGameScene game = PlayFromTheMap(3, 3);
 
-		Assert.True(Sdk.Until(() => Displayed(screen)));
-		Assert.Equal(cheat != "Lose", game.IsLevelWon());
+			MapTests.Tap("UI/InGameHUD/CheatsButton");
+			Assert.True(game.UGuiHUD.IsCheatsScreenDisplayed);
+			MapTests.Tap("UI/InGameHUD/Cheats/" + cheat);
+			if (cheat == "Lose")
+			{
+				Assert.True(Sdk.Until(() => State(game) == GameState.NoMoreMoves));
+				Assert.Equal("0/3", GameObject.Find("UI/NoMoreMoves/Objectives/Goal1").GetComponent<UILabel>().text);
+				MapTests.Tap("UI/NoMoreMoves/Close");
+			}
+			else
+				PlayUntil(game, GameState.EndGame);
+
+			Assert.True(Sdk.Until(() => Displayed(screen)));
+			Assert.Equal(cheat != "Lose", game.IsLevelWon());
+		}
+		finally
+		{
+			Debug.isDebugBuild = false;
+		}
 	}
 
 	[Fact]
