@@ -316,7 +316,7 @@ public class BoardTests
 
 		Assert.Equal(2, game.HintTiles.Count);
 		Assert.True(game.HintTiles[0].IsAdjacentTo(game.HintTiles[1]));
-		Assert.All(game.HintTiles, tile => Assert.True(CubeAt(game, new Vector2(tile.X, tile.Y)).GetComponent<Animator>().currentStateName == "FishHintTrigger"));
+		Assert.All(game.HintTiles, tile => Assert.True(CubeAt(game, new Vector2(tile.X, tile.Y)).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash("Base Layer.FishHintTrigger")));
 	}
 
 	[Fact]

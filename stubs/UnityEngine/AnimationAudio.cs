@@ -59,7 +59,7 @@ namespace UnityEngine
 
 		static string NameOf(int hash) { string n; lock (names) return names.TryGetValue(hash, out n) ? n : hash.ToString(); }
 
-		public string currentStateName { get { return state ?? defaultState; } }
+		string currentStateName { get { return state ?? defaultState; } }
 
 		string[] Clip(string stateName)
 		{
