@@ -263,6 +263,7 @@ public class MapTests : IDisposable
 		Sdk.Restart();
 		Assert.True(Sdk.Init());
 		Assert.Equal("MAIN_QUEST_3", DCQuestManager.GetInstance().CurrentMainQuest.questId);
+		Assert.Equal(40, PlayerProfile.GetInstance().Pearls);
 		Assert.False(DCQuestManager.GetInstance().IsMainQuestComplete());
 	}
 

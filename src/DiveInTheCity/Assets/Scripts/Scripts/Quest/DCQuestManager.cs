@@ -307,6 +307,7 @@ public class DCQuestManager {
 	/// </summary>
 	public void CompleteAndRewardDailyQuestPlease() {
 		PlayerProfile.GetInstance().Pearls += currentDailyQuest.pearlReward;
+		PlayerProfile.GetInstance().Save();
 		switch(currentDailyQuest.goldReward) {
 		case 5:
 			PPLSDK.GoldStore.RewardManager
@@ -342,6 +343,7 @@ public class DCQuestManager {
 	/// </summary>
 	public void CompleteAndRewardMainQuestPlease() {
 		PlayerProfile.GetInstance().Pearls += currentMainQuest.pearlReward;
+		PlayerProfile.GetInstance().Save();
 		Debug.LogError("TODO: Reward player's gold from main quest");
 		ActivateTheNextMainQuestPlease();
 		SaveQuests();
