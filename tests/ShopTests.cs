@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Soomla.Store;
 using UnityEngine;
 using UnityEngine.UI;
@@ -92,6 +93,27 @@ public class ShopTests : IDisposable
 				Assert.Equal("Level " + level, MapTests.Find("Hatching/FishAppear/LevelUpFish/NewLevel").GetComponent<UILabel>().text);
 			}
 			Assert.NotNull(MapTests.Find("Hatching/FishAppear/Pet/SHURI_KEN_MAX(Clone)"));
+		});
+	}
+
+	[Fact]
+	public void MaxManaBoughtInTheBubblepediaTakesItsPriceFromTheServersGold()
+	{
+		MapTests.WithServer(server =>
+		{
+			server.StartingGold = 40;
+			Sdk.NewDevice(server.BaseUrl);
+			Assert.True(Sdk.Init() && Sdk.Login("player-a"));
+			Assert.True(Sdk.Until(() => PlayerProfile.GetInstance().GetGold() == 40));
+			PlayerProfile.GetInstance().AddPUBToInventory("RAINBOW_FISH");
+			EngineHost.LoadScene("Bubblepedia");
+			EngineHost.Run(3);
+			MapTests.Tap("Pets/RAINBOW_FISH", "Inventory/Warning", "GetGold/Items/Mana");
+			Assert.True(Sdk.Until(() => server.Users.Values.Single(u => u.SocialId == "player-a").Gold == 38));
+
+			Sdk.Restart();
+			Assert.True(Sdk.Init() && Sdk.Login("player-a"));
+			Assert.Equal(38, PlayerProfile.GetInstance().GetGold());
 		});
 	}
 

@@ -19,6 +19,8 @@ namespace GameServer
 		{
 			{ "ingame_booster:manaFill", 5 }, { "ingame_booster:movesPlus5", 12 }, { "charm:*", 25 }, { "unlock_chapter:*", 8 },
 			{ "ticket_slot:full", 16 }, { "ticket_slot:1", 2 }, { "ticket_slot:2", 4 }, { "ticket_slot:3", 6 }, { "ticket_slot:4", 8 }, { "ticket_slot:5", 10 },
+			{ "ingame_booster:manaSlot_5", 2 }, { "ingame_booster:manaSlot_6", 40 }, { "ingame_booster:manaSlot_7", 100 }, { "ingame_booster:manaSlot_8", 200 },
+			{ "ingame_booster:pubSlot_3", 2 }, { "ingame_booster:pubSlot_4", 40 }, { "ingame_booster:pubSlot_5", 100 },
 		};
 		// Gold a gachapon draw costs, by its types sorted and joined with ","; the defaults are COST_COMMON_EGG and COST_SUPER_EGG.
 		public readonly Dictionary<string, int> EggPrices = new Dictionary<string, int> { { "common,rare", 10 }, { "rare,super", 30 } };
