@@ -452,6 +452,7 @@ public class uInventoryScreen : MonoBehaviour
 		}
 		
 		PlayerProfile.GetInstance().SetEquippedGachapon(equippedPubs.ToArray());
+		PlayerProfile.GetInstance().Save();
 	}
 
 	void	Update()
