@@ -195,6 +195,32 @@ public class FlowTests : IDisposable
 		}
 	}
 
+	// Five more moves on the no-more-moves screen with too little gold (its AddMoves called as the button calls it, so
+	// that what it throws fails the test): the gold offer shows on it, and it still offers the moves, then ends the level
+	// on Close.
+	[Fact]
+	public void AddMovesWithTooLittleGoldShowsTheGoldOfferAndComesBack()
+	{
+		Debug.isDebugBuild = true;
+		try
+		{
+			DiggyCubesGameScene game = PlayFromTheMap(3, 3);
+			MapTests.Tap("UI/InGameHUD/CheatsButton", "UI/InGameHUD/Cheats/Lose");
+			Assert.True(Sdk.Until(() => State(game) == GameState.NoMoreMoves));
+
+			GameObject.Find("UI/NoMoreMoves").GetComponent<NoMoreMovesUI>().OnAddMovesClicked();
+			Assert.NotNull(GameObject.Find("UI/NoMoreMoves/GetGold"));
+			Assert.Equal(0, game.GetRemainingMoves());
+			Assert.Equal(GameState.NoMoreMoves, State(game));
+			MapTests.Tap("UI/NoMoreMoves/Close");
+			Assert.True(Sdk.Until(() => Displayed("LoseScreen")));
+		}
+		finally
+		{
+			Debug.isDebugBuild = false;
+		}
+	}
+
 	[Fact]
 	public void ThePauseMenuQuitsTheLevelForTheMap()
 	{

@@ -712,7 +712,7 @@ public class DCClearRemovables : DCBaseState {
 		{
 			if (cube != null)
 			{
-				if(gameScene.usedGachaponView != null && gameScene.usedGachaponView.Gachapon.IsActionBombRelated())
+				if(gameScene.usedGachaponView.Gachapon != null && gameScene.usedGachaponView.Gachapon.IsActionBombRelated())
 				{
 					cube.SetCubeStatus(CubeStatus.Normal);
 					cube.AnimateBackToNormal();
