@@ -52,6 +52,9 @@ public class uRouletteScreen : uGUIScreen
         if (PlayerProfile.GetInstance().GetGold() < PAID_SPIN_GOLD)
         {
             AnalyticsManager.GetInstance().GetAnalytics().lastScreenType = Analytics.ScreenType.RouletteScreen;
+            uGetGoldScreen goldScreen = uGUIScreenManager.GetInstance().GetLoadedScreenInstance("GetGold") as uGetGoldScreen;
+            goldScreen.SetPanelToGold();
+            goldScreen.SetScreenToOpen("RouletteScreen");
             uGUIScreenManager.GetInstance().Show("GetGold");
             return;
         }
