@@ -25,10 +25,12 @@ public class uInGameHUD : uGUIScreen
     [SerializeField] private List<GameObject> stars = new List<GameObject>();
     [SerializeField] private InGameCheats cheats;
     [SerializeField] private GameObject cheatsButton;
+    [SerializeField] private DCLanternFishResueUI rescueUI;
 
     public bool isManaFillPopUpDisplayed;
 
     private bool isStarUpAnimating;
+    private bool isRescueDone;
     private int starsShown;
     private Tweener blinkingMovesTween;
 
@@ -65,10 +67,17 @@ public class uInGameHUD : uGUIScreen
             this.stars[i].SetActive(false);
         }
 
+        RawDCLevelData rawData = AdventureMapLoader.GetInstance().GetRawDCLevelData(PlayerProfile.GetInstance().SelectedLevel);
         if (this.objectiveGrid != null)
         {
-            RawDCLevelData rawData = AdventureMapLoader.GetInstance().GetRawDCLevelData(PlayerProfile.GetInstance().SelectedLevel);
             this.objectiveGrid.SetupObjectiveGrid(rawData, gameScene.GetLevelObjectiveType);
+        }
+
+        this.isRescueDone = false;
+        this.rescueUI.gameObject.SetActive(gameScene.GetLevelObjectiveType == DiggyCubesGameScene.LevelObjectiveType.Rescue);
+        if (this.rescueUI.gameObject.activeSelf)
+        {
+            this.rescueUI.SetUpObjectiveGrid(rawData, gameScene.GetLevelObjectiveType);
         }
 
         if (this.cheatsButton != null)
@@ -197,11 +206,25 @@ public class uInGameHUD : uGUIScreen
         }
     }
 
+    /// <summary>
+    /// Counts what was collected; on a rescue level the key fills and the cage shakes, and opens once all is collected.
+    /// </summary>
     public void UpdateObjectives()
     {
         if (this.objectiveGrid != null)
         {
             this.objectiveGrid.UpdateCollectCubeData();
+        }
+
+        if (this.rescueUI.gameObject.activeSelf && !this.isRescueDone)
+        {
+            this.rescueUI.UpdateCollectCubeData();
+            this.rescueUI.AnimateCollectionJiggle();
+            this.isRescueDone = DiggyCubesGameScene.Instance.HasAchievedAllObjectives();
+            if (this.isRescueDone)
+            {
+                this.rescueUI.AnimateFreedom(null);
+            }
         }
     }
 
