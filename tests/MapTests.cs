@@ -403,6 +403,20 @@ public class MapTests : IDisposable
 	}
 
 	[Fact]
+	public void TheOptionsMenuOpensOnOnePressOnceTheTutorialShownAtTheMapsLoadIsClosed()
+	{
+		OpenMap(3, tutorialsLeft: new[] { "TreasureUnlocked" });
+		Assert.True(TutorialSystem.Instance.IsInTutorial);
+		Input.SetTouch(0, Vector2.zero, TouchPhase.Began);
+		EngineHost.Frame();
+		Input.SetTouch(0, Vector2.zero, TouchPhase.Ended);
+		EngineHost.Frame();
+		Assert.False(TutorialSystem.Instance.IsInTutorial);
+		Tap("MapHUD/Options/MenuButton");
+		Assert.NotNull(Find("MapHUD/Options/Menu/MessagesButton"));
+	}
+
+	[Fact]
 	public void TheCheatsWindowFromTheOptionsMenuAddsAndSubtractsGoldAndLevels()
 	{
 		Debug.isDebugBuild = true;
