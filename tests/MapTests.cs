@@ -312,7 +312,7 @@ public class MapTests : IDisposable
 	}
 
 	[Fact]
-	public void ABuiltStructuresPearlsAreCollectedThenWaitForItsCooldown()
+	public void ABuiltStructuresPearlsAreCollectedThenWaitForItsCooldownThroughARestart()
 	{
 		OpenMap(5, Sdk.ClosedServer, () => {
 			PlayerProfile.GetInstance().SetStructureBuildStatus("SHELL_GARDEN", true);
@@ -328,9 +328,14 @@ public class MapTests : IDisposable
 		Assert.False(picker.gameObject.activeSelf);
 		Tap("SHELL_GARDEN_CollectView");
 		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
+		Assert.Equal("10", Find("MapHUD/Status/Pearls").GetComponent<Text>().text);
 		Assert.NotEqual("COLLECT!", Find("SHELL_GARDEN_CollectView/Timer").GetComponent<Text>().text);
 		Tap("SHELL_GARDEN_CollectView");
 		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
+
+		ReopenMap();
+		Assert.Equal(10, PlayerProfile.GetInstance().Pearls);
+		Assert.NotEqual("COLLECT!", Find("SHELL_GARDEN_CollectView/Timer").GetComponent<Text>().text);
 	}
 
 	[Fact]

@@ -57,6 +57,7 @@ public class DCMapStructureButton : MonoBehaviour {
         
         if (structureBuilt) {
             this.structure.SetIsAlreadyBuilt();
+            SetButtonModeToCollector();
         
         } else {
     		if(constructBegan) {

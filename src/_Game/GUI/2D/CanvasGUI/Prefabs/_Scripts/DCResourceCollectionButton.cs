@@ -116,6 +116,7 @@ public class DCResourceCollectionButton : MonoBehaviour {
 			switch(this.mapStructButt.ResourceTypeProp) {
 			case ResourceType.Pearl:
 				PlayerProfile.GetInstance().Pearls += data.pearlProdRate;
+				UIDataManager.Instance.ChangeValue("PEARLS", PlayerProfile.GetInstance().Pearls.ToString());
 				break;
 			case ResourceType.Shell:
 				DCQuestManager.GetInstance().TrackCollectionOfShellsPlease(data.shellProdRate);
@@ -125,6 +126,7 @@ public class DCResourceCollectionButton : MonoBehaviour {
 			DateTime timeReady = DateTime.Now;
 			timeReady = timeReady.AddSeconds(COOLDOWN_SECONDS);
 			PlayerProfile.GetInstance().SetStructureBuildStatus(this.mapStructButt.Structure.StructureData.structureId, timeReady);
+			PlayerProfile.GetInstance().Save();
 			
         	LoadTimeFillFromSave();		
 		}
