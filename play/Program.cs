@@ -40,7 +40,7 @@ public static class Program
 		int colon = command.IndexOf(':');
 		string name = colon < 0 ? command : command.Substring(0, colon), arg = colon < 0 ? "" : command.Substring(colon + 1);
 		float[] n = arg.Split(',').Select(Number).ToArray();
-		int needed = name == "drag" || (name == "board" && n.Length == 4) ? 4 : name == "tap" || name == "board" ? 2 : name == "frames" || name == "seconds" || name == "seed" ? 1 : 0;
+		int needed = name == "drag" || name == "pinch" || (name == "board" && n.Length == 4) ? 4 : name == "tap" || name == "board" ? 2 : name == "frames" || name == "seconds" || name == "seed" ? 1 : 0;
 		if (n.Take(needed).Count(x => !float.IsNaN(x)) < needed) return false;
 		switch (name)
 		{
@@ -58,6 +58,9 @@ public static class Program
 			return true;
 		case "drag":
 			Drag(new Vector2(n[0], n[1]), new Vector2(n[2], n[3]), 10);
+			return true;
+		case "pinch":
+			Drag(new Vector2(n[0], n[1]), new Vector2(n[0], n[1]), 10, n[2], n[3]);
 			return true;
 		case "board":
 			Vector2 from = Board((int)n[0], (int)n[1]), to = n.Length == 4 ? Board((int)n[2], (int)n[3]) : from;
@@ -82,17 +85,21 @@ public static class Program
 		return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : float.NaN;
 	}
 
-	// One finger down at from, moved to to in steps (a frame each), lifted there.
-	static void Drag(Vector2 from, Vector2 to, int steps)
+	// One finger down at from, moved to to in steps (a frame each), lifted there; or two fingers about those points,
+	// apart by apartFrom pixels, moved apart by apartTo.
+	static void Drag(Vector2 from, Vector2 to, int steps, float apartFrom = 0, float apartTo = 0)
 	{
-		UnityEngine.Input.SetTouch(0, from, TouchPhase.Began);
-		EngineHost.Frame();
+		int fingers = apartFrom > 0 || apartTo > 0 ? 2 : 1;
+		Touch(from, apartFrom, fingers, TouchPhase.Began);
 		for (int i = 1; i <= steps; i++)
-		{
-			UnityEngine.Input.SetTouch(0, Vector2.Lerp(from, to, (float)i / steps), TouchPhase.Moved);
-			EngineHost.Frame();
-		}
-		UnityEngine.Input.SetTouch(0, to, TouchPhase.Ended);
+			Touch(Vector2.Lerp(from, to, (float)i / steps), apartFrom + (apartTo - apartFrom) * i / steps, fingers, TouchPhase.Moved);
+		Touch(to, apartTo, fingers, TouchPhase.Ended);
+	}
+
+	static void Touch(Vector2 at, float apart, int fingers, TouchPhase phase)
+	{
+		for (int finger = 0; finger < fingers; finger++)
+			UnityEngine.Input.SetTouch(finger, at + new Vector2(apart * (finger - 0.5f * (fingers - 1)), 0), phase);
 		EngineHost.Frame();
 	}
 
@@ -152,7 +159,8 @@ public static class Program
 			.Concat(t.GetComponents<Text>().Select(l => l.text))
 			.Select(s => " \"" + s.Replace("\n", "\\n") + "\"")
 			.Concat(t.GetComponents<UIPopupList>().Select(p => " [" + p.value + " of " + string.Join("|", p.items) + "]"))
-			.Concat(t.GetComponents<Toggle>().Select(g => g.isOn ? " (toggle on)" : " (toggle off)"));
+			.Concat(t.GetComponents<Toggle>().Select(g => g.isOn ? " (toggle on)" : " (toggle off)"))
+			.Concat(t.GetComponents<Camera>().Select(c => " (size " + c.orthographicSize.ToString("0.##", CultureInfo.InvariantCulture) + ")"));
 		bool button = t.GetComponent<Button>() != null || t.GetComponent<UIButton>() != null;
 		Console.WriteLine(indent + t.name + string.Concat(shown) + (button ? " (button)" : ""));
 		foreach (Transform child in t) Print(child, indent + "  ");
