@@ -40,6 +40,7 @@ public class AnalyticsManager : MonoBehaviour
 			AnalyticsManager.instance = this;
 			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
 			this.Initialize();
+			this.InitializeAdTrackers();
 		}
 		else if (this != AnalyticsManager.instance)
 		{
