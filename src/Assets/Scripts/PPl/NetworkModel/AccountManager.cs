@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
 using UnityEngine;
+using Facebook;
+using Facebook.MiniJSON;
 using NorneRel.Account.Module;
 using NorneRel.Account.UI;
 
@@ -148,11 +151,14 @@ namespace NorneRel.Account
 				accountData.AccountId = response.userId;
 				accountData.UserItemId = response.userItemId;
 				accountData.AccessToken = response.accessToken;
-				accountData.SocialUserName = response.name;
 				accountData.SocialId = socialId;
-				save();
-				Debug.Log("AccountManager | " + LoginMessages.Online + " as " + response.userId);
-				raise(LoginComplete);
+				FB.API("v2.0/me", HttpMethod.GET, profile => {
+					IDictionary me = string.IsNullOrEmpty(profile.Error) ? Json.Deserialize(profile.Text) as IDictionary : null;
+					accountData.SocialUserName = me != null && me.Contains("name") ? me["name"].ToString() : null;
+					save();
+					Debug.Log("AccountManager | " + LoginMessages.Online + " as " + response.userId);
+					raise(LoginComplete);
+				});
 			});
 		}
 

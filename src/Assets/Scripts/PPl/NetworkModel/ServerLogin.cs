@@ -24,7 +24,6 @@ namespace NorneRel.Account.Module
 			public string userId;
 			public string userItemId;
 			public string accessToken;
-			public string name;
 		}
 
 		private readonly IBackendHandler backendHandler;
