@@ -15,7 +15,11 @@ public class MapTutorial : MonoBehaviour
 
 	public bool IsInTutorial
 	{
-		get { return TutorialSystem.Instance != null && TutorialSystem.Instance.IsInTutorial && !PlayerProfile.GetInstance().IsMapTutorialComplete(); }
+		get
+		{
+			EggHatchingScreenCommunicator.GetInstance().isInTutorial = TutorialSystem.Instance != null && TutorialSystem.Instance.IsInTutorial && !PlayerProfile.GetInstance().IsMapTutorialComplete();
+			return EggHatchingScreenCommunicator.GetInstance().isInTutorial;
+		}
 	}
 
 	private void Awake()

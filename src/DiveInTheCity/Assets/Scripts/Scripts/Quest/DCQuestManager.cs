@@ -111,9 +111,13 @@ public class DCQuestManager {
 	/// Loads the current main quest.
 	/// </summary>
 	private void LoadCurrentMainQuestPlease() {
-		currentMainQuest = new LocalStorage(PPLSDK.AccountId)
-			.LoadUserData<DCQuestData>(MAIN_QUEST_FILE, false);
-		if(currentMainQuest == null) {
+		int storedQuestId = 0;
+		try {
+			storedQuestId =
+				UnityEngine.PlayerPrefs.GetInt(
+					MAIN_QUEST);
+			currentMainQuest = questDictionary[storedQuestId];
+		} catch(Exception) {
 			ActivateTheNextMainQuestPlease();
 		}
 	}
@@ -168,6 +172,7 @@ public class DCQuestManager {
 		LocalStorage lStorage = new LocalStorage(PPLSDK.AccountId);
 		lStorage.SaveUserData(currentDailyQuest, DAILY_QUEST_FILE);
 		lStorage.SaveUserData(currentMainQuest, MAIN_QUEST_FILE);
+		UnityEngine.PlayerPrefs.SetInt(MAIN_QUEST, currentMainQuest.order);
 	}
 
 	/// <summary>
