@@ -13,7 +13,6 @@ namespace UnityEngine
 	{
 		[SerializeField] float m_Length = 1;
 		public WrapMode wrapMode;
-		public AnimationClip() { name = ""; }
 		public float length { get { return m_Length; } set { m_Length = value; } }
 	}
 

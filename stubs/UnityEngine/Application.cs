@@ -131,11 +131,8 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		byte[] data;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(string name, byte[] bytes) { this.name = name; data = bytes; }
 		public string text { get { return new StreamReader(new MemoryStream(data), true).ReadToEnd(); } }
-		public override string ToString() { return text; }
 	}
 
 	public class ScriptableObject : Object
@@ -156,7 +153,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction, IDoneChecker
 	{
 		public bool isDone { get; internal set; }
-		internal override bool KeepWaiting() { return !isDone; }
 	}
 
 	public static class Resources

@@ -14,7 +14,6 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		Texture2D() { }
 		public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
 
 		// Takes the image's size from its header (PNG, JPEG or GIF); false, leaving an 8x8 texture, for anything else.
@@ -97,7 +96,6 @@ namespace UnityEngine
 		readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 		public Shader shader;
 
-		Material() { }
 		public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
 		public Material(Material source)
 		{
