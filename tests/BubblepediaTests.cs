@@ -24,12 +24,6 @@ public class BubblepediaTests : IDisposable
 		GameObject.Find("Pets/" + pet).GetComponent<Button>().onClick.Invoke();
 	}
 
-	static void Press(string path)
-	{
-		GameObject.Find(path).GetComponent<Button>().onClick.Invoke();
-		EngineHost.Run(1);
-	}
-
 	[Fact]
 	public void APetIsUpgradedWithPearls()
 	{
@@ -83,15 +77,15 @@ public class BubblepediaTests : IDisposable
 		OpenBubblepedia(0, "RAINBOW_FISH", 4);
 		Assert.Equal("YOU NEED 2 MORE BUBBLES TO UPGRADE.", GameObject.Find("Inventory/Warning/Text").GetComponent<Text>().text);
 		PlayerProfile.GetInstance().DebugGiveGold(2);
-		Press("Inventory/Warning");
+		MapTests.Tap("Inventory/Warning");
 		Assert.Equal("2", GameObject.Find("GetGold/Items/Mana/Price").GetComponent<Text>().text);
-		Press("GetGold/Items/Mana");
+		MapTests.Tap("GetGold/Items/Mana");
 		Assert.Equal(5, PlayerProfile.GetInstance().GetMaxMana());
 		Assert.Equal(0, PlayerProfile.GetInstance().GetGold());
 		Assert.Equal("YOU NEED 1 MORE BUBBLE TO UPGRADE.", GameObject.Find("Inventory/Warning/Text").GetComponent<Text>().text);
 		Assert.Equal("40", GameObject.Find("GetGold/Items/Mana/Price").GetComponent<Text>().text);
 
-		Press("GetGold/Items/Mana");
+		MapTests.Tap("GetGold/Items/Mana");
 		Assert.Equal(5, PlayerProfile.GetInstance().GetMaxMana());
 		Assert.NotNull(GameObject.Find("GetGold/Gold/Pack1"));
 		Assert.Null(GameObject.Find("GetGold/Items"));

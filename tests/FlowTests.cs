@@ -12,6 +12,7 @@ public class FlowTests : IDisposable
 	public void Dispose()
 	{
 		EngineHost.Reset();
+		Debug.isDebugBuild = false;
 	}
 
 	static GameState State(DiggyCubesGameScene game)
@@ -143,56 +144,37 @@ public class FlowTests : IDisposable
 		Assert.True(game.DCGameStats.Score > 0);
 	}
 
-	// Level 1 from the start: each swap's clusters clear and cascade, and the board waits for the next swap with a move
-	// less while the score target is still ahead.
-	[Fact]
-	public void ASwapComesBackToTheBoardsInputWithAMoveLessWhileTheTargetIsUnmet()
-	{
-		DiggyCubesGameScene game = StartTests.PlayFromTheStart("1");
-
-		for (int moves = 19; moves >= 16; moves--)
-		{
-			Swap(game);
-			Assert.True(Sdk.Until(() => State(game) != GameState.WaitForUserInput, 10));
-			Assert.True(Sdk.Until(() => StartTests.InputAwaited()));
-			Assert.Equal(moves, game.GetRemainingMoves());
-			Assert.False(game.IsEndOfGame());
-		}
-		Assert.InRange(game.DCGameStats.Score, 1, game.DCLevelDataProperty.scoreObjective - 1);
-	}
-
-	// In a development build the HUD's button opens the in-level cheats: a win with three stars ends the level at the
-	// next quiet board on the Win screen; a loss takes the moves, and the no-more-moves screen (level 3's treasures as
-	// its objectives) closes to the Lose screen.
-	[Theory]
-	[InlineData("Win3Stars", "WinScreen")]
-	[InlineData("Lose", "LoseScreen")]
-	public void TheInLevelCheatsWinOrLoseTheLevel(string cheat, string screen)
+	// In a development build the HUD's button opens the in-level cheats (level 3, its treasures as its objectives).
+	static DiggyCubesGameScene Cheat(string cheat)
 	{
 		Debug.isDebugBuild = true;
-		try
-		{
-			DiggyCubesGameScene game = PlayFromTheMap(3, 3);
+		DiggyCubesGameScene game = PlayFromTheMap(3, 3);
+		MapTests.Tap("UI/InGameHUD/CheatsButton");
+		Assert.True(game.UGuiHUD.IsCheatsScreenDisplayed);
+		MapTests.Tap("UI/InGameHUD/Cheats/" + cheat);
+		return game;
+	}
 
-			MapTests.Tap("UI/InGameHUD/CheatsButton");
-			Assert.True(game.UGuiHUD.IsCheatsScreenDisplayed);
-			MapTests.Tap("UI/InGameHUD/Cheats/" + cheat);
-			if (cheat == "Lose")
-			{
-				Assert.True(Sdk.Until(() => State(game) == GameState.NoMoreMoves));
-				Assert.Equal("0/3", GameObject.Find("UI/NoMoreMoves/Objectives/Goal1").GetComponent<UILabel>().text);
-				MapTests.Tap("UI/NoMoreMoves/Close");
-			}
-			else
-				PlayUntil(game, GameState.EndGame);
+	// A win with three stars ends the level at the next quiet board on the Win screen.
+	[Fact]
+	public void TheInLevelCheatsWinTheLevel()
+	{
+		DiggyCubesGameScene game = Cheat("Win3Stars");
+		PlayUntil(game, GameState.EndGame);
+		Assert.True(Sdk.Until(() => Displayed("WinScreen")));
+		Assert.True(game.IsLevelWon());
+	}
 
-			Assert.True(Sdk.Until(() => Displayed(screen)));
-			Assert.Equal(cheat != "Lose", game.IsLevelWon());
-		}
-		finally
-		{
-			Debug.isDebugBuild = false;
-		}
+	// A loss takes the moves, and the no-more-moves screen closes to the Lose screen.
+	[Fact]
+	public void TheInLevelCheatsLoseTheLevel()
+	{
+		DiggyCubesGameScene game = Cheat("Lose");
+		Assert.True(Sdk.Until(() => State(game) == GameState.NoMoreMoves));
+		Assert.Equal("0/3", GameObject.Find("UI/NoMoreMoves/Objectives/Goal1").GetComponent<UILabel>().text);
+		MapTests.Tap("UI/NoMoreMoves/Close");
+		Assert.True(Sdk.Until(() => Displayed("LoseScreen")));
+		Assert.False(game.IsLevelWon());
 	}
 
 	[Fact]

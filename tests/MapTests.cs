@@ -86,7 +86,11 @@ public class MapTests : IDisposable
 		GameObject button = GameObject.Find(path);
 		Assert.NotNull(button);
 		if (button.GetComponent<Button>() != null) button.GetComponent<Button>().onClick.Invoke();
-		else button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		else
+		{
+			Assert.Contains(button.GetComponents<MonoBehaviour>(), c => c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
+			button.SendMessage("OnClick");
+		}
 	}
 
 	[Fact]

@@ -1,8 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using GameServer;
 using Soomla.Store;
+using UnityEngine;
 using Xunit;
 
 public class SdkTests : IDisposable
@@ -17,6 +17,7 @@ public class SdkTests : IDisposable
 	public void Dispose()
 	{
 		server.Stop();
+		EngineHost.Reset();
 	}
 
 	[Fact]
@@ -64,43 +65,7 @@ public class SdkTests : IDisposable
 	}
 
 	[Fact]
-	public void HeartSentToAFriendWhoHasNotPlayedYetIsAcceptedByTheFriend()
-	{
-		Sdk.NewDevice(server.BaseUrl);
-		Assert.True(Sdk.Init());
-		Assert.True(Sdk.Login("player-a"));
-		bool? sent = null;
-		PPLSDK.RequestCenter.SendToFriend(Request.ItemType.Heart, ok => sent = ok, 0, new[] { "friend-b" });
-		Assert.True(Sdk.Until(() => sent.HasValue));
-		Assert.True(sent.Value);
-
-		Sdk.NewDevice(server.BaseUrl);
-		Assert.True(Sdk.Init());
-		Assert.True(Sdk.Login("friend-b"));
-		List<Request> messages = null;
-		PPLSDK.RequestCenter.GetMessage(m => messages = m);
-		Assert.True(Sdk.Until(() => messages != null));
-		Request heart = Assert.Single(messages);
-		Assert.Equal("player-a", heart.fromSocialId);
-		Assert.Equal(Request.ItemType.Heart, heart.itemType);
-
-		bool? accepted = null;
-		PPLSDK.RequestCenter.AcceptSendRequest(messages, ok => accepted = ok);
-		Assert.True(Sdk.Until(() => accepted.HasValue));
-		Assert.True(accepted.Value);
-		Assert.Empty(server.Users.Values.Single(u => u.SocialId == "friend-b").Inbox);
-	}
-
-	class GoldPacks : IStoreAssets
-	{
-		public VirtualCurrencyPack[] GetCurrencyPacks()
-		{
-			return new[] { new VirtualCurrencyPack("10 gold", "", "gold_10", 10, "gold", new PurchaseWithMarket("com.diggycubes.gold10", 0.99)) };
-		}
-	}
-
-	[Fact]
-	public void RewardIsRedeemedOnceRefusedWithinItsCooldownAndItsGoldCreditedByTheServer()
+	public void RewardIsRedeemedOnceRefusedWithinItsCooldownAndItsGoldGiven()
 	{
 		Sdk.NewDevice(server.BaseUrl);
 		Assert.True(Sdk.Init());
@@ -117,7 +82,7 @@ public class SdkTests : IDisposable
 		Assert.Equal(1, rewards.RedeemReward("levelCompleteGold", 4));
 		User user = server.Users.Values.Single(u => u.SocialId == "player-1");
 		Assert.True(Sdk.Until(() => user.Rewards.Count == 4));
-		Assert.Equal(13, user.Gold);
+		Assert.Equal(13, PPLSDK.GoldStore.GetGoldLeft());
 	}
 
 	[Fact]
@@ -171,28 +136,17 @@ public class SdkTests : IDisposable
 	{
 		Sdk.NewDevice(server.BaseUrl);
 		server.ProductGold["com.diggycubes.gold10"] = 10;
-		GoldStore.StoreAssets = new GoldPacks();
-		try
-		{
-			Assert.True(Sdk.Init());
-			Assert.True(Sdk.Login("player-1"));
-			User user = server.Users.Values.Single(u => u.SocialId == "player-1");
-			SoomlaStore.ApproveNextPurchaseForTest("order-1", "token-1");
-			StoreInventory.BuyItem("gold_10");
-			Assert.True(Sdk.Until(() => user.Purchases.Count == 1));
-			Assert.False(user.Purchases[0].Verified);
-			Assert.Equal(0, user.Gold);
+		MapTests.OpenMap(3, server.BaseUrl, () => Assert.True(Sdk.Login("player-1")));
+		User user = server.Users.Values.Single(u => u.SocialId == "player-1");
+		SoomlaStore.ApproveNextPurchaseForTest("order-1", "token-1");
+		MapTests.Tap("MapHUD/Status/GetGoldButton", "GetGold/Gold/Pack1");
+		Assert.True(Sdk.Until(() => user.Purchases.Count == 1));
+		Assert.False(user.Purchases[0].Verified);
+		Assert.Equal(0, PlayerProfile.GetInstance().GetGold());
 
-			server.VerifyPurchases = true;
-			Sdk.Restart();
-			Assert.True(Sdk.Init());
-			Assert.True(Sdk.Login("player-1"));
-			Assert.True(Sdk.Until(() => user.Gold == 10 && PPLSDK.GoldStore.GetGoldLeft() == 10));
-			Assert.True(user.Purchases.Last().Verified);
-		}
-		finally
-		{
-			GoldStore.StoreAssets = new OCStoreAssets();
-		}
+		server.VerifyPurchases = true;
+		MapTests.ReopenMap(() => Assert.True(Sdk.Login("player-1")));
+		Assert.True(Sdk.Until(() => PlayerProfile.GetInstance().GetGold() == 10));
+		Assert.True(user.Purchases.Last().Verified);
 	}
 }

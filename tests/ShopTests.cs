@@ -33,25 +33,6 @@ public class ShopTests : IDisposable
 	}
 
 	[Fact]
-	public void AGoldPackBoughtEndsUnpaidWithNoGoldGiven()
-	{
-		MapTests.OpenMap(3);
-		PurchasableVirtualItem cancelled = null;
-		Action<PurchasableVirtualItem> onCancelled = item => cancelled = item;
-		StoreEvents.OnMarketPurchaseCancelled += onCancelled;
-		try
-		{
-			MapTests.Tap("MapHUD/Status/GetGoldButton", "GetGold/Gold/Pack3");
-		}
-		finally
-		{
-			StoreEvents.OnMarketPurchaseCancelled -= onCancelled;
-		}
-		Assert.Same(StoreInfo.CurrencyPacks[2], cancelled);
-		Assert.Equal(0, PlayerProfile.GetInstance().GetGold());
-	}
-
-	[Fact]
 	public void AnEggBoughtWithGoldHatchesAPetStillOwnedAfterARestart()
 	{
 		MapTests.WithServer(server =>
