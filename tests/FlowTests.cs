@@ -130,6 +130,31 @@ public class FlowTests : IDisposable
 		Assert.Equal(GameState.Roulette, State(game));
 	}
 
+	// Level 4 from the start's list, its swaps played from a seed that meets its goal with ten or more of its 25 moves
+	// left: those moves become bombs, which go off with the cascades they make, and the Win screen follows within three
+	// minutes of play.
+	[Fact]
+	public void ALevelWonWithMovesLeftReachesItsWinScreenWithinThreeMinutesOfItsGoal()
+	{
+		DiggyCubesGameScene game = StartTests.PlayFromTheStart("4");
+		UnityEngine.Random.InitState(11);
+		while (!game.IsEndOfGame() && game.GetRemainingMoves() > 0)
+		{
+			if (State(game) == GameState.WaitForUserInput)
+			{
+				Swap(game);
+				Assert.True(Sdk.Until(() => State(game) != GameState.WaitForUserInput, 10));
+			}
+			EngineHost.Frame();
+		}
+		float goal = Time.time;
+		Assert.True(game.GetRemainingMoves() >= 10);
+
+		while (!Displayed("WinScreen") && Time.time < goal + 180)
+			EngineHost.Frame();
+		Assert.True(Displayed("WinScreen"));
+	}
+
 	// A cleared cube plays its collect clip, whose animation event despawns it (DCCube.OnDestroyAnimationComplete).
 	[Fact]
 	public void ClearedCubesAreDespawnedByTheirCollectClipsEvent()
