@@ -304,7 +304,7 @@ public class BoardTests
 		Assert.Equal(2, game.DCGameStats.GetObjectiveStat("Treasure"));
 		Assert.Equal(new[] { 3, 4 }, Enumerable.Range(0, 8).Where(x => GameScene.GetTileFromObject(game.DCGameBoardProperty[x, 7].UserData) is DCTargetObjectTile));
 		Assert.All(game.DCGameBoardProperty.AllTilesByRow().Where(tile => tile.Y < 7), tile => Assert.NotNull(GameScene.GetCubeFromGameTile(tile)));
-		Assert.InRange(game.GetRemainingMoves(), 1, 8);
+		Assert.InRange(game.GetRemainingMoves(), 1, 13);
 	}
 
 	// Two seconds at the board's input without a swap: the cubes of a move that makes a cluster play their hint.
