@@ -208,24 +208,15 @@ public class FlowTests : IDisposable
 	[Fact]
 	public void AddMovesWithTooLittleGoldShowsTheGoldOfferAndComesBack()
 	{
-		Debug.isDebugBuild = true;
-		try
-		{
-			DiggyCubesGameScene game = PlayFromTheMap(3, 3);
-			MapTests.Tap("UI/InGameHUD/CheatsButton", "UI/InGameHUD/Cheats/Lose");
-			Assert.True(Sdk.Until(() => State(game) == GameState.NoMoreMoves));
+		DiggyCubesGameScene game = Cheat("Lose");
+		Assert.True(Sdk.Until(() => State(game) == GameState.NoMoreMoves));
 
-			GameObject.Find("UI/NoMoreMoves").GetComponent<NoMoreMovesUI>().OnAddMovesClicked();
-			Assert.NotNull(GameObject.Find("UI/NoMoreMoves/GetGold"));
-			Assert.Equal(0, game.GetRemainingMoves());
-			Assert.Equal(GameState.NoMoreMoves, State(game));
-			MapTests.Tap("UI/NoMoreMoves/Close");
-			Assert.True(Sdk.Until(() => Displayed("LoseScreen")));
-		}
-		finally
-		{
-			Debug.isDebugBuild = false;
-		}
+		GameObject.Find("UI/NoMoreMoves").GetComponent<NoMoreMovesUI>().OnAddMovesClicked();
+		Assert.NotNull(GameObject.Find("UI/NoMoreMoves/GetGold"));
+		Assert.Equal(0, game.GetRemainingMoves());
+		Assert.Equal(GameState.NoMoreMoves, State(game));
+		MapTests.Tap("UI/NoMoreMoves/Close");
+		Assert.True(Sdk.Until(() => Displayed("LoseScreen")));
 	}
 
 	[Fact]
