@@ -390,13 +390,21 @@ public class MapTests : IDisposable
 		OpenMap(10001);
 		PlayerProfile.GetInstance().DebugGiveGold(10);
 		Tap("Gate10001", "NGUI/ChapterGateScreen/GoldButton");
-		Tap("UI/Menu/ChapterButton", "UI/ChapterSelectScreen/Chapter2", "UI/ChapterSelectScreen/ConfirmButton");
+		Tap("UI/Menu/ChapterButton", "UI/ChapterSelectScreen/Chapter2/Normal", "UI/ChapterSelectScreen/ConfirmButton");
 		Assert.True(Sdk.Until(() => Find("Level6") != null));
 		EngineHost.Run(8);
 		Assert.Null(Find("Level5"));
 		Assert.Equal("Chapter 2", Find("MapHUD/Chapter").GetComponent<Text>().text);
 		Tap("Level6");
 		Assert.NotNull(uGUIScreenManager.GetInstance().GetActiveScreen("MapLevelBriefingScreen"));
+	}
+
+	[Fact]
+	public void WithTheGateReachedTheChaptersLastLevelIsTheFurthestAndTheShipwreckStaysLocked()
+	{
+		OpenMap(10001);
+		Assert.Equal(5, PlayerProfile.GetInstance().GetLastUnlockedLevel());
+		Assert.Null(Find("SHIPWRECK_AREA_BuildView"));
 	}
 
 	[Fact]

@@ -65,14 +65,14 @@ public class UserProgressController
         return levelData.scoreTarget.Count(target => score >= target);
     }
 
-    // The unlocked node furthest along the map's order: a gate reached and not yet passed is the last one
+    // The unlocked node furthest along the map's order: a gate reached and not yet passed is the last one, where gates count
     public UserNode GetLastUnlockedNode(bool includeGates)
     {
         UserNode lastNode = null;
         int nodeId = adventureData[0].FirstLevelId;
         for (int previous = -1; nodeId != previous; previous = nodeId, nodeId = GetNextLevelId(nodeId))
         {
-            if (IsNodeUnlocked(nodeId))
+            if (IsNodeUnlocked(nodeId) && (includeGates || !UserProgress.IsGateLevel(nodeId)))
             {
                 lastNode = findNode(nodeId);
             }
