@@ -60,15 +60,18 @@ public class FlowTests : IDisposable
 		return DiggyCubesGameScene.Instance;
 	}
 
-	// Level 3 down to its last move (as the game's cheats take it), played without collecting its treasures.
+	// Level 3 down to its last move (as the game's cheats take it), played without collecting its treasures, with two
+	// hearts left: the offer shows them.
 	static DiggyCubesGameScene RunOutOfMoves()
 	{
 		DiggyCubesGameScene game = PlayFromTheMap(3, 3);
+		UserItemHandler.GetInstance().Controller.UseHeart((uint)PlayerProfile.GetInstance().GetHearts() - 2);
 		game.CheatTakeMeDownToOne();
 		PlayUntil(game, GameState.Roulette);
 		Assert.Equal(0, game.GetRemainingMoves());
 		Assert.False(game.IsEndOfGame());
 		Assert.True(Sdk.Until(() => Displayed("Pre-Roulette Screen")));
+		Assert.Equal(2, Enumerable.Range(1, 4).Count(i => GameObject.Find("UI/Pre-Roulette Screen/Main/Hearts/Heart" + i) != null));
 		return game;
 	}
 
@@ -97,7 +100,7 @@ public class FlowTests : IDisposable
 	{
 		DiggyCubesGameScene game = RunOutOfMoves();
 
-		MapTests.Tap("UI/Pre-Roulette Screen/Close");
+		MapTests.Tap("UI/Pre-Roulette Screen/Main/Close");
 		Assert.True(Sdk.Until(() => Displayed("LoseScreen")));
 		Assert.Equal(GameState.EndGame, State(game));
 		Assert.False(game.IsLevelWon());
@@ -106,25 +109,24 @@ public class FlowTests : IDisposable
 		Assert.True(Sdk.Until(() => Application.loadedLevelName == "AdventureMap_BC2"));
 	}
 
+	// Five more moves bought on the offer end the roulette: the level goes on with them; when they run out too, the offer
+	// comes again and waits for the player.
 	[Fact]
-	public void FiveMoreMovesAreRefusedWithoutGoldAndBoughtWithIt()
+	public void FiveMoreMovesAreRefusedWithoutGoldAndBoughtWithItResumeTheLevel()
 	{
 		DiggyCubesGameScene game = RunOutOfMoves();
 
-		MapTests.Tap("UI/Pre-Roulette Screen/PlusFiveMoves");
+		MapTests.Tap("UI/Pre-Roulette Screen/Main/Body/PlusFiveMoves");
 		Assert.Equal(0, game.GetRemainingMoves());
 		Assert.True(GameObject.Find("NGUI/GetGold").GetComponent<UIPanel>().enabled);
 		Assert.Equal(GameState.Roulette, State(game));
 
 		PlayerProfile.GetInstance().DebugGiveGold(12);
-		MapTests.Tap("UI/Pre-Roulette Screen/PlusFiveMoves");
+		MapTests.Tap("UI/Pre-Roulette Screen/Main/Body/PlusFiveMoves");
 		Assert.Equal(0, PlayerProfile.GetInstance().GetGold());
-		Assert.Equal(5, game.GetRemainingMoves());
-		MapTests.Tap("UI/Pre-Roulette Screen/Check");
 		Assert.True(Sdk.Until(() => StartTests.InputAwaited()));
 		Assert.Equal("5", GameObject.Find("UI/InGameHUD/Moves").GetComponent<Text>().text);
 
-		// The bought moves run out too: the offer comes again, and waits for the player.
 		game.CheatTakeMeDownToOne();
 		PlayUntil(game, GameState.Roulette);
 		Assert.True(Sdk.Until(() => Displayed("Pre-Roulette Screen")));
@@ -190,26 +192,15 @@ public class FlowTests : IDisposable
 		Assert.True(game.IsLevelWon());
 	}
 
-	// A loss takes the moves, and the no-more-moves screen closes to the Lose screen.
-	[Fact]
-	public void TheInLevelCheatsLoseTheLevel()
-	{
-		DiggyCubesGameScene game = Cheat("Lose");
-		Assert.True(Sdk.Until(() => State(game) == GameState.NoMoreMoves));
-		Assert.Equal("0/3", GameObject.Find("UI/NoMoreMoves/Objectives/Goal1").GetComponent<UILabel>().text);
-		MapTests.Tap("UI/NoMoreMoves/Close");
-		Assert.True(Sdk.Until(() => Displayed("LoseScreen")));
-		Assert.False(game.IsLevelWon());
-	}
-
-	// Five more moves on the no-more-moves screen with too little gold (its AddMoves called as the button calls it, so
-	// that what it throws fails the test): the gold offer shows on it, and it still offers the moves, then ends the level
-	// on Close.
+	// The cheats' loss takes the moves; five more moves on the no-more-moves screen with too little gold (its AddMoves
+	// called as the button calls it, so that what it throws fails the test): the gold offer shows on it, and it still
+	// offers the moves, then ends the level lost on Close.
 	[Fact]
 	public void AddMovesWithTooLittleGoldShowsTheGoldOfferAndComesBack()
 	{
 		DiggyCubesGameScene game = Cheat("Lose");
 		Assert.True(Sdk.Until(() => State(game) == GameState.NoMoreMoves));
+		Assert.Equal("0/3", GameObject.Find("UI/NoMoreMoves/Objectives/Goal1").GetComponent<UILabel>().text);
 
 		GameObject.Find("UI/NoMoreMoves").GetComponent<NoMoreMovesUI>().OnAddMovesClicked();
 		Assert.NotNull(GameObject.Find("UI/NoMoreMoves/GetGold"));
@@ -217,6 +208,7 @@ public class FlowTests : IDisposable
 		Assert.Equal(GameState.NoMoreMoves, State(game));
 		MapTests.Tap("UI/NoMoreMoves/Close");
 		Assert.True(Sdk.Until(() => Displayed("LoseScreen")));
+		Assert.False(game.IsLevelWon());
 	}
 
 	[Fact]

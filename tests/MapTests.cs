@@ -161,6 +161,7 @@ public class MapTests : IDisposable
 		Press("MapHUD/Options/MusicButton");
 		Press("MapHUD/Options/MusicButton");
 		Tap("Level3", "MapLevelBriefingScreen/PlayButton");
+		Console.WriteLine("EQUIPPED " + string.Join(",", PlayerProfile.GetInstance().GetCurrentlyEquippedPubs()) + " slots " + PlayerProfile.GetInstance().GetNumberOfPubSlots());
 		Assert.True(Sdk.Until(() => StartTests.InputAwaited()));
 		Assert.True(SoundManager.Instance.IsPlayingBGM());
 
@@ -241,6 +242,33 @@ public class MapTests : IDisposable
 		Tap("Level3", "MapLevelBriefingScreen/Pets/Slot2", "MapLevelBriefingScreen/PetWindow/View/SHURI_KEN");
 		Assert.Equal(new[] { "", "SHURI_KEN" }, PlayerProfile.GetInstance().GetCurrentlyEquippedPubs());
 		Assert.True(Find("MapLevelBriefingScreen/Pets/Slot3/lockedView").activeSelf);
+	}
+
+	// Two slots bought past the default two: four pets equipped in the briefing's slots all play in the level's HUD.
+	[Fact]
+	public void APetInTheBriefingsFourthSlotComesIntoTheLevel()
+	{
+		OpenMap(3);
+		PlayerProfile.GetInstance().GetPlayerSavedData().Data.extraPUBSlot = 2;
+		string[] pets = { "PUFFER_FISH", "BUBBLE_FISH", "SHURI_KEN", "GEIKO" };
+		foreach (string pet in pets) PlayerProfile.GetInstance().AddPUBToInventory(pet);
+		Tap("Level3");
+		for (int slot = 0; slot < pets.Length; slot++) Tap("MapLevelBriefingScreen/Pets/Slot" + (slot + 1), "MapLevelBriefingScreen/PetWindow/View/" + pets[slot]);
+		Tap("MapLevelBriefingScreen/PlayButton");
+		Assert.True(Sdk.Until(() => StartTests.InputAwaited()));
+		Assert.Equal("GEIKO", DiggyCubesGameScene.Instance.UGuiHUD.GetGachaponView(3).Gachapon.GachaponId);
+	}
+
+	// Pearls collected for the main quest are kept with it: after a restart it is still complete, to be claimed.
+	[Fact]
+	public void AMainQuestsProgressIsKeptAtARestart()
+	{
+		OpenMap(8);
+		Press("BOX_1/Collect");
+		EngineHost.Run(8);
+		ReopenMap();
+		Tap("UI/Menu/QuestsButton");
+		Assert.NotNull(Find("QuestScreen/Main/ClaimButton"));
 	}
 
 	[Fact]

@@ -113,14 +113,6 @@ public class PetTests
 	}
 
 	[Fact]
-	public void ThePetInTheThirdSlotComesIntoTheLevel()
-	{
-		PlayWithPets("2", "SHURI_KEN", "PUFFER_FISH", "GEIKO");
-		Assert.True(Slot(3).gameObject.activeSelf);
-		Assert.Equal("GEIKO", Slot(3).Gachapon.GachaponId);
-	}
-
-	[Fact]
 	public void APetWithoutFullManaIsNotPicked()
 	{
 		DiggyCubesGameScene game = PlayWithPets("2", "PUFFER_FISH");

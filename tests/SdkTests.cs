@@ -142,7 +142,7 @@ public class SdkTests : IDisposable
 		MapTests.Tap("MapHUD/Status/GetGoldButton", "GetGold/Gold/Pack1");
 		Assert.True(Sdk.Until(() => user.Purchases.Count == 1));
 		Assert.False(user.Purchases[0].Verified);
-		Assert.Equal(0, PlayerProfile.GetInstance().GetGold());
+		Assert.True(Sdk.Until(() => PlayerProfile.GetInstance().GetGold() == 0));
 
 		server.VerifyPurchases = true;
 		MapTests.ReopenMap(() => Assert.True(Sdk.Login("player-1")));

@@ -8,12 +8,12 @@ public class uHeartTimer : MonoBehaviour
 	[SerializeField]
 	private Text timerText;
 
-	private Action onHeartsChanged;
+	private Action onTimerUpdate;
 	private Coroutine timerRoutine;
 
-	public void ActivateTimerUpdate(Action onHeartsChanged)
+	public void ActivateTimerUpdate(Action onTimerUpdate)
 	{
-		this.onHeartsChanged = onHeartsChanged;
+		this.onTimerUpdate = onTimerUpdate;
 
 		if (timerRoutine != null)
 		{
@@ -30,7 +30,6 @@ public class uHeartTimer : MonoBehaviour
 	private IEnumerator TimerRoutine()
 	{
 		UserItemController hearts = UserItemHandler.GetInstance().Controller;
-		int lastHearts = hearts.Hearts;
 
 		while (true)
 		{
@@ -46,13 +45,9 @@ public class uHeartTimer : MonoBehaviour
 				timerText.text = ((int)timeLeft.TotalMinutes).ToString("00") + ":" + timeLeft.Seconds.ToString("00");
 			}
 
-			if (hearts.Hearts != lastHearts)
+			if (onTimerUpdate != null)
 			{
-				lastHearts = hearts.Hearts;
-				if (onHeartsChanged != null)
-				{
-					onHeartsChanged();
-				}
+				onTimerUpdate();
 			}
 
 			yield return new WaitForSeconds(1.0f);

@@ -15,11 +15,7 @@ public class MapTutorial : MonoBehaviour
 
 	public bool IsInTutorial
 	{
-		get
-		{
-			EggHatchingScreenCommunicator.GetInstance().isInTutorial = TutorialSystem.Instance != null && TutorialSystem.Instance.IsInTutorial && !PlayerProfile.GetInstance().IsMapTutorialComplete();
-			return EggHatchingScreenCommunicator.GetInstance().isInTutorial;
-		}
+		get { return TutorialSystem.Instance != null && TutorialSystem.Instance.IsInTutorial && !PlayerProfile.GetInstance().IsMapTutorialComplete(); }
 	}
 
 	private void Awake()

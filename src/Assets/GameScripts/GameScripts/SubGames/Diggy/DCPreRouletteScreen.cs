@@ -64,6 +64,7 @@ public class DCPreRouletteScreen : MonoBehaviour {
                 if (success) {
                     gameScene.AddFiveMoves();
                     HideAndClose();
+                    gameScene.URouletteScreen.EndButtonAction();
                     AnalyticsManager.GetInstance().GetAnalytics().Plus5Moves(false, true);
                 }
                 else {

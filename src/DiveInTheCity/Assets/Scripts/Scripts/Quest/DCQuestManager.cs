@@ -117,6 +117,8 @@ public class DCQuestManager {
 				UnityEngine.PlayerPrefs.GetInt(
 					MAIN_QUEST);
 			currentMainQuest = questDictionary[storedQuestId];
+			LocalStorage lStorage = new LocalStorage(PPLSDK.AccountId);
+			currentMainQuest = lStorage.LoadUserData<DCQuestData>(MAIN_QUEST_FILE, false) ?? currentMainQuest;
 		} catch(Exception) {
 			ActivateTheNextMainQuestPlease();
 		}
