@@ -61,9 +61,10 @@ public class DropAISettings
 		float percentComplete = (numRequired == 0) ? 1 : (float)numCollected / (float)numRequired;
 		
 		bool a = CheckHeuristic(heuristicA, cubeRatio, optimalRatio, combineChance, movesLeftPercent, percentComplete, out adjustment);
-		bool b = CheckHeuristic(heuristicB, cubeRatio, optimalRatio, combineChance, movesLeftPercent, percentComplete, out adjustment);
-		bool c = CheckHeuristic(heuristicC, cubeRatio, optimalRatio, combineChance, movesLeftPercent, percentComplete, out adjustment);
-		bool d = CheckHeuristic(heuristicD, cubeRatio, optimalRatio, combineChance, movesLeftPercent, percentComplete, out adjustment);
+		float otherAdjustment;
+		bool b = CheckHeuristic(heuristicB, cubeRatio, optimalRatio, combineChance, movesLeftPercent, percentComplete, out otherAdjustment);
+		bool c = CheckHeuristic(heuristicC, cubeRatio, optimalRatio, combineChance, movesLeftPercent, percentComplete, out otherAdjustment);
+		bool d = CheckHeuristic(heuristicD, cubeRatio, optimalRatio, combineChance, movesLeftPercent, percentComplete, out otherAdjustment);
 		switch (logic)
 		{
 		case Logic.None:
