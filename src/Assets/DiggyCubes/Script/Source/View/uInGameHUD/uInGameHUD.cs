@@ -254,6 +254,11 @@ public class uInGameHUD : uGUIScreen
     public void PlaySwimToHudAnimation(Vector3 worldPosition, GameObject collectedObject, bool isCube, Action onComplete)
     {
         GameObject swimmer = new GameObject(collectedObject.name + "_SwimToHud");
+        SpriteRenderer look = collectedObject.GetComponentInChildren<SpriteRenderer>(true);
+        if (look != null)
+        {
+            swimmer.AddComponent<SpriteRenderer>().sprite = look.sprite;
+        }
         swimmer.transform.SetParent(this.transform, false);
         swimmer.transform.position = this.WorldToHud(worldPosition);
 
