@@ -157,6 +157,8 @@ public class DCLightOrbAnimationScript : DCGachaponAnimation
             .Prop("rotation", fishViewObject.transform.rotation)
             .OnStart(delegate()
             {
+                // Number of orbs still flying.
+                int remainingOrbs = 0;
                 // Iterate through the gachapon targets.
                 for (int i = 0; i < gachapon.targets.Count; ++i)
                 {
@@ -169,6 +171,7 @@ public class DCLightOrbAnimationScript : DCGachaponAnimation
                         continue;
                     }
 
+                    ++remainingOrbs;
                     // Get fishView object position.
                     Vector3 startPos = fishViewObject.transform.position;
 
@@ -213,7 +216,7 @@ public class DCLightOrbAnimationScript : DCGachaponAnimation
                             animFx.PlayCollisionParticles();
 
                             // If it is the last animation...
-                            if (i >= gachapon.targets.Count - 1 && !isAnimationDone)
+                            if (--remainingOrbs <= 0 && !isAnimationDone)
                             {
                                 // Prepare to end the animation.
                                 isAnimationDone = true;
