@@ -35,6 +35,9 @@ public class DCShootBubblesAnimationScript : DCGachaponAnimation
 
     public override void PlayAnimation()
     {
+        // Count of bubble tweens still flying.
+        int pendingTweens = 0;
+
         // For all of the targets - (0,0), (1,0), (2,0), (0,1), (1,1), (2,1).
         for (int i = 0; i < gachapon.targets.Count; ++i)
         {
@@ -64,6 +67,7 @@ public class DCShootBubblesAnimationScript : DCGachaponAnimation
             animFx.ActivateEffect();
 
             // Move shootBubbles fx towards target - transform it.
+            ++pendingTweens;
             HOTween.To(shootBubblesFx.transform, 1.5f, new TweenParms()
                 .Prop("position", targetPos)
                 .Delay(0.05f * (float)i)
@@ -81,7 +85,7 @@ public class DCShootBubblesAnimationScript : DCGachaponAnimation
                     animFx.DeactivateEffect();
                     
                     // If it is the last animation...
-                    if (i >= gachapon.targets.Count - 1 && isAnimationDone == false)
+                    if (--pendingTweens == 0 && isAnimationDone == false)
                     {
                         // Prepare to end the animation.
                         isAnimationDone = true;
