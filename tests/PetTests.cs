@@ -101,6 +101,10 @@ public class PetTests
 		Tap(game, game.DCGameBoardProperty[3, 3]);
 		Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.GachaExecuteAction), 10));
 		Assert.Equal(mana - view.Gachapon.GetCurrentManaCost(), game.Mana);
+		Assert.True(Sdk.Until(() => !InState(DiggyCubesFlow.GameState.GachaExecuteAction)));
+		DCGachaponAnimationEffect[] plungers = view.GetComponentsInChildren<DCGachaponAnimationEffect>(true);
+		Assert.NotEmpty(plungers);
+		Assert.All(plungers, fx => Assert.False(Holoville.HOTween.HOTween.IsTweening(fx.transform)));
 		Assert.True(Sdk.Until(() => InState(DiggyCubesFlow.GameState.BoardAnimation)));
 		Assert.Equal(shape.Count, Removed(game).Count);
 		Assert.All(shape, tile => Assert.True(Removed(game).IsInCluster(tile)));

@@ -53,6 +53,9 @@ public class DCShootPlungerAnimationScript : DCGachaponAnimation
             .Prop("localScale", fishViewObject.transform.localScale)
             .OnStart(delegate()
             {
+                // Count of plungers still flying.
+                int pendingTweens = 0;
+
                 // Fire the plunger after animation... similar to ShootBubble.
                 for (int i = 0; i < gachapon.targets.Count; ++i)
                 {
@@ -95,6 +98,7 @@ public class DCShootPlungerAnimationScript : DCGachaponAnimation
                             0.0f, 0.0f, angle + 90.0f));
 
                         // Move shootBubbles fx towards target - transform it.
+                        ++pendingTweens;
                         HOTween.To(plungerFx.transform, 1.0f, new TweenParms()
                             .Prop("position", targetPos)
                             .Delay(0.05f * (float)i)
@@ -105,7 +109,7 @@ public class DCShootPlungerAnimationScript : DCGachaponAnimation
                                 animFx.DeactivateEffect();
 
                                 // If it is the last animation...
-                                if (i >= gachapon.targets.Count - 1 && isAnimationDone == false)
+                                if (--pendingTweens == 0 && isAnimationDone == false)
                                 {
                                     // Prepare to end the animation.
                                     isAnimationDone = true;
