@@ -47,6 +47,9 @@ public class DCShootShurikenAnimationScript : DCGachaponAnimation
             .Prop("localScale", fishViewObject.transform.localScale)
             .OnStart(delegate()
             {
+                // Count of shurikens still flying.
+                int pendingTweens = 0;
+
                 // Shoot a shuriken for every targets!
                 for (int i = 0; i < gachapon.targets.Count; ++i)
                 {
@@ -87,6 +90,7 @@ public class DCShootShurikenAnimationScript : DCGachaponAnimation
                         0.0f, 0.0f, angle + 90.0f));
 
                     // Move shuriken fx towards target - transform it.
+                    ++pendingTweens;
                     HOTween.To(shurikenFx.transform, 1.0f, new TweenParms()
                         .Prop("position", targetPos)
                         .Delay(0.05f * (float)i)
@@ -97,7 +101,7 @@ public class DCShootShurikenAnimationScript : DCGachaponAnimation
                             animFx.DeactivateEffect();
 
                             // If it is the last animation...
-                            if (i >= gachapon.targets.Count - 1 && isAnimationDone == false)
+                            if (--pendingTweens == 0 && isAnimationDone == false)
                             {
                                 // Prepare to end the animation.
                                 isAnimationDone = true;
