@@ -79,7 +79,7 @@ public class RewardManager
             GachaponRewardDetail gachaponConfig = (GachaponRewardDetail)rewardConfig;
             if (gachaponConfig.IsReusable == true)
             {
-                string rewardTransaction = pendingRewardTransactionList.Find((string r) => { return r == rewardId; });
+                string rewardTransaction = pendingRewardTransactionList.Find((string r) => { return isTransactionFor(r, rewardId); });
                 if (!string.IsNullOrEmpty(rewardTransaction))
                 {
                     return false;
@@ -87,7 +87,7 @@ public class RewardManager
 
                 if (sendingRewardTransactionList != null)
                 {
-                    string rewardTransaction2 = sendingRewardTransactionList.Find((string r) => { return r == rewardId; });
+                    string rewardTransaction2 = sendingRewardTransactionList.Find((string r) => { return isTransactionFor(r, rewardId); });
                     if (!string.IsNullOrEmpty(rewardTransaction2))
                     {
                         return false;
@@ -323,6 +323,12 @@ public class RewardManager
             initCallback(result);
         }
         initCallback = null;
+    }
+
+    private static bool isTransactionFor(string transactionJson, string rewardId)
+    {
+        RewardManager.rewardTransaction rt = JsonReader.Deserialize<RewardManager.rewardTransaction>(transactionJson);
+        return rt != null && rt.eventId == rewardId;
     }
 
     void createRewardTransaction(string rewardId, int levelId, DateTime redeemedAt)
