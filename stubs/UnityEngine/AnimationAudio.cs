@@ -25,6 +25,7 @@ namespace UnityEngine
 		public float normalizedTime { get; internal set; }
 		public float length { get; internal set; }
 		public float speed { get; internal set; }
+		public bool IsName(string name) { return name == this.name || name == "Base Layer." + this.name; }
 	}
 
 	// No animator controller asset: each state lasts stateLength seconds (normalizedTime goes from 0 up past 1), and

@@ -150,6 +150,11 @@ public class DCCubeAnimations : MonoBehaviour
 
 	private IEnumerator CheckAnimationOnComplete(string stateName, System.Action callback)
 	{
+		while (!cubeAnimator.GetCurrentAnimatorStateInfo(0).IsName(stateName))
+		{
+			yield return null;
+		}
+
 		while (cubeAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < 0.95f)
 		{
 			yield return null;
