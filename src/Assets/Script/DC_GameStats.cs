@@ -43,6 +43,7 @@ public class DiggyCubesGameStats : GameStats {
             objectivesCollected[i] = 0;
         }
         
+        noValidMoves = false;
         Reset();
     }
 
