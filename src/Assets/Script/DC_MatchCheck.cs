@@ -118,6 +118,10 @@ public class DCMatchCheck : MonoBehaviour
         {
             GameTile<Transform> currentGameTile = gameTileToCheckList[0];
             gameTileToCheckList.RemoveAt(0);
+            verCount = 0;
+            verMax = 0;
+            horMinCount = 0;
+            horMaxCount = 0;
 
             GameTile<Transform> testTopTile = gameScene.DCGameBoardProperty.GetTopTile(currentGameTile, 1);
             GameTile<Transform> testBottomTile = gameScene.DCGameBoardProperty.GetBottomTile(currentGameTile, 1);
@@ -129,7 +133,9 @@ public class DCMatchCheck : MonoBehaviour
             bool matchLeft = testLeftTile != null && !checkedTiles[testLeftTile.Y * gameScene.BoardWidth + testLeftTile.X] && IsSameType(gameScene, currentGameTile, testLeftTile);
             bool matchRight = testRightTile != null && !checkedTiles[testRightTile.Y * gameScene.BoardWidth + testRightTile.X] && IsSameType(gameScene, currentGameTile, testRightTile);
 
-            if ((matchTop && matchBottom) || (matchLeft && matchRight))
+            bool lineVer = testTopTile != null && testBottomTile != null && IsSameType(gameScene, currentGameTile, testTopTile) && IsSameType(gameScene, currentGameTile, testBottomTile);
+            bool lineHor = testLeftTile != null && testRightTile != null && IsSameType(gameScene, currentGameTile, testLeftTile) && IsSameType(gameScene, currentGameTile, testRightTile);
+            if (lineVer || lineHor)
             {
                 hasMatch = true;
                 break;
