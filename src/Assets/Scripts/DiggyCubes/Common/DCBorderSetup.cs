@@ -192,7 +192,7 @@ public class DCBorderSetup : MonoBehaviour
 		}
 		
 		Tile tile = GameScene.GetTileFromObject(gameTile.UserData);
-		return tile.IsBlank;
+		return tile == null || tile.IsBlank;
 	}
 
 	void CreateBorder(BORDER_TYPE type, Transform parentTile, Vector3 rot)
