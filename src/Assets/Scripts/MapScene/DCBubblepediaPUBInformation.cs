@@ -56,7 +56,7 @@ public class DCBubblepediaPUBInformation : MonoBehaviour {
         //find the view for the pub
         for (int i=0; i < infoViews.Count; i++){
             if (displayedPub == infoViews[i].stringKey){
-                int index = Mathf.Clamp(currentLevel - 1, 0, infoViews[i].gameObjectValues.Count);
+                int index = Mathf.Clamp(currentLevel - 1, 0, infoViews[i].gameObjectValues.Count - 1);
                 currentInfoDisplay = infoViews[i].gameObjectValues[index];
                 currentInfoDisplay.SetActive(true);
             }
