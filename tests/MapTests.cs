@@ -242,6 +242,11 @@ public class MapTests : IDisposable
 		Tap("Level3", "MapLevelBriefingScreen/Pets/Slot2", "MapLevelBriefingScreen/PetWindow/View/SHURI_KEN");
 		Assert.Equal(new[] { "", "SHURI_KEN" }, PlayerProfile.GetInstance().GetCurrentlyEquippedPubs());
 		Assert.True(Find("MapLevelBriefingScreen/Pets/Slot3/lockedView").activeSelf);
+
+		Press("MapLevelBriefingScreen/PetWindow/View/CloseButton");
+		EngineHost.Frame();
+		Tap("MapLevelBriefingScreen/Pets/Slot1");
+		Assert.NotNull(Find("MapLevelBriefingScreen/PetWindow/View"));
 	}
 
 	// Two slots bought past the default two: four pets equipped in the briefing's slots all play in the level's HUD.

@@ -43,7 +43,9 @@ public class DcPetEquipmentInformationWindow : MonoBehaviour {
             Ease(EaseType.EaseInOutQuad).
             OnComplete(
             () => {
-                viewGameObject.SetActive(false);
+                if (!isShown) {
+                    viewGameObject.SetActive(false);
+                }
             }));
     }
 }

@@ -137,6 +137,9 @@ public class DcPetEquipmentWindow : MonoBehaviour {
             OnComplete(
             () => {
                 petInfoWindow.Hide();
+                if (isShown) {
+                    return;
+                }
                 viewGameObject.SetActive(false);
             }));
     }
