@@ -214,7 +214,7 @@ public class uGachaInventoryItem : MonoBehaviour{
         }
 
         for (int i=0; i < imagesUpgrading.Count; i++){
-            if (currentGachaLevel - 1 == i){
+            if (currentGachaLevel - 1 != i){
                 imagesUpgrading[i].gameObject.SetActive(false);
             }
             else
