@@ -129,6 +129,7 @@ public class SdkTests : IDisposable
 		Assert.Equal(500, progress.AllLevelsData[3].Score);
 		Assert.Equal(900, progress.AllLevelsData[7].Score);
 		Assert.True(Sdk.Until(() => user.LevelScores[3] == 500));
+		Assert.True(Sdk.Login("player-1") && Sdk.Login("player-1"));
 	}
 
 	[Fact]

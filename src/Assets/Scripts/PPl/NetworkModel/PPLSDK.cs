@@ -61,6 +61,10 @@ public class PPLSDK
 	private static GachaponManager gachaponManager;
 
 	private static event Action<ILocalStorage, IBackendHandler, ILocalStorage> initModuleEvent;
+
+	private class EngineBehaviour : MonoBehaviour
+	{
+	}
 	
 	// <summary>
 	// Initializes the sdk
@@ -105,7 +109,7 @@ public class PPLSDK
 		if (engine == null) 
 		{
 			GameObject gameObject = new GameObject("PPLSDK");
-			engine = gameObject.AddComponent<MonoBehaviour>();
+			engine = gameObject.AddComponent<EngineBehaviour>();
 			UnityEngine.Object.DontDestroyOnLoad(engine);
 		}
 
@@ -590,6 +594,7 @@ public class PPLSDK
 				initModuleEvent(localStorage, backendHandler, null);
 			}
 			
+			isLoggingIn = false;
 			onInitCallback(true);
 			
 			// Call PlayerProgressStoreChangedEvent, this will start sending listeners requests to get all PlayerProgressStore members to get assigned
@@ -615,7 +620,6 @@ public class PPLSDK
 
 			giftManager = new GiftManager(localStorage, backendHandler, previousPPLLocalStroage);
 			gachaponManager = new GachaponManager(localStorage, backendHandler, previousPPLLocalStroage);
-			holidayRewardManager = new HolidayEventRewardManager(goldStore.RewardManager, giftManager);
 
 			// Add custom module
 			if(initModuleEvent != null)	{
@@ -707,6 +711,7 @@ public class PPLSDK
 			goldStore = new GoldStore();
 			goldStore.UseLocalData = SaveUserDataLocally;
 			goldStore.InitStore(localStorage, backendHandler, onGoldStoreInitCallback, previousPPLLocalStroage);
+			holidayRewardManager = new HolidayEventRewardManager(goldStore.RewardManager, giftManager);
 			previousPPLLocalStroage = null;
 		}
 
