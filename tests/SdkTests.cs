@@ -133,6 +133,29 @@ public class SdkTests : IDisposable
 	}
 
 	[Fact]
+	public void AskedMapPiecesGoBackForTheLevelEachFriendAskedFor()
+	{
+		foreach (var ask in new[] { Tuple.Create("friend-b", 10001), Tuple.Create("friend-c", 20001) })
+		{
+			Sdk.NewDevice(server.BaseUrl);
+			Assert.True(Sdk.Init() && Sdk.Login(ask.Item1 + ";player-a:Alice"));
+			bool? asked = null;
+			PPLSDK.RequestCenter.AskFromFriend(Request.ItemType.MapPiece, ok => asked = ok, ask.Item2);
+			Assert.True(Sdk.Until(() => asked.HasValue) && asked == true);
+		}
+		Sdk.NewDevice(server.BaseUrl);
+		Assert.True(Sdk.Init() && Sdk.Login("player-a;friend-b:Bea;friend-c:Cy"));
+		System.Collections.Generic.List<Request> asks = null;
+		PPLSDK.RequestCenter.GetMessage(r => asks = r);
+		Assert.True(Sdk.Until(() => asks != null));
+		bool? accepted = null;
+		PPLSDK.RequestCenter.AcceptAskRequest(asks, ok => accepted = ok);
+		Assert.True(Sdk.Until(() => accepted.HasValue) && accepted == true);
+		Assert.Equal(10001, (int)server.Users.Values.Single(u => u.SocialId == "friend-b").Inbox.Single()["levelId"]);
+		Assert.Equal(20001, (int)server.Users.Values.Single(u => u.SocialId == "friend-c").Inbox.Single()["levelId"]);
+	}
+
+	[Fact]
 	public void StorePaidPurchaseWaitsForTheServerToVerifyIt()
 	{
 		Sdk.NewDevice(server.BaseUrl);

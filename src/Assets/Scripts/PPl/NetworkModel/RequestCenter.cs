@@ -100,7 +100,7 @@ public class RequestCenter
 	// Sends the asked items back to the friends who asked, then closes their requests
 	public void AcceptAskRequest(List<Request> requests, Action<bool> callback)
 	{
-		List<IGrouping<Request.ItemType, Request>> byItem = requests.GroupBy(r => r.itemType).ToList();
+		List<IGrouping<Request.ItemType, Request>> byItem = requests.GroupBy(r => r.levelId).SelectMany(g => g.GroupBy(r => r.itemType)).ToList();
 		sendAskedItems(byItem, 0, requests, callback);
 	}
 
