@@ -206,7 +206,7 @@ public class PlayerProgressStore : IPlayerProgressStore
         foreach (GateProgressData targetGate in target.AllGateData)
         {
             GateProgressData otherGate = other.AllGateData.Find(g => g.GateId == targetGate.GateId);
-            if (otherGate == null || otherGate.BoughtMapPieces < targetGate.BoughtMapPieces || targetGate.FriendList.Except(otherGate.FriendList).Any())
+            if (otherGate == null || otherGate.BoughtMapPieces < targetGate.BoughtMapPieces || targetGate.FriendList.Except(otherGate.FriendList ?? new List<string>()).Any())
             {
                 targetIsAhead = true;
             }
@@ -225,7 +225,7 @@ public class PlayerProgressStore : IPlayerProgressStore
             targetGate.FriendList = targetGate.FriendList.Union(otherGate.FriendList ?? new List<string>()).ToList();
         }
 
-        if (target.PermanentBoosterList.Except(other.PermanentBoosterList).Any())
+        if (target.PermanentBoosterList.Except(other.PermanentBoosterList ?? new List<string>()).Any())
         {
             targetIsAhead = true;
         }
