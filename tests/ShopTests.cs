@@ -128,7 +128,13 @@ public class ShopTests : IDisposable
 		Assert.False(MapTests.Find("NGUI/ShopScreen").GetComponent<UIPanel>().enabled);
 		Assert.True(MapTests.Find("NGUI/GetGold").GetComponent<UIPanel>().enabled);
 
-		MapTests.Tap("NGUI/GetGold/CloseButton", "UI/Menu/ShopButton", "NGUI/ShopScreen/CloseButton");
+		MapTests.Tap("NGUI/GetGold/CloseButton", "UI/Menu/ShopButton", "NGUI/ShopScreen/HelperListButton", "NGUI/ShopScreenList/CloseButton");
+		Assert.False(MapTests.Find("NGUI/ShopScreenList").GetComponent<UIPanel>().enabled);
+		Assert.True(MapTests.Find("NGUI/ShopScreen").GetComponent<UIPanel>().enabled);
+		MapTests.Tap("NGUI/ShopScreen/HelperListButton");
+		Assert.True(MapTests.Find("NGUI/ShopScreenList").GetComponent<UIPanel>().enabled);
+
+		MapTests.Tap("NGUI/ShopScreenList/CloseButton", "NGUI/ShopScreen/CloseButton");
 		Assert.False(MapTests.Find("NGUI/ShopScreen").GetComponent<UIPanel>().enabled);
 	}
 }

@@ -78,6 +78,7 @@ public class ShopScreenListUI : DCUIComponent
 				returningUi = "MapHUD";
 			}
 			DCUIManager.Instance.Show(returningUi);
+			Hide();
 		});
 	}
 }
