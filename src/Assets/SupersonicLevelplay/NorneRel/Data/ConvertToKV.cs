@@ -41,7 +41,9 @@ namespace NorneRel.Data
             JsonWriter jsonWriter = new JsonWriter (jsonBuilder, config);
             foreach (var x in (System.Collections.IEnumerable)member) {
                 string str;
-                if (!ConverterUtility.IsPrimitive (x.GetType ())) {
+                if (x == null && (member is string[] || member is List<string>)) {
+                    str = string.Empty;
+                } else if (x == null || !ConverterUtility.IsPrimitive (x.GetType ())) {
                     jsonWriter.Write (x);
                     str = jsonBuilder.ToString ();
                     jsonBuilder.Length = 0;
