@@ -79,7 +79,7 @@ namespace NorneRel.Data
                 JsonReaderSettings config = JsonSettings.readerSettings;
                 var reader = new JsonReader (rawString, config);
                 result = reader.Deserialize ();
-                if (!elementType.IsAssignableFrom(result.GetType ())) {
+                if (result != null && !elementType.IsAssignableFrom(result.GetType ())) {
                     result = JsonReader.Deserialize (rawString, elementType);
                 }
             }
