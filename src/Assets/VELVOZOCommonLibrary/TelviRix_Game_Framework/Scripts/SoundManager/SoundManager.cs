@@ -72,7 +72,7 @@ public class SoundManager : ScriptableObject {
             musicGameObject = GetSoundObject();
             musicGameObject.name = "BGMObject";
             musicGameObject.audio.ignoreListenerVolume = true;
-            musicGameObject.audio.volume = 1f;
+            musicGameObject.audio.volume = bgmVolume;
 		}
 		SoundInstanceManager soundInstanceManager = musicGameObject.GetComponent<SoundInstanceManager>();
 		soundInstanceManager.Play(GetAudioClip(soundKey), true, -1, 1);
@@ -115,7 +115,7 @@ public class SoundManager : ScriptableObject {
     public bool PlaySFX(string soundKey, bool playUnique, float delay = 0, float pitch = 1) {
         AudioClip audioClip = GetAudioClip(soundKey);
         if (playUnique) {
-            if (!playingSfx.Contains(audioClip.name)) {
+            if (audioClip != null && !playingSfx.Contains(audioClip.name)) {
                 GetSoundObject().GetComponent<SoundInstanceManager>().Play(audioClip, false, delay, pitch);
                 playingSfx.Add(audioClip.name);
                 return true;
