@@ -65,11 +65,16 @@ public class TestModule : AbstractModule<TestGiftDataList>
 
     public void AddGift(string giftType)
     {
-        TestGiftData newGift = new TestGiftData();
-        newGift.LevelId = 1;
-        newGift.GiftType = giftType;
+        TestGiftData newGift = userData.Find(g => g.GiftType == giftType && g.LevelId == 1);
+        if (newGift == null)
+        {
+            newGift = new TestGiftData();
+            newGift.LevelId = 1;
+            newGift.GiftType = giftType;
 
-        userData.Add(newGift);
+            userData.Add(newGift);
+        }
+        newGift.Quantity++;
 
         //Add transaction
         string transactionString = "{\"addGifts\":[{\"levelNumber\":" + newGift.LevelId + ", \"giftType\":\"" + giftType + "\"}],\"useGifts\":[]}";
