@@ -372,7 +372,7 @@ public class DCGachapon
 
 	public void AddCharge(int pNumberOfChargesToAdd)
 	{
-		if (GachaponTargetType.None == targetTypes[currentLevel-1])
+		if (GachaponTargetType.None == GetCurrentTargetType())
 		{
 			return;
 		}
