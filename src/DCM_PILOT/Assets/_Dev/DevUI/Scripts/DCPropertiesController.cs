@@ -144,8 +144,9 @@ public class DCPropertiesController : MonoBehaviour
 			Vector3 pos = Vector3.zero;
 			if (isMask)
 			{
-				pos = _maskCamera.WorldToScreenPoint(pos);
+				pos = _maskCamera.WorldToScreenPoint(this.target.transform.position);
 				pos = _camera.ScreenToWorldPoint(pos);
+				pos = this.target.transform.InverseTransformPoint(pos);
 			}
 			transform.localPosition = pos;
 			transform.localRotation = Quaternion.Euler(Vector3.zero);
