@@ -433,7 +433,7 @@ public class TutorialManager : MonoBehaviour
             if (tutoAnim.isClip)
             {
                 var after = GetChildWithName(tutoAnim.hideTilLoop, anim);
-                StartCoroutine(TriggerAnimationComplete(tutoAnim, unityAnim.GetClip(toPlay) == null ? 1 : unityAnim.GetClip(toPlay).length, after));
+                StartCoroutine(TriggerAnimationComplete(tutoAnim, (unityAnim == null || unityAnim.GetClip(toPlay) == null) ? 1 : unityAnim.GetClip(toPlay).length, after));
             }
             else
             {
