@@ -73,10 +73,10 @@ public class PlayerSaveDataModule : DataModuleAbstract<DCPlayerSaveData> {
 
 	public void SetData(DCPlayerSaveData data){
 		Data = data;
-		if(data.pubInventory.Length<1)data.pubInventory=null;
-		if(data.structureSaveData.Length<1)data.structureSaveData=null;
-		if(data.equippedPubs.Length<1)data.equippedPubs=null;
-		if(data.redeemedMysteryBoxes.Length<1)data.redeemedMysteryBoxes=null;
+		if(data.pubInventory!=null && data.pubInventory.Length<1)data.pubInventory=null;
+		if(data.structureSaveData!=null && data.structureSaveData.Length<1)data.structureSaveData=null;
+		if(data.equippedPubs!=null && data.equippedPubs.Length<1)data.equippedPubs=null;
+		if(data.redeemedMysteryBoxes!=null && data.redeemedMysteryBoxes.Length<1)data.redeemedMysteryBoxes=null;
 
 		Save();
 	}
