@@ -9,6 +9,7 @@ public class DCCollectCubeCompensation : DCBaseState {
     private int collectedSinceEnter;
     private int delayedCollection;
     private float timer;
+    private bool noCubeLeft;
 
     public DCCollectCubeCompensation(DiggyCubesFlow flow, DiggyCubesGameScene gameScene, DiggyCubesFlow.GameState state) 
         : base(flow, gameScene, state) {
@@ -21,6 +22,7 @@ public class DCCollectCubeCompensation : DCBaseState {
 
         collectedSinceEnter = delayedCollection = 0;
         timer = 0;
+        noCubeLeft = false;
 
         cubesToCollect = new List<GameTile<Transform>>();
     }
@@ -31,10 +33,10 @@ public class DCCollectCubeCompensation : DCBaseState {
             return GetGameFlow().CurrentState;
         }
 
-        if (gameScene.GetRemainingMoves() == 0 || delayedCollection == 5) {
+        if (gameScene.GetRemainingMoves() == 0 || delayedCollection == 5 || (noCubeLeft && delayedCollection == collectedSinceEnter)) {
             return GetGameFlow().GetState(DiggyCubesFlow.GameState.DetermineRemovables);
 
-        } else if (collectedSinceEnter < 5 && gameScene.GetRemainingMoves() > 0) {
+        } else if (!noCubeLeft && collectedSinceEnter < 5 && gameScene.GetRemainingMoves() > 0) {
             timer += Time.deltaTime;
 
             if (timer >= DCCollectCubeCompensation.delayPerConversion) {
@@ -47,6 +49,19 @@ public class DCCollectCubeCompensation : DCBaseState {
     }
 
     System.Collections.IEnumerator DelayCubeCollection() {
+        bool hasFreeCube = false;
+        foreach (GameTile<Transform> tile in gameScene.DCGameBoardProperty.AllTilesByRow()) {
+            if (!cubesToCollect.Contains(tile) && (GameScene.GetCubeFromGameTile(tile) as DCCube) != null && DiggyCubesGameScene.GetBlockerFromGameTile(tile) == null) {
+                hasFreeCube = true;
+                break;
+            }
+        }
+
+        if (!hasFreeCube) {
+            noCubeLeft = true;
+            yield break;
+        }
+
         GameTile<Transform> randomTile = null;
         while (randomTile == null) {
             randomTile = gameScene.DCGameBoardProperty.GetRandomTile();
