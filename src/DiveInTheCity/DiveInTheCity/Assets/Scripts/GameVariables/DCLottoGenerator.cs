@@ -27,7 +27,7 @@ public class DCLottoGenerator : ILottoGenerator
 		PersistentStorage.SetInt(GACHA_USE_COUNT, count + 1);
 
         // We have run out of gacha uses. Stop.
-        if (count == MaxLottoUseCount - 1)
+        if (count >= MaxLottoUseCount - 1)
         {
             return false;
         }
