@@ -357,7 +357,7 @@ public class LevelTutorialFlow : ATutorialFlow {
 
 		BoardHighlights curBoard = tutorial.events.actions[eventIndex].boardHighlights;
 
-		if(curBoard == null) {
+		if(curBoard == null || curBoard.grids == null) {
 			return true;
 		}
 
