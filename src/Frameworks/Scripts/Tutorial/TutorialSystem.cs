@@ -120,7 +120,7 @@ public class TutorialSystem : MonoBehaviour
 
 	private void Update()
 	{
-		if (!IsInTutorial || isInTimeOut)
+		if (!IsInTutorial || (isInTimeOut && currentFlow.GetActionClose() != ActionClose.TAP_OR_TIMEOUT))
 		{
 			return;
 		}
