@@ -40,7 +40,6 @@ public class APLHOTweenTimer
     {
       if(!timer.isComplete)
       {
-        timer.Complete();
         timer.Kill();
       }
     }
