@@ -425,13 +425,13 @@ public class DiggyCubesGameScene : GameScene
 
         for (int i = 0; i < DCLevelDataProperty.cubesDropChance.Length; i++)
         {
-            if (DCLevelDataProperty.cubesDropChance[i] > 0)
+            if (DCLevelDataProperty.cubesDropChance[i] > 0 && (includeSpecialTypes || cubeTypes[i] != (int)CubeType.Item))
             {
-                return cubeTypes[i];
+                return i;
             }
         }
 
-        return cubeTypes[UnityEngine.Random.Range(1, 7)];
+        return UnityEngine.Random.Range(0, cubeTypes.Length);
     }
 
     bool hasValidMovesFlag = false;
@@ -1033,9 +1033,10 @@ public class DiggyCubesGameScene : GameScene
 
                     if (cube != null)
                     {
+                        int layer = i;
                         cube.TriggerKill(false, null, () =>
                         {
-                            this.despawnCube(obj, tile, i);
+                            this.despawnCube(obj, tile, layer);
                         });
                     }
                 }
@@ -2562,9 +2563,10 @@ public class DiggyCubesGameScene : GameScene
         {
             UnityEngine.Transform tempPrefab = this.tilePrefabs[i];
 
-            if ((tempPrefab.gameObject.GetComponent<DCTile>() as DCTile).ObjectiveIdProperty == objId)
+            DCTile tempTile = tempPrefab.gameObject.GetComponent<DCTile>();
+            if (tempTile != null && tempTile.ObjectiveIdProperty == objId)
             {
-                return (tempPrefab.gameObject.GetComponent<DCTile>() as DCTile).IconSprite;
+                return tempTile.IconSprite;
             }
         }
 
