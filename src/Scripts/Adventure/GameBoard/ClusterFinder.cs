@@ -81,7 +81,7 @@ public class ClusterFinder<T>
 
 	public bool IsClusterSquare(ClusterMatch<T> cluster)
 	{
-		if(cluster.Count > 4)
+		if(cluster.Count != 4)
 			return false;
 
 		uint adjacentSimilarCount;
@@ -98,7 +98,7 @@ public class ClusterFinder<T>
 				}
 			}
 
-			if(adjacentSimilarCount > 2)
+			if(adjacentSimilarCount != 2)
 			{
 				return false;
 			}
