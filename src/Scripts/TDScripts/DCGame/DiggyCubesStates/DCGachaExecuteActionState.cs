@@ -29,10 +29,8 @@ public class DCGachaExecuteActionState : DCBaseState {
 			GameTile<Transform> gameTile = gameScene.usedGachaponView.Gachapon.targets[i];
 			DCTile tile = DiggyCubesGameScene.GetTileFromObject(gameTile.UserData) as DCTile;
 			DCTile oldTile = tile;
-			if (tile.IsBlank || tile.IsBlocked) {
-				if (oldTile == null) {
-					destroyIndices.Push(i);
-				}
+			if (oldTile == null || oldTile.IsBlank) {
+				destroyIndices.Push(i);
 			}
 		}
 		
@@ -90,7 +88,6 @@ public class DCGachaExecuteActionState : DCBaseState {
 				{
 					DCCube dCube = DiggyCubesGameScene.GetCubeFromGameTile(gameTile, 1) as DCCube;
 					dCube.SetCubeStatus(CubeStatus.BombColor);
-					break;
 				}
 				break;
 			case GachaponAction.CollectAllCubesOfSameType:
