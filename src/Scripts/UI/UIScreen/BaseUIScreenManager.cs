@@ -353,6 +353,7 @@ public class BaseUIScreenManager : MonoBehaviour
 		
 		public virtual void Show()
 		{
+			isExiting = false;
 			BaseUIScreenManager.Instance.ShowHidden(this.ScreenName);
 			
 			if (enterClip != null){
