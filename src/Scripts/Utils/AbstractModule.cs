@@ -31,7 +31,7 @@ public abstract class AbstractModule<T> : IModule where T : IUserData, new()
 		// Load first
 		loadLocally();
 		
-		if (isOnline() && backendHandler != null){
+		if (backendHandler != null){
 			moduleUrl = BackendURL.CreateFullUrl(genereateModuleUrl(backendHandler.GetUserID(), backendHandler.GetUserItemID()));
 		}
 		
@@ -61,7 +61,7 @@ public abstract class AbstractModule<T> : IModule where T : IUserData, new()
 		if (!isOnline() || backendHandler == null || pendingTransactionList.IsEmpty() || !string.IsNullOrEmpty(sendingTransaction)){
 			
 			// Load remotely if not load yet
-			if (isFirstStart) {
+			if (isFirstStart && isOnline() && backendHandler != null && pendingTransactionList.IsEmpty() && string.IsNullOrEmpty(sendingTransaction)) {
 				isFirstStart = false;
 				loadRemotely();
 			}
