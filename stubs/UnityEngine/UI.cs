@@ -171,12 +171,26 @@ namespace UnityEngine.EventSystems
 	{
 		public enum InputButton { Left = 0 }
 		public InputButton button;
+		public RaycastResult pointerCurrentRaycast;
+	}
+
+	public struct RaycastResult
+	{
+		public GameObject gameObject;
 	}
 
 	// Sends an event to the handlers on one object, as Unity's input module does; the host presses buttons with it.
 	public static class ExecuteEvents
 	{
 		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+
+		// The object, from root up its parents, that has a handler of the event.
+		public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+		{
+			for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
+				if (t.GetComponents<T>().Length > 0) return t.gameObject;
+			return null;
+		}
 	}
 }
 

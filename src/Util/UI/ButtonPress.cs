@@ -17,6 +17,12 @@ namespace UnityEngine.UI
             if (eventData.button != PointerEventData.InputButton.Left)
                 return;
 
+            if (!IsActive() || !IsInteractable())
+                return;
+
+            if (ExecuteEvents.GetEventHandler<IPointerClickHandler>(eventData.pointerCurrentRaycast.gameObject) != gameObject)
+                return;
+
             onClick.Invoke();
         }
     }
