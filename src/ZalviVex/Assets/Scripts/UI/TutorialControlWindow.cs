@@ -57,7 +57,7 @@ public class TutorialControlWindow : uGUIScreen {
     void PopulateLevelTutorials(LevelTutorial tutorial){
         var instance = (GameObject) Instantiate(resetPrefab) as GameObject;
         instance.name = "Level_" + tutorial.target;
-        instance.transform.SetParent(resetParent);
+        instance.transform.SetParent(resetParent, false);
         resetCount++;
 
         ResetCheatObject data = instance.GetComponent<ResetCheatObject>();
@@ -68,7 +68,7 @@ public class TutorialControlWindow : uGUIScreen {
     void PopulateMapTutorials(MapTutorialData tutorial){
         var instance = (GameObject) Instantiate(resetPrefab) as GameObject;
         instance.name = tutorial.id;
-        instance.transform.SetParent(resetParent);
+        instance.transform.SetParent(resetParent, false);
         resetCount++;
 
         ResetCheatObject data = instance.GetComponent<ResetCheatObject>();

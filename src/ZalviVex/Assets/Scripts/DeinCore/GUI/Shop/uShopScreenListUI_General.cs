@@ -52,7 +52,7 @@ public class uShopScreenListUI : uGUIScreen {
             }
 
 
-            _instance.transform.parent = scrollGridRect;
+            _instance.transform.SetParent(scrollGridRect, false);
 
             uGachaElementDetails _data = _instance.GetComponent<uGachaElementDetails>();
             _data.UpdateDisplayedData(_gachaponId);
