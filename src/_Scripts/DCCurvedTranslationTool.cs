@@ -11,9 +11,7 @@ public class DCCurvedTranslationTool
 	{
 		pTransform.localPosition = pStartPos;
 
-		HOTween.To (pTransform.localPosition, pDuration, new TweenParms ().Prop ("x", pEndPos.x).Ease (EaseType.EaseInOutCubic));
-
-		HOTween.To (pTransform.localPosition, pDuration, new TweenParms ().Prop ("y", pEndPos.y).Ease (EaseType.EaseInOutCubic).OnComplete(
+		HOTween.To (pTransform, pDuration, new TweenParms ().Prop ("localPosition", new Vector3 (pEndPos.x, pEndPos.y, pStartPos.z)).Ease (EaseType.EaseInOutCubic).OnComplete(
 			delegate() {
 					pOnCompleteMethod();				
 			}
