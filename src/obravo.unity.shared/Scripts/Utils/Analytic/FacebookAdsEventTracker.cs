@@ -54,7 +54,10 @@ public class FacebookAdsEventTracker : IAdsEventTracker
         Dictionary<string, object> pars = createParmeterObject();
         pars.Add("fb_description", description);
 
-        FB.AppEvents.LogEvent("fb_mobile_achievement_unlocked", null, pars);
+        if (FB.IsInitialized)
+        {
+            FB.AppEvents.LogEvent("fb_mobile_achievement_unlocked", null, pars);
+        }
     }
 
     public void ViewedScreen(string screenName)
