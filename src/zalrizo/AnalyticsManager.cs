@@ -35,7 +35,7 @@ public class AnalyticsManager : MonoBehaviour
 
 	private void Awake()
 	{
-		if (AnalyticsManager.instance == null)
+		if (AnalyticsManager.instance == null || AnalyticsManager.instance == this)
 		{
 			AnalyticsManager.instance = this;
 			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
