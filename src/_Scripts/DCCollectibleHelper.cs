@@ -184,7 +184,7 @@ public class DCCollectibleHelper : MonoBehaviour
 		}
 		else 
 		{
-			var blah = dcTile.ScorePerLevel;
+			var scorePerLevel = dcTile.ScorePerLevel;
 		}
 
 		return true;
@@ -238,7 +238,7 @@ public class DCCollectibleHelper : MonoBehaviour
 		} 
 		else
 		{
-			var blah = dcTile.ScorePerLevel;
+			var scorePerLevel = dcTile.ScorePerLevel;
 		}
 
 		return true;

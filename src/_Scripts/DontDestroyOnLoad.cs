@@ -9,9 +9,9 @@ public class DontDestroyOnLoad : MonoBehaviour
 	{
 		GameObject[] arrayOInstances = GameObject.FindObjectsOfType<GameObject> ();
 		int oInstancesCount = 0;
-		foreach (GameObject jub in arrayOInstances)
+		foreach (GameObject sceneObject in arrayOInstances)
 		{
-			if (jub.name == name)
+			if (sceneObject.name == name)
 			{
 				oInstancesCount++;
 			}

@@ -25,22 +25,22 @@ public class DcPetEquipmentWindow : MonoBehaviour {
     [SerializeField]
     private GameObject viewGameObject;
 
-    private DcPetEquipmentSlotButton modifiedSlut;
+    private DcPetEquipmentSlotButton modifiedSlot;
     private List<string> gachaponInInv;
-    private int playerSlutCount;
+    private int playerSlotCount;
     private bool isShown;
 
     public void Show(int index) {
-        playerSlutCount = PlayerProfile.GetInstance().GetNumberOfPubSlots();
+        playerSlotCount = PlayerProfile.GetInstance().GetNumberOfPubSlots();
         PlayerProfile.GetInstance().PrintOutGachaponInventory();
         gachaponInInv = new List<string>(PlayerProfile.GetInstance().GetListOfPubInInventory());
         List<string> equippedGachapons = new List<string>(PlayerProfile.GetInstance().GetCurrentlyEquippedPubs());
 
         //get the clicked slot
-        modifiedSlut = briefScreen.EquipmentSluts[index];
+        modifiedSlot = briefScreen.EquipmentSlots[index];
 
         highlighter.SetActive(true);
-        highlighter.transform.localPosition = modifiedSlut.transform.localPosition;
+        highlighter.transform.localPosition = modifiedSlot.transform.localPosition;
 
         UpdateDisplay();
 
@@ -72,14 +72,14 @@ public class DcPetEquipmentWindow : MonoBehaviour {
 
     public void SetEquippedPet (string petId, Sprite spriteToUse) {
         //before we equip i must check if the gachapon is already equipped somewhere, is so unslot it
-        string oldValue = modifiedSlut.EquippedGachapon;
-        for (int i = 0; i < playerSlutCount; i++) {
-            if (briefScreen.EquipmentSluts[i].EquippedGachapon == petId) {
-                briefScreen.EquipmentSluts[i].SetEquippedGachapon (string.Empty, null);
+        string oldValue = modifiedSlot.EquippedGachapon;
+        for (int i = 0; i < playerSlotCount; i++) {
+            if (briefScreen.EquipmentSlots[i].EquippedGachapon == petId) {
+                briefScreen.EquipmentSlots[i].SetEquippedGachapon (string.Empty, null);
             }
         }
 
-        modifiedSlut.SetEquippedGachapon (petId, spriteToUse);
+        modifiedSlot.SetEquippedGachapon (petId, spriteToUse);
         briefScreen.SaveEquippedGachapon ();
 
         UpdateDisplay();

@@ -166,7 +166,7 @@ public class uMapBriefing : uGUIScreen
 		equipmentReminder.SetActive(false);
 	}
 	#endregion
-	public List<DcPetEquipmentSlotButton> EquipmentSluts{ get{ return equipmentSlots; } }
+	public List<DcPetEquipmentSlotButton> EquipmentSlots{ get{ return equipmentSlots; } }
 	#region Methods
 
 	void Initialize()

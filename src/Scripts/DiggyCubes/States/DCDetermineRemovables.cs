@@ -95,17 +95,17 @@ public class DCDetermineRemovables : DCBaseState
 
 				if (eelTile != null) {
 						DCCube pickedTile  = GameScene.GetCubeFromGameTile (gameScene.PickedGameTile) as DCCube;
-						DCCube  swankyTile = null;
+						DCCube  swappedTile = null;
 						DCCube cube        = null;
 
 						if (gameScene.TileToSwap != null) {
-								swankyTile = GameScene.GetCubeFromGameTile (gameScene.TileToSwap) as DCCube;
-								if (swankyTile.IsEel () && pickedTile.IsEel ()) {
+								swappedTile = GameScene.GetCubeFromGameTile (gameScene.TileToSwap) as DCCube;
+								if (swappedTile.IsEel () && pickedTile.IsEel ()) {
 										typeOfCubeToUseByColor = -1;
-								} else if (swankyTile.IsEel ()) {
+								} else if (swappedTile.IsEel ()) {
 										typeOfCubeToUseByColor = pickedTile.Type;
 								} else if (pickedTile.IsEel ()) {
-										typeOfCubeToUseByColor = swankyTile.Type;
+										typeOfCubeToUseByColor = swappedTile.Type;
 								}
 						}
 

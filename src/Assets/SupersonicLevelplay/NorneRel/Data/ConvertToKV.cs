@@ -74,9 +74,9 @@ namespace NorneRel.Data
             {
                 object fieldValue = field.GetValue(member);
 
-                string globby = (fieldValue == null) ? null : ArrayToString (fieldValue);
+                string arrayText = (fieldValue == null) ? null : ArrayToString (fieldValue);
 
-                callback.Invoke(valueKey, globby);
+                callback.Invoke(valueKey, arrayText);
 
             }
             else if (ConverterUtility.IsDictionary(fieldType) || ignoreResursive)

@@ -59,7 +59,7 @@ public class DCChapterSelectScreen : uGUIScreen
 		this.Close();
 
 		AdventureMapController.enteredMap = false;
-		AdventureMapController.GetInstance().LoadChapterWhereThePlayerCurrentlyIsBenzopyreneDiolepoxyde(()=>
+		AdventureMapController.GetInstance().LoadChapterWhereThePlayerCurrentlyIs(()=>
 		{
 			BCTransitionHandler.Instance.HideActiveScreen();
 		});

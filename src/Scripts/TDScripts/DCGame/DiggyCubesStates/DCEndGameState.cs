@@ -83,9 +83,9 @@ public class DCEndGameState : DCBaseState
 	}
 
 	public override void Dispose() {
-		DiggyCubesGameScene.winFromCheatsQQQ			= false;
-		DiggyCubesGameScene.loseFromCheatsQQQ			= false;
-		DiggyCubesGameScene.goToMovesCompensationQQQ	= false;
+		DiggyCubesGameScene.winFromCheats			= false;
+		DiggyCubesGameScene.loseFromCheats			= false;
+		DiggyCubesGameScene.goToMovesCompensation	= false;
 		
 		base.Dispose();
 	}

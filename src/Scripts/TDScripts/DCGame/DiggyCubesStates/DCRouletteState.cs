@@ -24,7 +24,7 @@ public class DCRouletteState : DCBaseState
 		{
 			if (gameScene.GetRemainingMoves() > 0)
 			{
-				DiggyCubesGameScene.loseFromCheatsQQQ	= false;
+				DiggyCubesGameScene.loseFromCheats	= false;
 				// Moves were won, resume now
 				ParticleManager.Instance.ResumeParticles();
 				if (gameScene.GetRemainingMoves() <= 5)

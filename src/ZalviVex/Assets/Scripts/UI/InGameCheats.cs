@@ -46,7 +46,7 @@ public class InGameCheats : MonoBehaviour
 
     public void AutoWin3Stars()
     {
-        DiggyCubesGameScene.winFromCheatsQQQ = true;
+        DiggyCubesGameScene.winFromCheats = true;
         gameScene.DCGameStats.TrackScore(gameScene.DCLevelDataProperty.scoreGold - gameScene.DCGameStats.Score);
         hud.UpdateScore(gameScene.DCGameStats.Score);
         Hide();
@@ -54,7 +54,7 @@ public class InGameCheats : MonoBehaviour
 
     public void AutoWin2Stars()
     {
-        DiggyCubesGameScene.winFromCheatsQQQ = true;
+        DiggyCubesGameScene.winFromCheats = true;
         gameScene.DCGameStats.TrackScore(gameScene.DCLevelDataProperty.scoreSilver - gameScene.DCGameStats.Score);
         hud.UpdateScore(gameScene.DCGameStats.Score);
         Hide();
@@ -62,7 +62,7 @@ public class InGameCheats : MonoBehaviour
 
     public void AutoWin1Star()
     {
-        DiggyCubesGameScene.winFromCheatsQQQ = true;
+        DiggyCubesGameScene.winFromCheats = true;
         gameScene.DCGameStats.TrackScore(gameScene.DCLevelDataProperty.scoreObjective - gameScene.DCGameStats.Score);
         hud.UpdateScore(gameScene.DCGameStats.Score);
         Hide();
@@ -70,7 +70,7 @@ public class InGameCheats : MonoBehaviour
 
     public void AutoLose()
     {
-        DiggyCubesGameScene.loseFromCheatsQQQ = true;
+        DiggyCubesGameScene.loseFromCheats = true;
         gameScene.DCGameStats.TrackScore(-gameScene.DCGameStats.Score);
         gameScene.DCGameStats.TrackScore(Mathf.FloorToInt(gameScene.DCLevelDataProperty.scoreObjective * 0.8f));
         hud.UpdateScore(gameScene.DCGameStats.Score);
@@ -83,7 +83,7 @@ public class InGameCheats : MonoBehaviour
 
     public void AutoMovesCompen()
     {
-        DiggyCubesGameScene.goToMovesCompensationQQQ = true;
+        DiggyCubesGameScene.goToMovesCompensation = true;
         AutoWin1Star();
     }
 

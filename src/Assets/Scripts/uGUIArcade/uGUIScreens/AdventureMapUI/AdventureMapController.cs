@@ -413,7 +413,7 @@ public class AdventureMapController : MonoBehaviour
         });
     }
 
-    public void LoadChapterWhereThePlayerCurrentlyIsBenzopyreneDiolepoxyde(System.Action endAction = null)
+    public void LoadChapterWhereThePlayerCurrentlyIs(System.Action endAction = null)
     {
         // destroy the currently loaded chapter map if there is one
         if (chapterMapObject != null)
@@ -460,7 +460,7 @@ public class AdventureMapController : MonoBehaviour
     {
         uGUIScreenManager.GetInstance().PreInstantiateScreen("MapLevelBriefingScreen");
 
-        LoadChapterWhereThePlayerCurrentlyIsBenzopyreneDiolepoxyde(null);
+        LoadChapterWhereThePlayerCurrentlyIs(null);
     }
 
 

@@ -348,9 +348,9 @@ public class DiggyCubesGameScene : GameScene
 
     public bool takeMeToShufflePleaseJM;
 
-    public static bool winFromCheatsQQQ;
-    public static bool goToMovesCompensationQQQ;
-    public static bool loseFromCheatsQQQ;
+    public static bool winFromCheats;
+    public static bool goToMovesCompensation;
+    public static bool loseFromCheats;
 
     private BCObstacleCache multiplyingBlockerCache = new BCObstacleCache();
 
@@ -577,10 +577,10 @@ public class DiggyCubesGameScene : GameScene
 
     public bool IsEndOfGame()
     {
-        if (DiggyCubesGameScene.winFromCheatsQQQ)
+        if (DiggyCubesGameScene.winFromCheats)
             return true;
 
-        if (DiggyCubesGameScene.loseFromCheatsQQQ)
+        if (DiggyCubesGameScene.loseFromCheats)
             return false;
 
         bool result = false;
@@ -2366,10 +2366,10 @@ public class DiggyCubesGameScene : GameScene
 
     public bool IsLevelWon()
     {
-        if (DiggyCubesGameScene.winFromCheatsQQQ)
+        if (DiggyCubesGameScene.winFromCheats)
             return true;
 
-        if (DiggyCubesGameScene.loseFromCheatsQQQ)
+        if (DiggyCubesGameScene.loseFromCheats)
             return false;
 
         if (this.DCGameStats.NoValidMoves)
