@@ -7,8 +7,6 @@ using Holoville.HOTween;
 
 public class TutorialSystem : MonoBehaviour
 {
-	private const int MIN_CLUSTER_SIZE = 3;
-
 	[SerializeField] private Transform		tutorialRoot;
 	[SerializeField] private GameObject		dimObject;
 	[SerializeField] private GameObject		cinematicsBanner;
@@ -374,7 +372,7 @@ public class TutorialSystem : MonoBehaviour
 		cubes[a.x, a.y]	= cubes[b.x, b.y];
 		cubes[b.x, b.y]	= swap;
 
-		return GetClusterSize(cubes, a.x, a.y) >= MIN_CLUSTER_SIZE || GetClusterSize(cubes, b.x, b.y) >= MIN_CLUSTER_SIZE;
+		return GetClusterSize(cubes, a.x, a.y) >= GameBoard<Transform>.MIN_MATCH || GetClusterSize(cubes, b.x, b.y) >= GameBoard<Transform>.MIN_MATCH;
 	}
 
 	private static int GetClusterSize(int[,] cubes, int startX, int startY)

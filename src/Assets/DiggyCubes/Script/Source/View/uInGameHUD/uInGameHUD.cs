@@ -238,7 +238,7 @@ public class uInGameHUD : uGUIScreen
             return;
         }
 
-        Text popup = Instantiate(this.scorePopupLabel) as Text;
+        Text popup = Instantiate(this.scorePopupLabel);
         popup.transform.SetParent(this.transform, false);
         popup.transform.position = this.WorldToHud(worldPosition);
         popup.text = score;

@@ -369,7 +369,7 @@ public abstract class GameScene : MonoBehaviour
             List<GameTile<Transform>> cluster = this.gameBoard.Cluster(start, this.getCubeType(start), null, this.getCubeType, this.holdsCombinableCube);
             cluster.ForEach(tile => seen[tile.X, tile.Y] = true);
 
-            if (cluster.Count >= 3)
+            if (cluster.Count >= GameBoard<Transform>.MIN_MATCH)
             {
                 callback(cluster.OrderBy(tile => tile.Y).ThenBy(tile => tile.X).Last(), cluster.Count, 0, 0);
             }
