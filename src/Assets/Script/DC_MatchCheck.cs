@@ -71,7 +71,7 @@ public class DCMatchCheck : MonoBehaviour
         if(!IsGameTileSwappable(gameScene, submitTile))
             return false;
         
-        return CheckForMatch(gameScene, submitTile);
+        return CheckForMatchAfterSwap(gameScene, gameTile, submitTile);
     }
     
     private static bool CheckMatchFromBottomSwap(DiggyCubesGameScene gameScene, GameTile<Transform> gameTile)
@@ -80,7 +80,7 @@ public class DCMatchCheck : MonoBehaviour
         if(!IsGameTileSwappable(gameScene, submitTile))
             return false;
 
-        return CheckForMatch(gameScene, submitTile);
+        return CheckForMatchAfterSwap(gameScene, gameTile, submitTile);
     }
     
     private static bool CheckMatchFromLeftSwap(DiggyCubesGameScene gameScene, GameTile<Transform> gameTile)
@@ -89,7 +89,7 @@ public class DCMatchCheck : MonoBehaviour
         if(!IsGameTileSwappable(gameScene, submitTile))
             return false;
         
-        return CheckForMatch(gameScene, submitTile);
+        return CheckForMatchAfterSwap(gameScene, gameTile, submitTile);
     }
 
     private static bool CheckMatchFromRightSwap(DiggyCubesGameScene gameScene, GameTile<Transform> gameTile)
@@ -98,7 +98,18 @@ public class DCMatchCheck : MonoBehaviour
         if(!IsGameTileSwappable(gameScene, submitTile))
             return false;
         
-        return CheckForMatch(gameScene, submitTile);
+        return CheckForMatchAfterSwap(gameScene, gameTile, submitTile);
+    }
+    
+    private static bool CheckForMatchAfterSwap(DiggyCubesGameScene gameScene, GameTile<Transform> gameTile, GameTile<Transform> submitTile)
+    {
+        Transform gameTileData = gameTile.UserData;
+        gameTile.UserData = submitTile.UserData;
+        submitTile.UserData = gameTileData;
+        bool hasMatch = CheckForMatch(gameScene, submitTile);
+        submitTile.UserData = gameTile.UserData;
+        gameTile.UserData = gameTileData;
+        return hasMatch;
     }
     
     private static bool CheckForMatch (DiggyCubesGameScene gameScene, GameTile<Transform> gameTile)
