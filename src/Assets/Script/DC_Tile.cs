@@ -307,9 +307,8 @@ public class DCTile : Tile
 		{
         	throb.Kill();
 			throb = null;
+			masterView.transform.localScale = originalScale;
 		}
-		
-		masterView.transform.localScale = originalScale;
 	}
 	#endregion
 }

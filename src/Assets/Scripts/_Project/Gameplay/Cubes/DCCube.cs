@@ -615,7 +615,7 @@ public partial class DCCube : Cube {
         if(throb != null) {
             throb.Kill();
             throb = null;
+            mainViewGameObject.transform.localScale = originalScale;
         }
-        mainViewGameObject.transform.localScale = originalScale;
     }
 }
