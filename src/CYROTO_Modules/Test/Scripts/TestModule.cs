@@ -53,7 +53,7 @@ public class TestModule : AbstractModule<TestGiftDataList>
     //Optional
     protected override TestGiftDataList mergeWithOldData(TestGiftDataList newData, TestGiftDataList oldData)
     {
-        newData.AddRange(oldData);
+        newData.MergeWith(oldData);
         return newData;
     }
 
