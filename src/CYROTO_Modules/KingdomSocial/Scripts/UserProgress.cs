@@ -202,6 +202,17 @@ public class UserProgress : IUserData
 
         localProgress.LastLevelUnlocked = highestLevelId;
 
+        foreach (UserGate userGate in UserGateList)
+        {
+            GateProgressData gateProgressData = new GateProgressData();
+            gateProgressData.GateId = userGate.NodeId;
+            gateProgressData.BoughtMapPieces = userGate.BoughtMapPieces;
+            gateProgressData.FriendList = userGate.FriendMapPieceList.ToList<string>();
+            localProgress.AllGateData.Add(gateProgressData);
+        }
+
+        localProgress.PermanentBoosterList.AddRange(PermanentBoosterList);
+
         return localProgress;
     }
 
