@@ -5,6 +5,7 @@ using System;
 [RequireComponent(typeof(AudioSource))]
 public class SoundInstanceManager : MonoBehaviour {
 
+	private string clipName;
 	
 	public void Play(AudioClip audioClip, bool loop, float delay, float pitch) {
         if( audioClip == null ) {
@@ -19,6 +20,7 @@ public class SoundInstanceManager : MonoBehaviour {
         audio.pitch = pitch;
         audio.clip = audioClip;
 		audio.loop = loop;
+		clipName = audioClip.name;
         audio.PlayDelayed(delay);
 		if( delay >= 0 && !loop ) {
 			StartCoroutine(StoreDelay((delay + audioClip.length) * 2));
@@ -34,6 +36,12 @@ public class SoundInstanceManager : MonoBehaviour {
 	IEnumerator StoreDelay(float duration) {
 		yield return new WaitForSeconds(duration);
 		SoundManager.Instance.StoreAudioObject(gameObject);
+	}
+
+	void OnDestroy() {
+		if( clipName != null ) {
+			SoundManager.Instance.playingSfx.Remove(clipName);
+		}
 	}
 
     static IEnumerator DelayedAction(float secondsDelay, Action delayedAction) {
